@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.Networking;
+
+
+/// <summary>
+/// Declares no members and holds no state.
+/// </summary>
+class NativeCommon {
+
+}
