@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.Networking;
 using UnityEngine.UI;
 using System.IO;
-using UnityEngine.SceneManagement;
 
 using LitJson;
 
@@ -882,7 +881,7 @@ public class CoreConfig
     }
 
     /// <summary>
-    /// Each stored element is one JSON-serialised NotifyData. A malformed entry throws and stops
+    /// Each stored element is one JSON-serialised NotifyItem. A malformed entry throws and stops
     /// the load.
     /// </summary>
     public virtual void InitNotification()
@@ -891,7 +890,7 @@ public class CoreConfig
         foreach (var notify in notifys)
         {
             JsonReader reader = new JsonReader(notify);
-            NotifyData info = JsonMapper.ToObject<NotifyData>(reader);
+            NotifyItem info = JsonMapper.ToObject<NotifyItem>(reader);
             V.m_Notifications.Add(info);
         }
     }

@@ -1343,6 +1343,8 @@ public class ItemInfo : ModelBase
     public string _struct;
     public string material;
     public string originaddr;
+    public int meta_type;
+    public string meta;
     public List<string> image_urls = new List<string>();
     public List<string> bigimage_urls = new List<string>();
 
@@ -1392,22 +1394,22 @@ public class ItemInfo : ModelBase
 
         // Only these four keys are optional. When one is absent, its field keeps its earlier
         // value, which is null on a new object.
-        if (data.Inst_Object.ContainsKey("price"))
+        if (data.ContainsKey("price"))
         {
             price = (string)data["price"];
         }
 
-        if (data.Inst_Object.ContainsKey("size"))
+        if (data.ContainsKey("size"))
         {
             size = (string)data["size"];
         }
 
-        if (data.Inst_Object.ContainsKey("_struct"))
+        if (data.ContainsKey("_struct"))
         {
             _struct = (string)data["_struct"];
         }
 
-        if (data.Inst_Object.ContainsKey("material"))
+        if (data.ContainsKey("material"))
         {
             material = (string)data["material"];
         }

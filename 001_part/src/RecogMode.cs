@@ -1,0 +1,7 @@
+/// <summary>
+/// The scan page's recognition mode.
+/// </summary>
+public enum RecogMode
+{
+    NORMAL = 0,
+}

@@ -1,0 +1,64 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Prinovio.Tests
+{
+    /// <summary>
+    /// A fresh start for one test: an empty scene, a new data folder, and the app server
+    /// replacement on a free loopback port with a copy of its data.
+    /// </summary>
+    public class World : IDisposable
+    {
+        public readonly string DataPath;
+        public readonly string HomeUrl;
+        public readonly AppServer.Server Server;
+
+        public World()
+        {
+            EngineLoop.Reset();
+            DataPath = Path.Combine(Path.GetTempPath(), "prinovio-test-" + Guid.NewGuid().ToString("N"));
+            Application.persistentDataPath = DataPath;
+            string data = Path.Combine(DataPath, "server");
+            Copy(Path.Combine(AppContext.BaseDirectory, "data"), data);
+            int port = FreePort();
+            Server = new AppServer.Server(data);
+            Server.Start(port);
+            HomeUrl = "http://127.0.0.1:" + port;
+        }
+
+        public static int FreePort()
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return port;
+        }
+
+        static void Copy(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+            foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
+        }
+
+        /// <summary>Runs frames until the condition holds, failing the test when it never does.</summary>
+        public static void Until(Func<bool> condition, string what)
+        {
+            Assert.True(EngineLoop.RunUntil(condition, 10f), "timed out waiting for " + what);
+        }
+
+        public void Dispose()
+        {
+            EngineLoop.Reset();
+            Server.Stop();
+            try { Directory.Delete(DataPath, true); } catch (IOException) { }
+        }
+    }
+}
