@@ -10,9 +10,13 @@ public class ConfigInfo
     public string ConfigMagic = "";
     public string Version = "";
     public int APIVersion;
+    public int ModelAPIVersion;
     public int ModelVersion;
     public string Site = "";
     public string Project = "";
+    public string CompanyDir = "";
+    public string UserDir = "";
+    public string SerialNb = "";
     public string HomeUrl = "";
     public string ModelUrl = "";
     public string Platform = "";
@@ -34,6 +38,21 @@ public class ConfigInfo
     public string District = "unknow";
     public string Street = "unknow";
     public string Location = "unknow";
+    public double Longitude;
+    public double Latitude;
+    public string ScanCode = "";
+    /// <summary>
+    /// The language's folder name in web addresses, "zh-cn/" or "us-en/".
+    /// </summary>
+    public string Language = "us-en/";
+
+    /// <summary>
+    /// Where downloaded models and files are cached.
+    /// </summary>
+    public static string FilePath
+    {
+        get { return UnityEngine.Application.persistentDataPath + "/files"; }
+    }
 
     public List<ItemInfo> m_Favorites = new List<ItemInfo>();
     public List<NotifyItem> m_Notifications = new List<NotifyItem>();

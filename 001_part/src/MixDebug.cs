@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,7 +7,10 @@ using UnityEngine;
 public class MixDebug
 {
     public static bool isDebug = true;
+    public static bool isDLLDebug = true;
     public static bool isLangDebug = false;
+    public static int logLevel = 0;
+    public static List<string> OpendTags = new List<string>();
 
     public static void Log(string msg)
     {
@@ -14,5 +18,15 @@ public class MixDebug
         {
             Debug.Log(msg);
         }
+    }
+
+    public static void LogError(string msg)
+    {
+        Debug.LogError(msg);
+    }
+
+    public static void print(string msg)
+    {
+        Log(msg);
     }
 }

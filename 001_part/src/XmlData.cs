@@ -1318,6 +1318,11 @@ public class ModelBase : UICoreEventParam
 
 public class ItemInfo : ModelBase
 {
+    public enum TYPE
+    {
+        WEB = 4,
+    }
+
     public string id;
     public string image_name;
     public string image_id;
@@ -1533,6 +1538,28 @@ public class VendorItem : ModelBase
         url = (string)data["url"];
         // `brand_count` must be a JSON integer, unlike the string fields next to it.
         brand_count = (int)data["brand_count"];
+    }
+}
+
+public class VendorInfoData : ModelBase
+{
+    public VendorItem data;
+
+    public VendorInfoData() : base()
+    {
+
+    }
+
+    public VendorInfoData(JsonData data) : base(data) { }
+
+    public override void paraseData(JsonData data)
+    {
+        base.paraseData(data);
+
+        if (status == 0)
+        {
+            this.data = new VendorItem(data["data"]);
+        }
     }
 }
 

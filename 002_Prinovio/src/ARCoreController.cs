@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using DefaultNamespace;
 using GoogleARCore;
 using UnityEngine;
 using UnityEngine.XR.iOS;

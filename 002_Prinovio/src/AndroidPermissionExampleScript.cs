@@ -8,7 +8,7 @@ public class AndroidPermissionExampleScript : MonoBehaviour
         {
             // All four permissions go in one request, asked only when the device grants
             // permissions at runtime.
-            AndroidPermissionManager.RequestPermissions(AndroidPermission.CAMERA, AndroidPermission.READ_EXTERNAL_STORAGE, AndroidPermission.WRITE_EXTERNAL_STORAGE, AndroidPermission.CALL_PHONE);
+            AndroidPermissionManager.RequestPermissions(new[] { AndroidPermission.CAMERA, AndroidPermission.READ_EXTERNAL_STORAGE, AndroidPermission.WRITE_EXTERNAL_STORAGE, AndroidPermission.CALL_PHONE });
         }
     }
 

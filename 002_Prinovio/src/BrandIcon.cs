@@ -1,4 +1,3 @@
-using MixGoFramework;
 using UnityEngine;
 using UnityEngine.UI;
 

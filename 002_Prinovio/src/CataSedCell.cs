@@ -1,7 +1,5 @@
 using UnityEngine;
-using MixGoFramework;
 using UnityEngine.UI;
-using UnityEngine.EventSystems;
 
 public class CataSedCell : MonoBehaviour
 {

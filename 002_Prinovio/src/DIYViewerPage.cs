@@ -12,7 +12,6 @@ using UnityEngine.XR.iOS;
 
 using UnityEngine.UI;
 
-using MixGoFramework.Mutual;
 using Loader;
 
 using LitJson;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 /// <summary>
 /// One-finger drag of the picked object on a plane. A press with at most SWEEP_THRESHOLD Moved
 /// frames is treated as a selection.

@@ -1,6 +1,5 @@
 using UnityEngine;
 using LitJson;
-using MixGoFramework;
 using UnityEngine.UI;
 using DG.Tweening;
 

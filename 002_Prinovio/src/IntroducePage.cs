@@ -8,6 +8,7 @@ public class IntroducePage : BasePage {
     private int m_IntroIdx = 0;
     public override void Awake()
     {
+        m_Introduces = transform.Find("Slideshow/Viewport/Content").gameObject;
         // The language always follows the system language. Only for English is the last slide's
         // button text replaced.
         if (Application.systemLanguage.ToString().ToLower().Contains("chinese"))

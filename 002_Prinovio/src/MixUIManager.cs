@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 ///  UI页面主管理器
@@ -8,7 +7,7 @@ public class MixUIManager : MixGoSDKMain {
 	public ProfileData m_Profile = null;
 	public Camera m_MainCamera = null;
     public CategoryData m_Categories = new CategoryData();
-    public NotifyData m_Notifications = new NotifyData();
+    public NotifyItem m_Notifications = new NotifyItem();
 
     public static MixUIManager GetOne()
 	{

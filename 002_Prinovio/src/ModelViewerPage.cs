@@ -8,8 +8,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using DG.Tweening;
-using MixGoFramework;
-using MixGoFramework.Mutual;
 
 public class ModelViewerPage : BasePage
 {

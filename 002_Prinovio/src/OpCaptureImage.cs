@@ -3,7 +3,6 @@ using System.Collections;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
-using SysWrapper;
 
 /// <summary>
 /// Captures the screen with ReadPixels (kept in memory, optionally written to a PNG) or with

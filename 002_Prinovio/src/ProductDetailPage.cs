@@ -85,7 +85,7 @@ public class ProductDetailPage : UniWebViewExtend
         // The first image is used as both picture and thumbnail, so image_urls must hold at least
         // one entry.
         MixUIManager.GetOne().ShowShareDialog(m_ItemInfo.title, MultiLang.text("share/webpage"), m_ItemInfo.desc, m_ItemInfo.image_urls[0], 
-            m_ItemInfo.image_urls[0], CoreConfig.HomeUrl + "/app/share?" + "id=" + this.m_ItemInfo.id + CoreConfig.GetOne().ApiCommonParams(), CoreConfig.GetOne().V.Site);
+            m_ItemInfo.image_urls[0], CoreConfig.HomeUrl + "/app/share?" + "id=" + this.m_ItemInfo.id + CoreConfig.GetOne().ApiCommonParams(), CoreConfig.GetOne().V.Site, (int)ItemInfo.TYPE.WEB);
     }
 
     public override void OnBackClick()

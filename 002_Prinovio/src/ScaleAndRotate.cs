@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.EventSystems;
 
 /// <summary>
 /// One-finger rotation of mOperateObject. A vertical swipe tilts it about the camera's right axis,

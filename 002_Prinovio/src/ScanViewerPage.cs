@@ -4,9 +4,6 @@ using UnityEngine.Events;
 using System.Collections;
 using System.Collections.Generic;
 
-using Mix.Main;
-using Mix.Render;
-using Mix.Vuforia;
 
 using DG.Tweening;
 

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using LitJson;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using MixGoFramework;
 
 /// <summary>
 /// Web page shell. It shows the UniWebView once a page has loaded, routes the page's messages by

@@ -21,6 +21,8 @@ namespace AppServer
         readonly Dictionary<string, string> m_Tokens = new Dictionary<string, string>();     // token -> user id
         readonly Dictionary<string, List<string>> m_Favorites = new Dictionary<string, List<string>>();
         public readonly List<string> Dots = new List<string>();
+        /// <summary>Every request's path and query, in order.</summary>
+        public readonly List<string> Requests = new List<string>();
 
         public Server(string dataFolder)
         {
@@ -63,6 +65,7 @@ namespace AppServer
             string path = ctx.Request.Url.AbsolutePath;
             var q = ctx.Request.QueryString;
             Console.WriteLine("AppServer: " + ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery);
+            Requests.Add(ctx.Request.Url.PathAndQuery);
             if (path.StartsWith("/app/api/"))
             {
                 Reply(ctx, Api(path.Substring("/app/api/".Length), q, ctx.Request));

@@ -49,7 +49,7 @@ namespace UnityEngine
         public static string temporaryCachePath { get { return Path.Combine(persistentDataPath, "cache"); } }
         public static string dataPath { get { return AppContext.BaseDirectory; } }
         public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
+        public static RuntimePlatform platform = RuntimePlatform.Android;
         public static SystemLanguage systemLanguage = SystemLanguage.English;
         public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
         public static bool isEditor { get { return false; } }
@@ -57,7 +57,7 @@ namespace UnityEngine
         public static string version { get; set; } = "1.0";
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
         /// <summary>Set when the app asked to quit (the host stops then).</summary>
-        public static bool quitRequested { get; private set; }
+        public static bool quitRequested { get; internal set; }
         public static void Quit() { quitRequested = true; Debug.Log("Application.Quit"); }
         /// <summary>URLs the app asked the system to open (browser, phone, mail).</summary>
         public static readonly List<string> openedUrls = new List<string>();

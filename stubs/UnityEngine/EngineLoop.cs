@@ -26,6 +26,7 @@ namespace UnityEngine
             foreach (GameObject go in s_Roots.ToArray()) go.DestroyNow();
             s_Roots.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); Errors.Clear();
             Time.Reset();
+            Application.quitRequested = false;
         }
 
         /// <summary>Runs one frame.</summary>

@@ -61,11 +61,21 @@ namespace UnityEngine
         {
             if (type == typeof(Transform)) return m_Transform;
             if (type == typeof(RectTransform) && m_Transform is RectTransform) return m_Transform;
-            var c = (Component)Activator.CreateInstance(type, true);
+            var c = (Component)Create(type);
             c.m_GameObject = this;
             m_Components.Add(c);
             EngineLoop.ComponentAdded(c);
             return c;
+        }
+
+        /// <summary>Unity makes components without constructor arguments; a class with only a
+        /// constructor that takes some gets their default values.</summary>
+        static object Create(Type type)
+        {
+            if (type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                return Activator.CreateInstance(type, true);
+            ConstructorInfo ctor = type.GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).OrderBy(c => c.GetParameters().Length).First();
+            return ctor.Invoke(ctor.GetParameters().Select(p => p.ParameterType.IsValueType ? Activator.CreateInstance(p.ParameterType) : null).ToArray());
         }
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
@@ -83,6 +93,7 @@ namespace UnityEngine
         }
         public T[] GetComponents<T>() { return m_Components.Where(c => c is T && !c.m_Destroyed).Cast<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public Component GetComponentInChildren(Type type, bool includeInactive) { var list = new List<Component>(); Collect(this, includeInactive, list); return list.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var list = new List<T>();

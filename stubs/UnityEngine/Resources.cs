@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: Resources.Load and Instantiate's copy. Scenes and prefabs are not
 // written: a prefab path gives a blank placeholder GameObject named after the path's last segment,
 // carrying the MonoBehaviour of that name if one exists, or the scripts named (one a line) in
-// Resources/<path>.prefab. Text files under Resources/ load as TextAsset.
+// Resources/<path>.prefab, where a line "/A/B" is a child path the prefab holds. Text files under
+// Resources/ load as TextAsset.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -60,6 +61,7 @@ namespace UnityEngine
                 : new[] { name };
             foreach (string script in scripts)
             {
+                if (script.StartsWith("/")) { go.transform.Find(script.Substring(1)); continue; }
                 Type t = ScriptType(script);
                 if (t != null) go.AddComponent(t);
             }
@@ -155,7 +157,7 @@ namespace UnityEngine
                     object v = f.GetValue(from);
                     if (v == null || (v is Object o && !o))
                     {
-                        if (placeholder && (typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameObject)) && !f.FieldType.IsAbstract)
+                        if (placeholder && Visible(f) && (typeof(Component).IsAssignableFrom(f.FieldType) || f.FieldType == typeof(GameObject)) && !f.FieldType.IsAbstract)
                             f.SetValue(to, FillIn(to, f));
                         continue;
                     }
@@ -169,6 +171,11 @@ namespace UnityEngine
             if (f.IsInitOnly || f.IsLiteral || f.GetCustomAttribute<NonSerializedAttribute>() != null) return false;
             if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
             return f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
+        }
+
+        static bool Visible(FieldInfo f)
+        {
+            return f.GetCustomAttribute<HideInInspector>() == null;
         }
 
         static object Copy(object v, Type type, Dictionary<Object, Object> map)

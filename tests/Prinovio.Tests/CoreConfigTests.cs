@@ -56,7 +56,7 @@ namespace Prinovio.Tests
         LoginData Login(CoreConfig config)
         {
             JsonData json = new JsonData();
-            json["user_name"] = "demo@prinovio.example";
+            json["user_name"] = "demo@prinovio.test";
             json["user_pass"] = Md5(Md5("BriveBex").Substring(10, 20) + "demo1234");
             LoginData login = null;
             HttpProxy.SendPost<LoginData>(CoreConfig.HomeUrl + "/app/api/login?p=1" + config.ApiCommonParams(), Encoding.UTF8.GetBytes(json.ToJson()), (status, msg, data) => { login = data; });

@@ -48,6 +48,27 @@ namespace Prinovio.Tests
             foreach (string d in Directory.GetDirectories(from)) Copy(d, Path.Combine(to, Path.GetFileName(d)));
         }
 
+        /// <summary>Starts the app as the host does, on this world's data folder and server.</summary>
+        public MixUIManager StartApp()
+        {
+            EngineLoop.Reset();
+            MixUIManager app = Host.Scene.Build(HomeUrl, HomeUrl, DataPath);
+            EngineLoop.RunFrames(2);
+            return app;
+        }
+
+        /// <summary>A host command; fails the test when the command reports a problem.</summary>
+        public static void Do(string command)
+        {
+            string output = Host.Commands.Run(command);
+            EngineLoop.Frame();
+            Assert.True(output == "" || command == "tree", command + ": " + output);
+        }
+
+        public static GameObject Page(string path) { return Host.Commands.Find(path); }
+
+        public static string TopPage() { return PagesManager.GetOne().getTopPage()?.name; }
+
         /// <summary>Runs frames until the condition holds, failing the test when it never does.</summary>
         public static void Until(Func<bool> condition, string what)
         {

@@ -1,0 +1,7 @@
+/// <summary>
+/// A gesture on a model.
+/// </summary>
+public enum ActionType
+{
+    TAP,
+}

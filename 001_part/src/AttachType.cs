@@ -1,0 +1,7 @@
+/// <summary>
+/// What a placed model stands on.
+/// </summary>
+public enum AttachType
+{
+    GROUND,
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// How a model was picked.
+/// </summary>
+public enum ClickType
+{
+    CLICK,
+}

@@ -1,0 +1,6 @@
+namespace Loader
+{
+    public class DownloadGlobal : DownloadBase
+    {
+    }
+}

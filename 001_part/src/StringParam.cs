@@ -1,0 +1,9 @@
+public class StringParam : UICoreEventParam
+{
+    public string stringParam;
+
+    public StringParam(string value)
+    {
+        stringParam = value;
+    }
+}

@@ -1,0 +1,40 @@
+using UnityEngine;
+
+namespace Host
+{
+    /// <summary>
+    /// The scene Unity would load: the canvas with its loading panel, the AR camera and the model
+    /// root, and the scene root carrying MixUIManager and the components it looks up on itself.
+    /// </summary>
+    public static class Scene
+    {
+        public static MixUIManager Build(string homeUrl, string modelUrl, string dataPath)
+        {
+            Application.persistentDataPath = dataPath;
+            GameObject canvas = new GameObject("Canvas");
+            canvas.AddComponent<Canvas>();
+            new GameObject("LoadingPanel").transform.SetParent(canvas.transform);
+            canvas.transform.Find("LoadingPanel").gameObject.AddComponent<LoadingPanel>();
+
+            GameObject camera = new GameObject("ARCamera");
+            camera.AddComponent<Camera>();
+            camera.SetActive(false);
+            GameObject models = new GameObject("MainObjRoot");
+
+            GameObject root = new GameObject("MixUIManager");
+            root.SetActive(false);
+            MixUIManager manager = root.AddComponent<MixUIManager>();
+            root.AddComponent<OpCaptureImage>();
+            root.AddComponent<cn.sharesdk.unity3d.ShareSDK>();
+            root.AddComponent<LocationAPI>();
+            root.AddComponent<ScanAPI>();
+            manager.HOME_URL = homeUrl;
+            manager.MODEL_URL = modelUrl;
+            manager.MainCanvas = canvas.GetComponent<Canvas>();
+            manager.ARCamera = camera.GetComponent<Camera>();
+            manager.MainObjRoot = models;
+            root.SetActive(true);
+            return manager;
+        }
+    }
+}

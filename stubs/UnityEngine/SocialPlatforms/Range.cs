@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine (UnityEngine.SocialPlatforms): Range, a start and a count.
+namespace UnityEngine.SocialPlatforms
+{
+    public struct Range
+    {
+        public int from;
+        public int count;
+        public Range(int fromValue, int valueCount) { from = fromValue; count = valueCount; }
+    }
+}

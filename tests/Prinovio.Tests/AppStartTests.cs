@@ -1,0 +1,137 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Prinovio.Tests
+{
+    public class AppStartTests : IDisposable
+    {
+        readonly World world = new World();
+
+        public void Dispose() { world.Dispose(); }
+
+        [Fact]
+        public void TheFirstLaunchShowsTheIntroAndTheNextGoesToTheMainPage()
+        {
+            world.StartApp();
+            Assert.NotNull(World.Page("EmptyPage"));
+            Assert.Equal("IntroducePage", World.TopPage());
+
+            world.StartApp();
+            Assert.Equal("AppViewLoader", World.TopPage());
+            Assert.Null(World.Page("IntroducePage"));
+        }
+
+        [Fact]
+        public void TheIntroWalksItsSlidesAndThenOpensTheMainPage()
+        {
+            world.StartApp();
+            Transform slides = World.Page("IntroducePage/Slideshow/Viewport/Content").transform;
+            Assert.Equal("Image", slides.GetChild(0).name);
+            World.Do("send IntroducePage NextClick");
+            Assert.Equal("Image (1)", slides.GetChild(0).name);
+            World.Do("send IntroducePage PrevClick");
+            Assert.Equal("Image", slides.GetChild(0).name);
+            World.Do("send IntroducePage PrevClick");
+            Assert.Equal("Image", slides.GetChild(0).name);
+
+            World.Do("send IntroducePage NextClick");
+            World.Do("send IntroducePage NextClick");
+            Assert.Equal("IntroducePage", World.TopPage());
+            World.Do("send IntroducePage NextClick");
+            Assert.Equal("AppViewLoader", World.TopPage());
+            Assert.False(World.Page("IntroducePage").activeSelf);
+        }
+
+        [Fact]
+        public void SkippingTheIntroOpensTheMainPage()
+        {
+            world.StartApp();
+            World.Do("send IntroducePage SkipClick");
+            Assert.Equal("AppViewLoader", World.TopPage());
+        }
+
+        static string Status() { return World.Page("LoginPage/m_Status").GetComponent<Text>().text; }
+
+        MixUIManager LoginPage()
+        {
+            world.StartApp();
+            MixUIManager app = world.StartApp();
+            World.Do("send MixUIManager Logout");
+            EngineLoop.RunFrames(2);
+            Assert.Equal("LoginPage", World.TopPage());
+            return app;
+        }
+
+        [Fact]
+        public void LoginChecksTheFormAndSignsInAgainstTheServer()
+        {
+            LoginPage();
+            World.Do("type LoginPage/m_EmailInputField demo@prinovio");
+            World.Do("send LoginPage Login");
+            Assert.Equal("Please enter a valid e-mail address", Status());
+
+            World.Do("type LoginPage/m_EmailInputField demo@prinovio.test");
+            World.Do("send LoginPage Login");
+            Assert.Equal("Please enter your password", Status());
+
+            World.Do("type LoginPage/m_PasswordInputField wrong");
+            World.Do("send LoginPage Login");
+            Assert.Equal("Connecting...", Status());
+            World.Until(() => Status() == "The password is wrong", "the server's answer");
+            Assert.Equal("", CoreConfig.GetOne().V.UserId);
+
+            World.Do("type LoginPage/m_PasswordInputField demo1234");
+            World.Do("send LoginPage Login");
+            World.Until(() => World.TopPage() == "AppViewLoader", "the main page");
+            Assert.Equal("1", CoreConfig.GetOne().V.UserId);
+
+            world.StartApp();
+            Assert.Equal("1", CoreConfig.GetOne().V.UserId);
+        }
+
+        [Fact]
+        public void LoginPageSkipRegisterForgotAndBack()
+        {
+            LoginPage();
+            World.Do("send LoginPage RegisterClick");
+            Assert.Equal("RegisterPage", World.TopPage());
+            World.Do("send MixUIManager OnBack");
+            Assert.Equal("LoginPage", World.TopPage());
+            World.Do("send LoginPage ForgetClick");
+            Assert.Equal("RecoveryPage", World.TopPage());
+            World.Do("send RecoveryPage OnBackClick");
+            Assert.Equal("LoginPage", World.TopPage());
+
+            World.Do("send MixUIManager OnBack");
+            Assert.Equal("ConfirmDialog", World.TopPage());
+            World.Do("send ConfirmDialog NoClick");
+            Assert.Equal("LoginPage", World.TopPage());
+            Assert.False(Application.quitRequested);
+            World.Do("send MixUIManager OnBack");
+            World.Do("send ConfirmDialog YesClick");
+            Assert.True(Application.quitRequested);
+
+            World.Do("send LoginPage SkipClick");
+            Assert.Equal("AppViewLoader", World.TopPage());
+            Assert.Null(World.Page("LoginPage"));
+        }
+
+        [Fact]
+        public void LogoutTellsTheServerClearsThePagesAndShowsTheLoginPage()
+        {
+            world.StartApp();
+            world.StartApp();
+            LoginData login = new LoginData { id = "1", token = "t1", invite = "000000", belong = "mixgo" };
+            CoreConfig.GetOne().UpdateLoginInfo(login);
+            MixUIManager.GetOne().PushPage(PageTag.MessageDialog);
+            World.Do("send MixUIManager Logout");
+            Assert.Equal("LoginPage", World.TopPage());
+            Assert.Null(World.Page("AppViewLoader"));
+            Assert.Null(World.Page("MessageDialog"));
+            World.Until(() => world.Server.Requests.Exists(r => r.StartsWith("/app/api/loginout?&id=1")), "loginout");
+            Assert.Equal("", CoreConfig.GetOne().V.UserId);
+        }
+    }
+}
