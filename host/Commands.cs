@@ -17,6 +17,12 @@ namespace Host
         /// <summary>Runs one command line and returns what it prints.</summary>
         public static string Run(string line)
         {
+            try { return Execute(line); }
+            catch (Exception e) { Debug.LogException(e); return "error: " + e.Message; }
+        }
+
+        static string Execute(string line)
+        {
             string[] words = line.Trim().Split(new[] { ' ' }, 2);
             string rest = words.Length > 1 ? words[1].Trim() : "";
             switch (words[0])

@@ -19,6 +19,11 @@ namespace Host
                 if (args[i] == "--home") home = args[i + 1];
                 else if (args[i] == "--model") model = args[i + 1];
                 else if (args[i] == "--data") data = args[i + 1];
+                else if (args[i] == "--location")
+                {
+                    string[] fix = args[i + 1].Split(',');
+                    LocationDevice.Set(double.Parse(fix[0], System.Globalization.CultureInfo.InvariantCulture), double.Parse(fix[1], System.Globalization.CultureInfo.InvariantCulture), fix[2], fix[3], fix[4], fix[5], fix[6], fix[7]);
+                }
             }
             Scene.Build(home, model ?? home, data);
 

@@ -21,6 +21,25 @@ namespace Host
             camera.SetActive(false);
             GameObject models = new GameObject("MainObjRoot");
 
+            // AR: the manager, and the prefabs it instantiates (kept under an inactive holder).
+            GameObject prefabs = new GameObject("Prefabs");
+            prefabs.SetActive(false);
+            GameObject device = new GameObject("ARCore Device");
+            device.transform.SetParent(prefabs.transform);
+            device.AddComponent<GoogleARCore.ARCoreSession>();
+            new GameObject("First Person Camera").transform.SetParent(device.transform);
+            device.transform.Find("First Person Camera").gameObject.AddComponent<Camera>();
+            GameObject light = new GameObject("Environmental Light");
+            light.transform.SetParent(prefabs.transform);
+            light.AddComponent<Light>();
+            GameObject ar = new GameObject("ARManager");
+            ARManagerCtrl arManager = ar.AddComponent<ARManagerCtrl>();
+            arManager.ARCoreDevicePrefab = device;
+            arManager.EnvironmentalLightPrefab = light;
+            arManager.m_ARCoreObjs = new GameObject("ARCoreObjs");
+            arManager.m_ARCoreObjs.transform.SetParent(ar.transform);
+            arManager.groundPlane = new GameObject("GroundPlane");
+
             GameObject root = new GameObject("MixUIManager");
             root.SetActive(false);
             MixUIManager manager = root.AddComponent<MixUIManager>();

@@ -3633,6 +3633,7 @@ public class DIYViewerPage : BasePage
     {
         ProductDetailPage page = MixGoSDKMain.GetOne().NewPage((HeritableEnum.HEnum)MixPageTag.ProductDetailPage) as ProductDetailPage;
         page.m_ItemInfo = m_item;
+        MixGoSDKMain.GetOne().PushPage(page);
     }
 
     #region UI Get Interface.

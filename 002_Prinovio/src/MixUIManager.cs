@@ -114,7 +114,7 @@ public class MixUIManager : MixGoSDKMain {
 		if (m_Config.CheckFirstLaunch ()) {
 			base.PushPage (MixPageTag.IntroducePage);
 		} else {
-			base.PushPage (MixPageTag.AppViewLoader);
+			ShowAdvPage ();
 		}
 	}
 

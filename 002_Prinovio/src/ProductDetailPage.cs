@@ -48,6 +48,10 @@ public class ProductDetailPage : UniWebViewExtend
 
     void InitAllEvents()
     {
+        m_BrandBtn = transform.Find("NavigationBar/Brand").GetComponent<Button>();
+        m_ContactBtn = transform.Find("NavigationBar/Contact").GetComponent<Button>();
+        m_FavoriteBtn = transform.Find("NavigationBar/Favorite").GetComponent<Button>();
+        m_PlayBtn = transform.Find("NavigationBar/Play").GetComponent<Button>();
         transform.Find("NavigationBar/Title").GetComponent<Text>().text = m_ItemInfo.title;
         transform.Find("ErrorPanel").gameObject.SetActive(false);
     }

@@ -67,6 +67,7 @@ public class StartAdvPage :BasePage
 		if (mStartDownCount) {
 
 			if(mTimeCount <= 0){				
+				mStartDownCount = false;
 				if (OnDoneEvent != null) {
 					OnDoneEvent ();
 				}

@@ -79,6 +79,10 @@ public class UniWebViewExtend : BasePage
         // The status bar is looked up here, so the orientation, location and DIY handlers assume
         // Start has already run.
         _appStatusBar = GetComponent<AppStatusBar>();
+        if (m_Webview != null)
+        {
+            m_Webview.Load(string.IsNullOrEmpty(m_Site) ? CoreConfig.HomeUrl + "?" + getStartParam() : m_Site);
+        }
     }
 
 
@@ -314,7 +318,7 @@ public class UniWebViewExtend : BasePage
             string name = message.Args["name"];
             string url = message.Args["url"];
 
-            this.OnShare(type, name, url);
+            this.OnShare(type, name, url, message.Args.ContainsKey("data") ? message.Args["data"] : "");
         }
         else if (path.Equals("photo"))
         {
@@ -634,7 +638,7 @@ public class UniWebViewExtend : BasePage
         }
         else if (strResult.Equals(ENUM_AVATAR_RESULT.eResult_Failed.ToString()))
         {
-            this.LoadJavascript("window.Me.OnAvatarFail('fail');");
+            this.LoadJavascript("window.Account.OnAvatarFail('fail');");
         }
 
     }

@@ -19,6 +19,7 @@ namespace AppServer
         readonly JsonArray m_Users;
         readonly JsonArray m_Items;
         readonly Dictionary<string, string> m_Tokens = new Dictionary<string, string>();     // token -> user id
+        readonly HashSet<string> m_Kicked = new HashSet<string>();   // tokens replaced by a later login
         readonly Dictionary<string, List<string>> m_Favorites = new Dictionary<string, List<string>>();
         public readonly List<string> Dots = new List<string>();
         /// <summary>Every request's path and query, in order.</summary>
@@ -71,7 +72,14 @@ namespace AppServer
                 Reply(ctx, Api(path.Substring("/app/api/".Length), q, ctx.Request));
                 return;
             }
+            if (path == "/") { Page(ctx, Home(ctx)); return; }
+            if (path == "/app/detail" || path == "/app/share")
+            {
+                JsonNode item = Item(q["id"]);
+                if (item != null) { Page(ctx, Detail(item, path == "/app/share")); return; }
+            }
             string file = Path.GetFullPath(Path.Combine(m_Data, "www", path.TrimStart('/')));
+            if (path.StartsWith("/images/") && !File.Exists(file)) file = Path.GetFullPath(Path.Combine(m_Data, "www", "images", "blank.png"));
             if (path.StartsWith("/app/lang/"))
                 file = Path.GetFullPath(Path.Combine(m_Data, "lang", path.Substring("/app/lang/".Length)));
             if (file.StartsWith(Path.GetFullPath(m_Data)) && File.Exists(file))
@@ -106,6 +114,24 @@ namespace AppServer
                     Dots.Add(q["type"] + ":" + q["lid"] + ":" + q["path"] + ":" + q["time"] + ":" + q["uid"]);
                     return Ok(null, null);
                 case "version": return Ok("data", Load("version.json"));
+                case "startadv":
+                    {
+                        JsonObject adv = Load("adverts.json").AsArray().FirstOrDefault()?.DeepClone().AsObject();
+                        if (adv == null) return Fail(1, 1, "no advert");
+                        adv["images"] = new JsonArray(adv["images"].AsArray().Select(i => (JsonNode)Absolute(req, (string)i)).ToArray());
+                        adv["urls"] = new JsonArray(adv["urls"].AsArray().Select(i => (JsonNode)Absolute(req, (string)i)).ToArray());
+                        JsonObject reply = Ok(null, null);
+                        foreach (var pair in adv) reply[pair.Key] = pair.Value?.DeepClone();
+                        return reply;
+                    }
+                case "vendorinfo":
+                    {
+                        int session = Session(q);
+                        if (session != 0) return Fail(session, session, session == 14 ? "err-kickout" : "err-token");
+                        JsonNode vendor = Load("vendors.json").AsArray().FirstOrDefault(v => (string)v["id"] == q["id"]);
+                        return vendor == null ? Fail(1, 1, "err-parameters") : Ok("data", vendor.DeepClone());
+                    }
+                case "updateprofile": return UpdateProfile(q, req);
             }
             return Fail(1, 1, "err-parameters");
         }
@@ -119,6 +145,7 @@ namespace AppServer
             if (user == null) return Fail(1, 5, "The user does not exist");
             if ((string)user["password"] != pass) return Fail(1, 7, "The password is wrong");
             string token = Guid.NewGuid().ToString("N");
+            foreach (var old in m_Tokens.Where(t => t.Value == (string)user["id"]).ToList()) { m_Tokens.Remove(old.Key); m_Kicked.Add(old.Key); }
             m_Tokens[token] = (string)user["id"];
             JsonObject reply = Ok(null, null);
             foreach (string key in new[] { "id", "photo", "name", "invite", "email", "belong", "type" }) reply[key] = (string)user[key] ?? "";
@@ -169,6 +196,92 @@ namespace AppServer
             string token = q["token"];
             return token != null && m_Tokens.TryGetValue(token, out string id) && (q["userid"] == null || q["userid"] == id) ? id : null;
         }
+
+        /// <summary>0 for a guest or a valid session, 2 for an unknown token, 14 for a token that a
+        /// later login of the same user replaced.</summary>
+        int Session(System.Collections.Specialized.NameValueCollection q)
+        {
+            if (string.IsNullOrEmpty(q["token"])) return 0;
+            if (m_Kicked.Contains(q["token"])) return 14;
+            return UserOf(q) != null ? 0 : 2;
+        }
+
+        /// <summary>Stores the uploaded picture (multipart field "userpic") as the user's photo.</summary>
+        JsonObject UpdateProfile(System.Collections.Specialized.NameValueCollection q, HttpListenerRequest req)
+        {
+            string user = UserOf(q);
+            if (user == null) return Fail(2, 2, "err-token");
+            byte[] body;
+            using (var ms = new MemoryStream()) { req.InputStream.CopyTo(ms); body = ms.ToArray(); }
+            byte[] picture = FormFile(body, req.ContentType, "userpic");
+            if (picture == null) return Fail(1, 1, "err-parameters");
+            string dir = Path.Combine(m_Data, "www", "uploads");
+            Directory.CreateDirectory(dir);
+            File.WriteAllBytes(Path.Combine(dir, "user" + user + ".png"), picture);
+            m_Users.First(u => (string)u["id"] == user)["photo"] = "/uploads/user" + user + ".png";
+            return Ok("data", new JsonObject { ["photo"] = "/uploads/user" + user + ".png" });
+        }
+
+        /// <summary>The bytes of one field of a multipart/form-data body.</summary>
+        static byte[] FormFile(byte[] body, string contentType, string field)
+        {
+            int b = contentType?.IndexOf("boundary=", StringComparison.Ordinal) ?? -1;
+            if (b < 0) return null;
+            byte[] boundary = Encoding.ASCII.GetBytes("--" + contentType.Substring(b + 9).Trim('"'));
+            string text = Encoding.Latin1.GetString(body);
+            string sep = Encoding.Latin1.GetString(boundary);
+            foreach (string part in text.Split(new[] { sep }, StringSplitOptions.None))
+            {
+                int head = part.IndexOf("\r\n\r\n", StringComparison.Ordinal);
+                if (head < 0 || !part.Substring(0, head).Contains("name=\"" + field + "\"")) continue;
+                string data = part.Substring(head + 4);
+                if (data.EndsWith("\r\n")) data = data.Substring(0, data.Length - 2);
+                return Encoding.Latin1.GetBytes(data);
+            }
+            return null;
+        }
+
+        static string Absolute(HttpListenerRequest req, string path) { return path.StartsWith("/") ? "http://" + req.Url.Authority + path : path; }
+
+        static string Link(string path, string args) { return "uniwebview://" + path + (args == null ? "" : "?" + args); }
+
+        static string Base64(JsonNode node) { return Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(node.ToJsonString()))); }
+
+        /// <summary>The home page: one link a web message, for each item and each app function.</summary>
+        string Home(HttpListenerContext ctx)
+        {
+            var sb = new StringBuilder("<html><head><title>Prinovio</title></head><body><h1>Prinovio</h1><ul>\n");
+            foreach (JsonNode item in m_Items)
+            {
+                JsonNode copy = item.DeepClone();
+                copy["image_urls"] = new JsonArray(item["image_urls"].AsArray().Select(i => (JsonNode)Absolute(ctx.Request, (string)i)).ToArray());
+                sb.Append("<li>").Append(WebUtility.HtmlEncode((string)item["title"]))
+                  .Append(" <a href=\"").Append(Link("model", "json=" + Base64(copy))).Append("\">3D</a>")
+                  .Append(" <a href=\"").Append(Link("share", "type=webpage&name=webpage&url=" + Uri.EscapeDataString("/app/share?id=" + item["id"]) + "&data=" + Base64(copy))).Append("\">share</a></li>\n");
+            }
+            sb.Append("</ul><p>")
+              .Append("<a href=\"").Append(Link("match", null)).Append("\">DIY</a> ")
+              .Append("<a href=\"").Append(Link("scan", null)).Append("\">Scan</a> ")
+              .Append("<a href=\"").Append(Link("share", "type=app&name=weixin&url=" + Uri.EscapeDataString("/app/share"))).Append("\">Share the app</a> ")
+              .Append("<a href=\"").Append(Link("photo", null)).Append("\">Avatar</a> ")
+              .Append("<a href=\"").Append(Link("meset", null)).Append("\">Cache size</a> ")
+              .Append("<a href=\"").Append(Link("clear", null)).Append("\">Clear cache</a> ")
+              .Append("<a href=\"").Append(Link("lang", "name=us-en")).Append("\">English</a> ")
+              .Append("<a href=\"").Append(Link("lang", "name=zh-cn")).Append("\">中文</a> ")
+              .Append("<a href=\"").Append(Link("contact", "phone=6561234567")).Append("\">Contact</a> ")
+              .Append("<a href=\"").Append(Link("logout", null)).Append("\">Sign out</a>")
+              .Append("</p></body></html>\n");
+            return sb.ToString();
+        }
+
+        static string Detail(JsonNode item, bool share)
+        {
+            return "<html><head><title>" + WebUtility.HtmlEncode((string)item["title"]) + "</title></head><body><h1>" + WebUtility.HtmlEncode((string)item["title"])
+                + "</h1><p>" + WebUtility.HtmlEncode((string)item["desc"]) + "</p><p>" + WebUtility.HtmlEncode((string)item["brand_name"]) + ", " + WebUtility.HtmlEncode((string)item["price"])
+                + (share ? "</p><p>Shared from Prinovio" : "") + "</p></body></html>\n";
+        }
+
+        static void Page(HttpListenerContext ctx, string html) { Send(ctx, 200, "text/html; charset=utf-8", Encoding.UTF8.GetBytes(html)); }
 
         JsonNode Item(string id) { return m_Items.FirstOrDefault(i => (string)i["id"] == id); }
 

@@ -37,7 +37,7 @@ public class UniWebViewMessage
             foreach (string pair in rest.Substring(q + 1).Split('&'))
             {
                 string[] kv = pair.Split(new[] { '=' }, 2);
-                if (kv[0].Length > 0) Args[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1].Replace('+', ' ')) : "";
+                if (kv[0].Length > 0) Args[Uri.UnescapeDataString(kv[0])] = kv.Length > 1 ? Uri.UnescapeDataString(kv[1]) : "";
             }
     }
 }

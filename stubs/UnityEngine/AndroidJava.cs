@@ -24,7 +24,7 @@ namespace UnityEngine
     public class AndroidJavaClass : AndroidJavaObject
     {
         static readonly Dictionary<string, Func<object[], object>> s_Natives = new Dictionary<string, Func<object[], object>>();
-        /// <summary>Every call made, "class.method", in order.</summary>
+        /// <summary>Every call made, "class.method(arg,arg)", in order.</summary>
         public static readonly List<string> calls = new List<string>();
 
         /// <summary>What the native method (static "class.method", or instance "class#method") answers.</summary>
@@ -38,7 +38,7 @@ namespace UnityEngine
 
         internal static object Dispatch(string method, object[] args)
         {
-            calls.Add(method);
+            calls.Add(method + "(" + string.Join(",", args) + ")");
             return s_Natives.TryGetValue(method, out var answer) ? answer(args) : null;
         }
         internal static T Convert<T>(object value)

@@ -92,7 +92,11 @@ namespace UnityEngine
             return m_Components.FirstOrDefault(c => c.GetType().Name == type && !c.m_Destroyed);
         }
         public T[] GetComponents<T>() { return m_Components.Where(c => c is T && !c.m_Destroyed).Cast<T>().ToArray(); }
-        public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren<T>(includeInactive).FirstOrDefault(); }
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            T found = GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+            return found == null && m_Placeholder ? GetComponent<T>() : found;
+        }
         public Component GetComponentInChildren(Type type, bool includeInactive) { var list = new List<Component>(); Collect(this, includeInactive, list); return list.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {

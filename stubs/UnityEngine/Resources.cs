@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: Resources.Load and Instantiate's copy. Scenes and prefabs are not
 // written: a prefab path gives a blank placeholder GameObject named after the path's last segment,
 // carrying the MonoBehaviour of that name if one exists, or the scripts named (one a line) in
-// Resources/<path>.prefab, where a line "/A/B" is a child path the prefab holds. Text files under
+// Resources/<path>.prefab, where a line "/A/B" is a child path the prefab holds and a line
+// "field = other/path" points a script's field at another prefab. Text files under
 // Resources/ load as TextAsset.
 using System;
 using System.Collections;
@@ -62,11 +63,25 @@ namespace UnityEngine
             foreach (string script in scripts)
             {
                 if (script.StartsWith("/")) { go.transform.Find(script.Substring(1)); continue; }
+                if (script.Contains("=")) { SetField(go, script); continue; }
                 Type t = ScriptType(script);
                 if (t != null) go.AddComponent(t);
             }
             s_Prefabs[path] = go;
             return go;
+        }
+
+        /// <summary>"field = path": the root's script field refers to the prefab at that Resources path.</summary>
+        static void SetField(GameObject go, string line)
+        {
+            string[] kv = line.Split(new[] { '=' }, 2);
+            foreach (Component c in go.m_Components)
+            {
+                FieldInfo f = c.GetType().GetField(kv[0].Trim(), BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy);
+                if (f == null) continue;
+                GameObject target = Prefab(kv[1].Trim());
+                f.SetValue(c, f.FieldType == typeof(GameObject) ? (object)target : target.GetComponent(f.FieldType));
+            }
         }
 
         internal static Type ScriptType(string name)

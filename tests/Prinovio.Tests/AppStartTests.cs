@@ -19,7 +19,8 @@ namespace Prinovio.Tests
             Assert.Equal("IntroducePage", World.TopPage());
 
             world.StartApp();
-            Assert.Equal("AppViewLoader", World.TopPage());
+            Assert.Equal("StartAdvPage", World.TopPage());
+            World.Until(() => World.TopPage() == "AppViewLoader", "the main page after the advert");
             Assert.Null(World.Page("IntroducePage"));
         }
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Security.Cryptography;
-using System.Text;
 using LitJson;
 using UnityEngine;
 using Xunit;
@@ -47,24 +45,7 @@ namespace Prinovio.Tests
             return new ItemInfo(items[index]);
         }
 
-        static string Md5(string s)
-        {
-            return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(s))).ToLowerInvariant();
-        }
-
-        /// <summary>Signs in as LoginPage does and stores the session.</summary>
-        LoginData Login(CoreConfig config)
-        {
-            JsonData json = new JsonData();
-            json["user_name"] = "demo@prinovio.test";
-            json["user_pass"] = Md5(Md5("BriveBex").Substring(10, 20) + "demo1234");
-            LoginData login = null;
-            HttpProxy.SendPost<LoginData>(CoreConfig.HomeUrl + "/app/api/login?p=1" + config.ApiCommonParams(), Encoding.UTF8.GetBytes(json.ToJson()), (status, msg, data) => { login = data; });
-            World.Until(() => login != null, "login");
-            Assert.Equal(0, login.status);
-            config.UpdateLoginInfo(login);
-            return login;
-        }
+        LoginData Login(CoreConfig config) { return World.SignIn(); }
 
         [Fact]
         public void SettingsAreSavedAndComeBackAfterAFreshStart()

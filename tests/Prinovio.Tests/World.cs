@@ -69,6 +69,25 @@ namespace Prinovio.Tests
 
         public static string TopPage() { return PagesManager.GetOne().getTopPage()?.name; }
 
+        static string Md5(string s)
+        {
+            return Convert.ToHexString(System.Security.Cryptography.MD5.HashData(System.Text.Encoding.UTF8.GetBytes(s))).ToLowerInvariant();
+        }
+
+        /// <summary>Signs the demo user in as LoginPage does and stores the session.</summary>
+        public static LoginData SignIn()
+        {
+            LitJson.JsonData json = new LitJson.JsonData();
+            json["user_name"] = "demo@prinovio.test";
+            json["user_pass"] = Md5(Md5("BriveBex").Substring(10, 20) + "demo1234");
+            LoginData login = null;
+            HttpProxy.SendPost<LoginData>(CoreConfig.HomeUrl + "/app/api/login?p=1" + CoreConfig.GetOne().ApiCommonParams(), System.Text.Encoding.UTF8.GetBytes(json.ToJson()), (status, msg, data) => { login = data; });
+            Until(() => login != null, "login");
+            Assert.Equal(0, login.status);
+            CoreConfig.GetOne().UpdateLoginInfo(login);
+            return login;
+        }
+
         /// <summary>Runs frames until the condition holds, failing the test when it never does.</summary>
         public static void Until(Func<bool> condition, string what)
         {
