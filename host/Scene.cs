@@ -3,7 +3,7 @@ using UnityEngine;
 namespace Host
 {
     /// <summary>
-    /// The scene Unity would load: the canvas with its loading panel, the AR camera and the model
+    /// The scene Unity would load: the canvas, the AR camera and the model
     /// root, and the scene root carrying MixUIManager and the components it looks up on itself.
     /// </summary>
     public static class Scene
@@ -13,13 +13,13 @@ namespace Host
             Application.persistentDataPath = dataPath;
             GameObject canvas = new GameObject("Canvas");
             canvas.AddComponent<Canvas>();
-            new GameObject("LoadingPanel").transform.SetParent(canvas.transform);
-            canvas.transform.Find("LoadingPanel").gameObject.AddComponent<LoadingPanel>();
 
             GameObject camera = new GameObject("ARCamera");
             camera.AddComponent<Camera>();
             camera.SetActive(false);
             GameObject models = new GameObject("MainObjRoot");
+            GameObject sunlight = new GameObject("GlobalSunlight");
+            sunlight.AddComponent<Light>();
 
             // AR: the manager, and the prefabs it instantiates (kept under an inactive holder).
             GameObject prefabs = new GameObject("Prefabs");
@@ -52,6 +52,7 @@ namespace Host
             manager.MainCanvas = canvas.GetComponent<Canvas>();
             manager.ARCamera = camera.GetComponent<Camera>();
             manager.MainObjRoot = models;
+            manager.GlobalSunlight = sunlight;
             root.SetActive(true);
             return manager;
         }

@@ -5,7 +5,7 @@ using HeritableEnum;
 
 /// <summary>
 /// A page or dialog of the page manager. PushPage runs Init and then the enter event; closing the
-/// page runs UnInit and the back event before it is destroyed.
+/// page runs the back event and then UnInit before it is destroyed.
 /// </summary>
 public class BasePage : MonoBehaviour
 {

@@ -62,7 +62,8 @@ public class PagesManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Makes the tag's page, inactive, under the canvas; PushPage shows it.
+    /// Makes the tag's page under the canvas (its Awake runs) and keeps it hidden until PushPage
+    /// shows it.
     /// </summary>
     public BasePage NewPage(HEnum tag)
     {
@@ -72,11 +73,9 @@ public class PagesManager : MonoBehaviour
             MixDebug.Log("No page " + tag);
             return null;
         }
-        bool active = prefab.activeSelf;
-        prefab.SetActive(false);
         GameObject obj = Instantiate(prefab, MainCanvas.transform) as GameObject;
-        prefab.SetActive(active);
         obj.name = tag.ToString();
+        obj.SetActive(false);
         BasePage page = obj.GetComponent<BasePage>();
         if (page != null)
         {
@@ -140,8 +139,8 @@ public class PagesManager : MonoBehaviour
         {
             return;
         }
-        page.UnInit();
         page.TriggerBackEvent();
+        page.UnInit();
         Destroy(page.gameObject);
         BasePage top = getTopPage();
         if (wasTop && top != null)

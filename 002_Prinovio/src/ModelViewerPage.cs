@@ -676,9 +676,8 @@ public class ModelViewerPage : BasePage
                         LineRenderer back_mesh = parent.GetComponentInChildren<LineRenderer>(true);
                         if (back_mesh == null)
                         {
-                            // A part with no LineRenderer ends the whole click handler, so later
-                            // parts in the list are left unchanged.
-                            return;
+                            // A part with no LineRenderer is skipped; the later parts still change.
+                            continue;
                         }
                         Material[] mats = back_mesh.materials;
 
@@ -1067,12 +1066,11 @@ public class ModelViewerPage : BasePage
                     OnPartsClick(idx);
                 });
 
-            // mDefaultIdx persists between opens, so the last chosen part is preselected and its
-            // materials are shown.
+            // mDefaultIdx persists between opens, so the last chosen part is preselected; its
+            // listener shows its materials.
             if (i == mDefaultIdx)
             {
                 item.GetComponent<Toggle>().isOn = true;
-                RefreshMaterialPanel(part);
             }
         }
     }

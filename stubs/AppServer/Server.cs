@@ -79,7 +79,7 @@ namespace AppServer
                 if (item != null) { Page(ctx, Detail(item, path == "/app/share")); return; }
             }
             string file = Path.GetFullPath(Path.Combine(m_Data, "www", path.TrimStart('/')));
-            if (path.StartsWith("/images/") && !File.Exists(file)) file = Path.GetFullPath(Path.Combine(m_Data, "www", "images", "blank.png"));
+            if (path.EndsWith(".png") && !File.Exists(file)) file = Path.GetFullPath(Path.Combine(m_Data, "www", "images", "blank.png"));
             if (path.StartsWith("/app/lang/"))
                 file = Path.GetFullPath(Path.Combine(m_Data, "lang", path.Substring("/app/lang/".Length)));
             if (file.StartsWith(Path.GetFullPath(m_Data)) && File.Exists(file))

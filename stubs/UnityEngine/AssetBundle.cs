@@ -1,9 +1,12 @@
 // Stand-in for the Unity engine: AssetBundle and Caching. Art can't be had here, so a bundle is a
-// plain text format that names its objects: one line "ASSETBUNDLE", then one object a line,
-// "name" or "name: Script, Script". Each loads as a blank GameObject carrying those scripts.
+// plain text format that names its objects. First line "ASSETBUNDLE", then one line an object,
+// "path" or "path: Script, Script" (a path "a/b" is child b of object a), or a field value,
+// "path Script.field = value" (numbers, text, or a comma list for an array; a Material array gets
+// blank materials of those names). Each top-level object loads as a blank GameObject.
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -20,23 +23,50 @@ namespace UnityEngine
             var bundle = new AssetBundle();
             foreach (string line in lines.Skip(1).Select(l => l.Trim()).Where(l => l.Length > 0 && !l.StartsWith("#")))
             {
+                int eq = line.IndexOf('=');
+                if (eq > 0) { bundle.Assign(line.Substring(0, eq).Trim(), line.Substring(eq + 1).Trim()); continue; }
                 string[] parts = line.Split(new[] { ':' }, 2);
-                var go = new GameObject(parts[0].Trim(), false, null, true) { m_Placeholder = true };
+                GameObject go = bundle.Object(parts[0].Trim());
                 if (parts.Length > 1)
                     foreach (string script in parts[1].Split(',').Select(s => s.Trim()).Where(s => s.Length > 0))
                     {
                         Type t = Resources.ScriptType(script);
-                        if (t != null) go.AddComponent(t);
+                        if (t != null && go.GetComponent(t) == null) go.AddComponent(t);
                     }
-                bundle.m_Assets.Add(go);
             }
             return bundle;
         }
 
+        GameObject Object(string path)
+        {
+            string[] names = path.Split('/');
+            GameObject root = m_Assets.FirstOrDefault(a => a.name == names[0]);
+            if (root == null) { root = new GameObject(names[0], false, null, true); m_Assets.Add(root); }
+            Transform t = root.transform;
+            foreach (string name in names.Skip(1))
+            {
+                Transform child = t.m_Children.FirstOrDefault(c => c.name == name);
+                t = child ?? new GameObject(name, false, t).transform;
+            }
+            return t.gameObject;
+        }
+
+        void Assign(string target, string value)
+        {
+            int space = target.LastIndexOf(' ');
+            string[] member = target.Substring(space + 1).Split('.');
+            Component c = Object(target.Substring(0, space)).GetComponent(member[0]);
+            FieldInfo f = null;
+            for (Type t = c?.GetType(); t != null && f == null; t = t.BaseType) f = t.GetField(member[1], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+            if (f == null) return;
+            string[] items = value.Split(',').Select(s => s.Trim()).Where(s => s.Length > 0).ToArray();
+            if (f.FieldType == typeof(Material[])) f.SetValue(c, items.Select(n => new Material { name = n }).ToArray());
+            else if (f.FieldType == typeof(string[])) f.SetValue(c, items);
+            else f.SetValue(c, Convert.ChangeType(value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
         public Object[] LoadAllAssets() { return m_Assets.ToArray(); }
-        public T[] LoadAllAssets<T>() where T : Object { return m_Assets.OfType<T>().ToArray(); }
         public T LoadAsset<T>(string name) where T : Object { return m_Assets.FirstOrDefault(a => a.name == name) as T; }
-        public string[] GetAllAssetNames() { return m_Assets.Select(a => a.name).ToArray(); }
         public void Unload(bool unloadAllLoadedObjects) { m_Assets.Clear(); }
     }
 

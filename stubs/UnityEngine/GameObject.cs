@@ -95,7 +95,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             T found = GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
-            return found == null && m_Placeholder ? GetComponent<T>() : found;
+            return found == null && m_Placeholder && typeof(MonoBehaviour).IsAssignableFrom(typeof(T)) ? GetComponent<T>() : found;
         }
         public Component GetComponentInChildren(Type type, bool includeInactive) { var list = new List<Component>(); Collect(this, includeInactive, list); return list.FirstOrDefault(type.IsInstanceOfType); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine: Resources.Load and Instantiate's copy. Scenes and prefabs are not
 // written: a prefab path gives a blank placeholder GameObject named after the path's last segment,
 // carrying the MonoBehaviour of that name if one exists, or the scripts named (one a line) in
-// Resources/<path>.prefab, where a line "/A/B" is a child path the prefab holds and a line
+// Resources/<path>.prefab, where a line "/A/B" or "/A/B: Script" is a child the prefab holds and a line
 // "field = other/path" points a script's field at another prefab. Text files under
 // Resources/ load as TextAsset.
 using System;
@@ -62,7 +62,13 @@ namespace UnityEngine
                 : new[] { name };
             foreach (string script in scripts)
             {
-                if (script.StartsWith("/")) { go.transform.Find(script.Substring(1)); continue; }
+                if (script.StartsWith("/"))
+                {
+                    string[] child = script.Substring(1).Split(new[] { ':' }, 2);
+                    Transform part = go.transform.Find(child[0].Trim());
+                    if (child.Length > 1) foreach (string s in child[1].Split(',')) part.gameObject.GetComponent(ScriptType(s.Trim()));
+                    continue;
+                }
                 if (script.Contains("=")) { SetField(go, script); continue; }
                 Type t = ScriptType(script);
                 if (t != null) go.AddComponent(t);
@@ -166,9 +172,10 @@ namespace UnityEngine
             if (from is Behaviour b) ((Behaviour)to).enabled = b.enabled;
             for (Type t = from.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
             {
+                bool engine = t.Assembly == typeof(Component).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!Serialized(f)) continue;
+                    if (engine ? !EngineState(f) : !Serialized(f)) continue;
                     object v = f.GetValue(from);
                     if (v == null || (v is Object o && !o))
                     {
@@ -186,6 +193,13 @@ namespace UnityEngine
             if (f.IsInitOnly || f.IsLiteral || f.GetCustomAttribute<NonSerializedAttribute>() != null) return false;
             if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
             return f.IsPublic || f.GetCustomAttribute<SerializeField>() != null;
+        }
+
+        /// <summary>An engine component's own state (values, objects, arrays and lists of them); not its events.</summary>
+        static bool EngineState(FieldInfo f)
+        {
+            Type t = f.FieldType.IsArray ? f.FieldType.GetElementType() : f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>) ? f.FieldType.GetGenericArguments()[0] : f.FieldType;
+            return !f.IsInitOnly && (t.IsValueType || t == typeof(string) || typeof(Object).IsAssignableFrom(t));
         }
 
         static bool Visible(FieldInfo f)

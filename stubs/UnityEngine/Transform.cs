@@ -30,11 +30,7 @@ namespace UnityEngine
             bool was = gameObject.activeInHierarchy;
             if (m_Parent is object) m_Parent.m_Children.Remove(this); else EngineLoop.RemoveRoot(gameObject);
             m_Parent = newParent;
-            if (newParent is object)
-            {
-                newParent.m_Children.Add(this);
-                if (newParent.gameObject.m_Placeholder) gameObject.m_Placeholder = true;
-            }
+            if (newParent is object) newParent.m_Children.Add(this);
             else EngineLoop.AddRoot(gameObject);
             if (worldPositionStays) { position = pos; rotation = rot; }
             bool now = gameObject.activeInHierarchy;

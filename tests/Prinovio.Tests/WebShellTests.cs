@@ -42,7 +42,7 @@ namespace Prinovio.Tests
             Assert.StartsWith(world.HomeUrl + "?HomeUrl=" + world.HomeUrl + "&ModelUrl=", Web().Url);
             Assert.Contains("&SDKVersion=100&", Web().Url);
             Assert.Contains("uniwebview://model?json=", Web().PageText);
-            Assert.False(World.Page("LoadingPanel").activeSelf);
+            Assert.False(World.Page("AppViewLoader/LoadingPanel").activeSelf);
             Assert.True(Ran("window.Home.setCity('Singapore');"));
             Assert.True(Ran("window.Home.setLongitude('103.8558');"));
             Assert.True(Ran("window.Home.setLatitude('1.2966');"));

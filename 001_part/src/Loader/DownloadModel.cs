@@ -1,6 +1,13 @@
 namespace Loader
 {
+    /// <summary>
+    /// The model viewer's loader: one model at a time.
+    /// </summary>
     public class DownloadModel : DownloadBase
     {
+        protected override UICoreEventTag LoadedEvent
+        {
+            get { return EventTag.Model_Loaded; }
+        }
     }
 }

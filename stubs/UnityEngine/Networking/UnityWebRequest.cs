@@ -98,14 +98,14 @@ namespace UnityEngine.Networking
         {
             try
             {
-                var uri = new Uri(url);
-                if (uri.IsFile)
+                if (url.StartsWith("file:", StringComparison.OrdinalIgnoreCase))
                 {
-                    if (File.Exists(uri.LocalPath)) { downloadHandler.m_Data = File.ReadAllBytes(uri.LocalPath); responseCode = 200; }
+                    string path = "/" + Uri.UnescapeDataString(url.Substring(5)).TrimStart('/');
+                    if (File.Exists(path)) { downloadHandler.m_Data = File.ReadAllBytes(path); responseCode = 200; }
                     else { isNetworkError = true; error = "Cannot connect to destination host"; }
                     return;
                 }
-                using (var msg = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), uri))
+                using (var msg = new HttpRequestMessage(new HttpMethod(method ?? kHttpVerbGET), new Uri(url)))
                 using (var cts = new System.Threading.CancellationTokenSource(timeout > 0 ? TimeSpan.FromSeconds(timeout) : TimeSpan.FromSeconds(100)))
                 {
                     if (uploadHandler != null && uploadHandler.data != null)
