@@ -87,7 +87,7 @@ namespace Prinovio.Tests
             Assert.False(config.CheckFirstLaunch());
             Assert.Single(config.V.m_History);
             Assert.Equal("Oslo Sofa", config.V.m_History[0].title);
-            Assert.Equal("model01", config.GetHistoryItem("model01").image_id);
+            Assert.Equal("Oslo Sofa", config.GetHistoryItem("ba889906e1d343b791b8bb6121eee1b9").title);
             Assert.True(config.IsModelLoaded("model01"));
             Assert.Contains("&city=Shanghai&", config.ApiCommonParams());
             Assert.Contains("&lang=zh-cn&", config.ApiCommonParams());

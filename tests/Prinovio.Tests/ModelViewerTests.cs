@@ -16,6 +16,8 @@ namespace Prinovio.Tests
 
         static ModelViewerPage Page() { return World.Page("ModelViewerPage").GetComponent<ModelViewerPage>(); }
 
+        const string Sofa = "/models/ba889906e1d343b791b8bb6121eee1b9";
+
         static GameObject Model() { return Page().GetModel(); }
 
         /// <summary>Opens the page from the home page's "model" message for items.json's item.</summary>
@@ -33,13 +35,13 @@ namespace Prinovio.Tests
         public void OpeningThePageDownloadsAndShowsTheModel()
         {
             Open(0);
-            Assert.Equal("model01", Model().name);
+            Assert.Equal("ba889906e1d343b791b8bb6121eee1b9", Model().name);
             Assert.Equal(2, Model().GetComponentsInChildren<PickPart>().Length);
             Assert.False(World.Page("ModelViewerPage/mProgressBar").activeSelf);
             Assert.Contains(world.Server.Requests, r => r.StartsWith("/app/api/addhit?&hid=1&"));
             Assert.Equal("Oslo Sofa", CoreConfig.GetOne().V.m_History.Single().title);
-            Assert.Contains("model01", File.ReadAllLines(Path.Combine(world.DataPath, "gxg", "uidata", "diystat.dt")));
-            Assert.True(File.Exists(Path.Combine(world.DataPath, "torvatix", "caches", "models", "model01", "model.bundle")));
+            Assert.Contains("ba889906e1d343b791b8bb6121eee1b9", File.ReadAllLines(Path.Combine(world.DataPath, "gxg", "uidata", "diystat.dt")));
+            Assert.True(File.Exists(Path.Combine(world.DataPath, "torvatix", "caches", "models", "ba889906e1d343b791b8bb6121eee1b9", "model.bundle")));
         }
 
         [Fact]
@@ -52,15 +54,15 @@ namespace Prinovio.Tests
             Assert.Equal(new[] { "Frame", "Cushion" }, parts.Cast<Transform>().Select(p => p.GetComponentInChildren<Text>().text));
             Transform tiles = World.Page("ModelViewerPage/mTexturePanel").transform;
             World.Until(() => tiles.Cast<Transform>().Count(t => t.GetComponent<RawImage>().texture != null) == 3, "the thumbnails");
-            string cache = Path.Combine(world.DataPath, "torvatix", "singar", "model01", "res", "img");
+            string cache = Path.Combine(world.DataPath, "torvatix", "singar", "ba889906e1d343b791b8bb6121eee1b9", "res", "img");
             Assert.Equal(3, Directory.GetFiles(cache).Length);
 
-            Assert.Equal(3, world.Server.Requests.Count(r => r.StartsWith("/models/model01/img/")));
+            Assert.Equal(3, world.Server.Requests.Count(r => r.StartsWith(Sofa + "/img/")));
             parts.GetChild(1).GetComponent<Toggle>().isOn = true;
-            World.Until(() => world.Server.Requests.Count(r => r.StartsWith("/models/model01/img/")) >= 5, "the cushion thumbnails");
+            World.Until(() => world.Server.Requests.Count(r => r.StartsWith(Sofa + "/img/")) >= 5, "the cushion thumbnails");
             parts.GetChild(0).GetComponent<Toggle>().isOn = true;
             EngineLoop.RunFrames(10);
-            Assert.Equal(3, world.Server.Requests.Count(r => r.StartsWith("/models/model01/img/oak") || r.StartsWith("/models/model01/img/walnut") || r.StartsWith("/models/model01/img/white")));
+            Assert.Equal(3, world.Server.Requests.Count(r => r.StartsWith(Sofa + "/img/oak") || r.StartsWith(Sofa + "/img/walnut") || r.StartsWith(Sofa + "/img/white")));
 
             TextureCell walnut = tiles.Cast<Transform>().Select(t => t.GetComponent<TextureCell>()).First(c => c.matname == "1.mat");
             TextureCell.OnCellClick(walnut);
@@ -151,10 +153,10 @@ namespace Prinovio.Tests
         public void ByNameMaterialsSkipAPartWithoutAList()
         {
             Open(0);
-            Page().SetItemInfo(new ItemInfo { id = "", image_id = "model05", title = "Panels" });
+            Page().SetItemInfo(new ItemInfo { id = "", image_id = "0271199230246d5e4655ef3875c4aa87", title = "Panels" });
             Loader.DownloadBase loader = (Loader.DownloadBase)Page().getLoader();
-            loader.LoadTarget("model05");
-            World.Until(() => Model() != null && Model().name == "model05", "model05");
+            loader.LoadTarget("0271199230246d5e4655ef3875c4aa87");
+            World.Until(() => Model() != null && Model().name == "0271199230246d5e4655ef3875c4aa87", "0271199230246d5e4655ef3875c4aa87");
             TextureCell cell = new GameObject("cell").AddComponent<TextureCell>();
             cell.type = 601;
             cell.partname = "part_1";
