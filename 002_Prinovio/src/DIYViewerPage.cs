@@ -411,10 +411,9 @@ public class DIYViewerPage : BasePage
 
     private void OnFavoritesListResp(BestHTTP.HTTPRequest req, BestHTTP.HTTPResponse resp)
     {
-        MixDebug.print(string.Format("Status Code: {0}-{1} Message: {2}", resp.StatusCode, resp.Message, resp.DataAsText));
-
         if (req.State == BestHTTP.HTTPRequestStates.Finished)
         {
+            MixDebug.print(string.Format("Status Code: {0}-{1} Message: {2}", resp.StatusCode, resp.Message, resp.DataAsText));
             if (resp.IsSuccess)
             {
                 JsonReader reader = new JsonReader(resp.DataAsText);
@@ -1457,6 +1456,7 @@ public class DIYViewerPage : BasePage
                 {
                     tipsPanel.gameObject.SetActive(true);
                 }
+                return;
             }
 
             if (switchPanel != null)

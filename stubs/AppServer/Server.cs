@@ -98,7 +98,7 @@ namespace AppServer
                 case "loginout": return Logout(q["id"]);
                 case "getfav":
                     if (UserOf(q) == null) return Fail(2, 2, "err-token");
-                    return Ok("lists", new JsonArray(m_Favorites[UserOf(q)].Select(Item).Where(i => i != null).Select(i => i.DeepClone()).ToArray()));
+                    return Ok("lists", new JsonArray(m_Favorites[UserOf(q)].Select(Item).Where(i => i != null).Select(i => Reply(req, i)).ToArray()));
                 case "addfav":
                 case "removefav":
                     return Favorite(q, name == "addfav");
@@ -241,6 +241,15 @@ namespace AppServer
             return null;
         }
 
+        /// <summary>An item as the app gets it: its pictures at full addresses.</summary>
+        static JsonNode Reply(HttpListenerRequest req, JsonNode item)
+        {
+            JsonNode copy = item.DeepClone();
+            foreach (string key in new[] { "image_urls", "bigimage_urls" })
+                copy[key] = new JsonArray(item[key].AsArray().Select(i => (JsonNode)Absolute(req, (string)i)).ToArray());
+            return copy;
+        }
+
         static string Absolute(HttpListenerRequest req, string path) { return path.StartsWith("/") ? "http://" + req.Url.Authority + path : path; }
 
         static string Link(string path, string args) { return "uniwebview://" + path + (args == null ? "" : "?" + args); }
@@ -253,8 +262,7 @@ namespace AppServer
             var sb = new StringBuilder("<html><head><title>Prinovio</title></head><body><h1>Prinovio</h1><ul>\n");
             foreach (JsonNode item in m_Items)
             {
-                JsonNode copy = item.DeepClone();
-                copy["image_urls"] = new JsonArray(item["image_urls"].AsArray().Select(i => (JsonNode)Absolute(ctx.Request, (string)i)).ToArray());
+                JsonNode copy = Reply(ctx.Request, item);
                 sb.Append("<li>").Append(WebUtility.HtmlEncode((string)item["title"]))
                   .Append(" <a href=\"").Append(Link("model", "json=" + Base64(copy))).Append("\">3D</a>")
                   .Append(" <a href=\"").Append(Link("share", "type=webpage&name=webpage&url=" + Uri.EscapeDataString("/app/share?id=" + item["id"]) + "&data=" + Base64(copy))).Append("\">share</a></li>\n");

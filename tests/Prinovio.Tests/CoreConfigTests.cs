@@ -39,11 +39,7 @@ namespace Prinovio.Tests
             return config;
         }
 
-        ItemInfo Item(int index)
-        {
-            JsonData items = JsonMapper.ToObject(File.ReadAllText(Path.Combine(world.DataPath, "server", "items.json")));
-            return new ItemInfo(items[index]);
-        }
+        ItemInfo Item(int index) { return world.Item(index); }
 
         LoginData Login(CoreConfig config) { return World.SignIn(); }
 

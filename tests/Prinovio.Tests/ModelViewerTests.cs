@@ -26,7 +26,7 @@ namespace Prinovio.Tests
             world.StartApp();
             world.StartApp();
             World.Do("send StartAdvPage SkipAdv");
-            string json = LitJson.JsonMapper.ToObject(File.ReadAllText(Path.Combine(world.DataPath, "server", "items.json")))[index].ToJson();
+            string json = world.ItemJson(index);
             World.Do("open uniwebview://model?json=" + Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(json))));
             World.Until(() => Model() != null, "the model");
         }

@@ -71,9 +71,8 @@ namespace Prinovio.Tests
             world.StartApp();
             world.StartApp();
             World.Do("send StartAdvPage SkipAdv");
-            var items = LitJson.JsonMapper.ToObject(File.ReadAllText(Path.Combine(world.DataPath, "server", "items.json")));
             ProductDetailPage page = MixGoSDKMain.GetOne().NewPage((HeritableEnum.HEnum)MixPageTag.ProductDetailPage) as ProductDetailPage;
-            page.m_ItemInfo = new ItemInfo(items[index]);
+            page.m_ItemInfo = world.Item(index);
             MixGoSDKMain.GetOne().PushPage(page);
             EngineLoop.RunFrames(2);
             return page;
@@ -123,6 +122,7 @@ namespace Prinovio.Tests
             world.StartApp();
             World.SignIn();
             Detail(0);
+            World.Until(() => CoreConfig.GetOne().IsFavoritedItem("2"), "the favourites");
             World.Do("send ProductDetailPage OnFavoritesClick");
             World.Until(() => CoreConfig.GetOne().IsFavoritedItem("1"), "addfav");
             World.Page("ProductDetailPage/NavigationBar/Favorite").GetComponent<CheckButton>().CheckedOn = true;

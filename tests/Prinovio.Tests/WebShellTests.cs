@@ -29,10 +29,7 @@ namespace Prinovio.Tests
 
         static string Base64(string json) { return Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(json))); }
 
-        string ItemJson(int index)
-        {
-            return LitJson.JsonMapper.ToObject(File.ReadAllText(Path.Combine(world.DataPath, "server", "items.json")))[index].ToJson();
-        }
+        string ItemJson(int index) { return world.ItemJson(index); }
 
         [Fact]
         public void TheMainPageLoadsTheHomePageAndSendsTheLocation()

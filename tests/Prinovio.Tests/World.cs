@@ -88,6 +88,15 @@ namespace Prinovio.Tests
             return login;
         }
 
+        /// <summary>items.json's item as the server sends it (pictures at full addresses).</summary>
+        public string ItemJson(int index)
+        {
+            string items = File.ReadAllText(Path.Combine(DataPath, "server", "items.json"));
+            return LitJson.JsonMapper.ToObject(items.Replace("\"/images/", "\"" + HomeUrl + "/images/"))[index].ToJson();
+        }
+
+        public ItemInfo Item(int index) { return new ItemInfo(LitJson.JsonMapper.ToObject(ItemJson(index))); }
+
         /// <summary>Runs frames until the condition holds, failing the test when it never does.</summary>
         public static void Until(Func<bool> condition, string what)
         {

@@ -35,6 +35,11 @@ namespace Loader
         /// target, 0xf0 the others; a negative flag clears nothing.
         /// </summary>
         protected int mClearFlag = 0xff;
+        /// <summary>
+        /// Model id -> how many of it are shown; 0 for a model that is only downloaded.
+        /// </summary>
+        protected Dictionary<string, int> mLoaded = new Dictionary<string, int>();
+        protected bool mDragging;
 
         /// <summary>
         /// The event this loader raises on its page when a model is ready.
@@ -154,6 +159,11 @@ namespace Loader
         protected void remove(string id)
         {
             GameObject target = getTarget(id);
+            string model = id.Split('_')[0];
+            if (target != null && mLoaded.ContainsKey(model) && mLoaded[model] > 0)
+            {
+                mLoaded[model]--;
+            }
             mTargets.Remove(id);
             mConfigs.Remove(id);
             if (mSelect.Key == id)
@@ -268,6 +278,10 @@ namespace Loader
                     Directory.Delete(cacheDir(id), true);
                 }
             }
+            if (error == null && !mLoaded.ContainsKey(id))
+            {
+                mLoaded[id] = 0;
+            }
             report(id, 1f, onProgress);
             if (error == null && show && getTarget(id) == null)
             {
@@ -329,6 +343,7 @@ namespace Loader
             }
             target.name = id;
             mTargets[id] = target;
+            mLoaded[id] = mLoaded.ContainsKey(id) ? mLoaded[id] + 1 : 1;
             mConfigs[id] = readConfig(File.ReadAllText(cacheDir(id) + "config.json"));
             showScene(id, getCurSceneIdx(id));
             return null;
@@ -374,6 +389,83 @@ namespace Loader
                 }
             }
             return config;
+        }
+
+        /// <summary>
+        /// Touches on the targets: a tap picks one (or lets go of it), one finger drags the picked
+        /// one over the ground, two fingers turn it; the page hears of each.
+        /// </summary>
+        public virtual void Update()
+        {
+            if (m_Page == null || m_Camera == null || Input.touchCount == 0)
+            {
+                return;
+            }
+            GameObject selected = getSelectTarget();
+            Touch touch = Input.GetTouch(0);
+            if (Input.touchCount == 1 && touch.phase == TouchPhase.Began)
+            {
+                GameObject hit = pick(touch.position);
+                mDragging = false;
+                if (hit == null)
+                {
+                    if (selected != null)
+                    {
+                        m_Page.OnUnSelectObject(selected.transform, null, ClickType.CLICK);
+                    }
+                    return;
+                }
+                setTarget(hit);
+                if (selected != null && selected != hit)
+                {
+                    m_Page.OnUnSelectObject(selected.transform, hit.transform, ClickType.CLICK);
+                }
+                mDragging = m_Page.OnBeginObject(hit.transform, hit.transform.position, AttachType.GROUND);
+                m_Page.OnSelectObject(hit.transform, ClickType.CLICK);
+            }
+            else if (Input.touchCount == 1 && touch.phase == TouchPhase.Moved && mDragging && selected != null)
+            {
+                Plane ground = new Plane(Vector3.up, selected.transform.position);
+                Ray ray = m_Camera.ScreenPointToRay(touch.position);
+                float enter;
+                if (ground.Raycast(ray, out enter))
+                {
+                    selected.transform.position = ray.GetPoint(enter);
+                    m_Page.OnMoveObject(selected.transform, AttachType.GROUND);
+                }
+            }
+            else if (Input.touchCount == 2 && selected != null)
+            {
+                Touch other = Input.GetTouch(1);
+                Vector2 now = other.position - touch.position;
+                Vector2 before = (other.position - other.deltaPosition) - (touch.position - touch.deltaPosition);
+                float angle = Vector2.Angle(before, now) * Mathf.Sign(before.x * now.y - before.y * now.x);
+                if (angle != 0)
+                {
+                    selected.transform.Rotate(Vector3.up, -angle, Space.World);
+                    m_Page.OnRotateObject(selected.transform, AttachType.GROUND);
+                }
+            }
+        }
+
+        /// <summary>
+        /// The target under a screen point, or null.
+        /// </summary>
+        protected GameObject pick(Vector2 point)
+        {
+            RaycastHit hit;
+            if (!Physics.Raycast(m_Camera.ScreenPointToRay(point), out hit))
+            {
+                return null;
+            }
+            for (Transform t = hit.transform; t != null; t = t.parent)
+            {
+                if (t.parent == transform && mTargets.ContainsValue(t.gameObject))
+                {
+                    return t.gameObject;
+                }
+            }
+            return null;
         }
 
         public int getAllSceneCnt(string id)
