@@ -42,9 +42,12 @@ public class ConfigInfo
     public double Latitude;
     public string ScanCode = "";
     /// <summary>
-    /// The language's folder name in web addresses, "zh-cn/" or "us-en/".
+    /// The chosen language's folder name in web addresses, "zh-cn/" or "us-en/".
     /// </summary>
-    public string Language = "us-en/";
+    public string Language
+    {
+        get { return CoreConfig.GetOne().GetLangName() + "/"; }
+    }
 
     /// <summary>
     /// Where downloaded models and files are cached.

@@ -1094,10 +1094,11 @@ public class DIYViewerPage : BasePage
     {
         if (m_LastFilter != target)
         {
-            m_LastFilter.GetComponentInChildren<Text>().color = Color.HSVToRGB(0, 0, 0.29f);
+            if (m_LastFilter != null)
+                m_LastFilter.GetComponentInChildren<Text>().color = Color.HSVToRGB(0, 0, 0.29f);
             target.GetComponentInChildren<Text>().color = MixUIManager.GetOne().ActiveColor;
             m_LastFilter = target;
-            string country = m_LastFilter.name;
+            country = m_LastFilter.name;
             CoreConfig.GetOne().SetCountry(country.ToLower());
             RefreshVendorList();
         }
@@ -1301,6 +1302,25 @@ public class DIYViewerPage : BasePage
             Invoke("RefreshStyleList", 0.5f);
 
             sTransMain.gameObject.SetActive(true);
+        }
+
+        if (m_VendorTable == null)
+        {
+            Transform group = getFilterVendor_ContentView();
+            if (group == null)
+                return;
+
+            string tablePath = CoreConfig.GetOne().getPageLoadPath(PageTag.TableViewLayout);
+            GameObject obj = Instantiate(Resources.Load(tablePath)) as GameObject;
+
+            m_VendorTable = obj.GetComponent<UITableView>();
+            m_VendorTable.m_CellPrefab = MixGoSDKMain.GetOne().SDK_VERSION == 100 ? (Prinovio.TableViewCell)mVendorCell : mBrandCell;
+
+            m_VendorTable.transform.SetParent(group, false);
+            m_VendorTable.transform.SetSiblingIndex(1);
+            m_VendorTable.gameObject.SetActive(true);
+
+            Invoke("RefreshVendorList", 0.5f);
         }
     }
 
@@ -3165,7 +3185,7 @@ public class DIYViewerPage : BasePage
     {
         if (m_HomeTable == null) return;
 
-        string url = string.Empty;
+        string url = CoreConfig.HomeUrl + "/app/api/lists?from=diy" + CoreConfig.GetOne().ApiCommonParams();
 
         if (m_SelectCate != "all")
         {

@@ -54,15 +54,14 @@ public class FavoriteCell : TableViewCell
                 bool isModelLoaded = CoreConfig.GetOne().IsModelLoaded(m_LeftData.image_id);
                 bool isFavorited = CoreConfig.GetOne().IsFavoritedItem(m_LeftData.id);
 
-                // Loaded models show black text, others grey at 0.6; the download icon is hidden
-                // in both branches.
+                // Loaded models show black text, others grey at 0.6 with the download icon.
                 if (isModelLoaded) {
                     imgNonDownload.gameObject.SetActive(false) ;
                     m_LeftObject.transform.Find("Panel/Title").GetComponent<Text>().color = new Color(0f, 0f, 0f) ;
                     m_LeftObject.transform.Find("Panel/brand").GetComponent<Text>().color = new Color(0f, 0f, 0f) ;
                     m_LeftObject.transform.Find("Panel/addr").GetComponent<Text>().color = new Color(0f, 0f, 0f) ;
                 }else{
-                    imgNonDownload.gameObject.SetActive(false) ;
+                    imgNonDownload.gameObject.SetActive(true) ;
                     m_LeftObject.transform.Find("Panel/Title").GetComponent<Text>().color = new Color(0.6f, 0.6f, 0.6f) ;
                     m_LeftObject.transform.Find("Panel/brand").GetComponent<Text>().color = new Color(0.6f, 0.6f, 0.6f) ;
                     m_LeftObject.transform.Find("Panel/addr").GetComponent<Text>().color = new Color(0.6f, 0.6f, 0.6f) ;
@@ -120,7 +119,7 @@ public class FavoriteCell : TableViewCell
                     m_RightObject.transform.Find("Panel/brand").GetComponent<Text>().color = new Color(0f, 0f, 0f) ;
                     m_RightObject.transform.Find("Panel/addr").GetComponent<Text>().color = new Color(0f, 0f, 0f) ;
                 }else{
-                    imgNonDownload.gameObject.SetActive(false) ;
+                    imgNonDownload.gameObject.SetActive(true) ;
                     m_RightObject.transform.Find("Panel/Title").GetComponent<Text>().color = new Color(0.6f, 0.6f, 0.6f) ;
                     m_RightObject.transform.Find("Panel/brand").GetComponent<Text>().color = new Color(0.6f, 0.6f, 0.6f) ;
                     m_RightObject.transform.Find("Panel/addr").GetComponent<Text>().color = new Color(0.6f, 0.6f, 0.6f) ;

@@ -21,9 +21,12 @@ namespace AppServer
         readonly Dictionary<string, string> m_Tokens = new Dictionary<string, string>();     // token -> user id
         readonly HashSet<string> m_Kicked = new HashSet<string>();   // tokens replaced by a later login
         readonly Dictionary<string, List<string>> m_Favorites = new Dictionary<string, List<string>>();
-        public readonly List<string> Dots = new List<string>();
+        readonly List<string> m_Dots = new List<string>();
+        readonly List<string> m_Requests = new List<string>();
+        /// <summary>The usage dots received (type:lid:path:time:uid).</summary>
+        public List<string> Dots { get { lock (m_Lock) return new List<string>(m_Dots); } }
         /// <summary>Every request's path and query, in order.</summary>
-        public readonly List<string> Requests = new List<string>();
+        public List<string> Requests { get { lock (m_Lock) return new List<string>(m_Requests); } }
 
         public Server(string dataFolder)
         {
@@ -66,7 +69,7 @@ namespace AppServer
             string path = ctx.Request.Url.AbsolutePath;
             var q = ctx.Request.QueryString;
             Console.WriteLine("AppServer: " + ctx.Request.HttpMethod + " " + ctx.Request.Url.PathAndQuery);
-            Requests.Add(ctx.Request.Url.PathAndQuery);
+            m_Requests.Add(ctx.Request.Url.PathAndQuery);
             if (path.StartsWith("/app/api/"))
             {
                 Reply(ctx, Api(path.Substring("/app/api/".Length), q, ctx.Request));
@@ -111,7 +114,7 @@ namespace AppServer
                     }
                 case "funcdot":
                     if (string.IsNullOrEmpty(q["path"])) return Fail(1, 1, "err-parameters");
-                    Dots.Add(q["type"] + ":" + q["lid"] + ":" + q["path"] + ":" + q["time"] + ":" + q["uid"]);
+                    m_Dots.Add(q["type"] + ":" + q["lid"] + ":" + q["path"] + ":" + q["time"] + ":" + q["uid"]);
                     return Ok(null, null);
                 case "version": return Ok("data", Load("version.json"));
                 case "startadv":
@@ -132,6 +135,15 @@ namespace AppServer
                         return vendor == null ? Fail(1, 1, "err-parameters") : Ok("data", vendor.DeepClone());
                     }
                 case "updateprofile": return UpdateProfile(q, req);
+                case "lists": return Page(q, m_Items.Where(i => Matches(i, q)).Select(i => Reply(req, i)));
+                case "category": return Ok("lists", new JsonArray(Load("categories.json").AsArray().Select(c => (JsonNode)Pictures(req, c, "pic", "pic1")).ToArray()));
+                case "spacelist": return Page(q, Load("spaces.json").AsArray().Select(s => Pictures(req, s, "pic")));
+                case "stylelist": return Page(q, Load("styles.json").AsArray().Select(s => Pictures(req, s, "pic")));
+                case "brandlist":
+                    return Page(q, Load("brands.json").AsArray().Where(b => (q["select"] == null || (string)b["country"] == q["select"])
+                        && (q["belong"] == null || b["belong"].AsArray().Any(x => (string)x == q["belong"])) && Has(b, q["key"], "name", "desc"))
+                        .Select(b => Pictures(req, b, "image")));
+                case "vendorlist": return Page(q, Load("vendors.json").AsArray().Where(v => Has(v, q["key"], "name", "desc")).Select(v => Pictures(req, v, "image")));
             }
             return Fail(1, 1, "err-parameters");
         }
@@ -239,6 +251,38 @@ namespace AppServer
                 return Encoding.Latin1.GetBytes(data);
             }
             return null;
+        }
+
+        /// <summary>The start..start+num part of a list (start 0 and all of it by default).</summary>
+        static JsonObject Page(System.Collections.Specialized.NameValueCollection q, IEnumerable<JsonNode> all)
+        {
+            int start = int.TryParse(q["start"], out int s) ? s : 0, num = int.TryParse(q["num"], out int n) ? n : int.MaxValue;
+            return Ok("lists", new JsonArray(all.Skip(start).Take(num).Select(x => x.DeepClone()).ToArray()));
+        }
+
+        /// <summary>An item passes the list's filters: category (its own or its parent's), space,
+        /// style, brand, vendor, and a search key in its title, description or brand.</summary>
+        bool Matches(JsonNode item, System.Collections.Specialized.NameValueCollection q)
+        {
+            string cat = q["category"];
+            if (cat != null && (string)item["category"] != cat
+                && !Load("categories.json").AsArray().Any(c => (string)c["id"] == (string)item["category"] && ((string)c["pid"] == cat || (string)c["cate"] == cat)))
+                return false;
+            foreach (var filter in new[] { ("space", "space"), ("style", "style"), ("brand", "brand_id"), ("vendor", "vendor_id") })
+                if (q[filter.Item1] != null && (string)item[filter.Item2] != q[filter.Item1]) return false;
+            return Has(item, q["key"], "title", "desc", "brand_name");
+        }
+
+        static bool Has(JsonNode node, string key, params string[] fields)
+        {
+            return string.IsNullOrEmpty(key) || fields.Any(f => ((string)node[f] ?? "").IndexOf(key, StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        static JsonNode Pictures(HttpListenerRequest req, JsonNode node, params string[] fields)
+        {
+            JsonNode copy = node.DeepClone();
+            foreach (string f in fields) copy[f] = Absolute(req, (string)node[f]);
+            return copy;
         }
 
         /// <summary>An item as the app gets it: its pictures at full addresses.</summary>
