@@ -9,7 +9,7 @@ namespace Host
 {
     /// <summary>
     /// The typed commands: tree, click PATH, type PATH TEXT, send PATH METHOD [ARG], open URL,
-    /// wait SECONDS, quit. A PATH starts under the canvas ("LoginPage/Content/Panel/Login") or at a
+    /// show TARGET / hide TARGET (the camera sees an image target or no longer does), wait SECONDS, quit. A PATH starts under the canvas ("LoginPage/Content/Panel/Login") or at a
     /// scene root ("MixUIManager").
     /// </summary>
     public static class Commands
@@ -65,6 +65,12 @@ namespace Host
                         target.SendMessage(args[1], args.Length > 2 ? args[2] : null);
                         return "";
                     }
+                case "show":
+                    Vuforia.ObjectTracker.Show(rest);
+                    return "";
+                case "hide":
+                    Vuforia.ObjectTracker.Hide(rest);
+                    return "";
                 case "open":
                     {
                         UniWebView web = TopWebView();

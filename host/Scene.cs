@@ -18,6 +18,11 @@ namespace Host
             camera.AddComponent<Camera>();
             camera.SetActive(false);
             GameObject models = new GameObject("MainObjRoot");
+            GameObject database = new GameObject("Database");
+            database.transform.SetParent(models.transform);
+            database.SetActive(false);
+            database.AddComponent<Loader.DownloadGlobal>();
+            DatabasePage databaseConfig = database.AddComponent<DatabasePage>();
             GameObject sunlight = new GameObject("GlobalSunlight");
             sunlight.AddComponent<Light>();
 
@@ -53,6 +58,7 @@ namespace Host
             manager.ARCamera = camera.GetComponent<Camera>();
             manager.MainObjRoot = models;
             manager.GlobalSunlight = sunlight;
+            manager.DatabaseConfig = databaseConfig;
             root.SetActive(true);
             return manager;
         }

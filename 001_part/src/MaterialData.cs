@@ -7,8 +7,8 @@ public class MaterialData
 {
     public enum TYPE
     {
-        MATERIAL = 0,
-        SCENE = 1,
+        MATERIAL = 601,
+        SCENE = 602,
     }
 
     public class Mat

@@ -301,7 +301,7 @@ public class MixGoSDKMain : PagesManager
 			} else if (paramDate.type.Equals ("scan")) {
 				ScanViewerPage page = this.NewPage(this.ScanViewPage) as ScanViewerPage;
 				page.SetItemInfo(paramDate.param);
-				MixGoSDKMain.GetOne ().PushPage (this.ScanViewPage);
+				MixGoSDKMain.GetOne ().PushPage (page);
 			}
 		}
 	}
@@ -598,9 +598,9 @@ public class MixGoSDKMain : PagesManager
         if (ARCamera != null)
         {
             ARCamera.gameObject.SetActive(true);
-            m_ARCoreController.ShowARCoreObjs();
             if (IsARKitSupported())
             {
+                m_ARCoreController.ShowARCoreObjs();
                 if (onAction != null)
                 {
                     m_ARCoreController.OnFindEvent = onAction;
@@ -621,7 +621,8 @@ public class MixGoSDKMain : PagesManager
 		if (ARCamera != null)
 		{
 			ARCamera.gameObject.SetActive(false);
-			m_ARCoreController.HideARCoreObjs();
+			if (m_ARCoreController != null)
+				m_ARCoreController.HideARCoreObjs();
 		}
 	}
 	

@@ -122,6 +122,7 @@ public class MixUIManager : MixGoSDKMain {
 	{
 		base.StartAPP ();
 		InitConfig ();
+		SetupDatabaseConfig ();
 		StartUI ();
 	}
 

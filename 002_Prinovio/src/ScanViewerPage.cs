@@ -1149,6 +1149,7 @@ public class ScanViewerPage : BasePage
             {
                 tCell.partname = part.name;
                 tCell.matname = part.mats[i].name;
+                tCell.type = part.type;
             }
 
             StartCoroutine(LoadImgUrl(part.mats[i].img, part.mats[i].name, tempObj,

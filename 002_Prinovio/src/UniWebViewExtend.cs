@@ -493,7 +493,7 @@ public class UniWebViewExtend : BasePage
 
     void OpenScanViewerPage()
     {
-        
+        MixGoSDKMain.GetOne().PushPage(MixGoSDKMain.GetOne().ScanViewPage);
     }
 
     void OpenDiyViewerPage()

@@ -261,14 +261,14 @@ namespace AppServer
         }
 
         /// <summary>An item passes the list's filters: category (its own or its parent's), space,
-        /// style, brand, vendor, and a search key in its title, description or brand.</summary>
+        /// style, brand, vendor, model (image_id), and a search key in its title, description or brand.</summary>
         bool Matches(JsonNode item, System.Collections.Specialized.NameValueCollection q)
         {
             string cat = q["category"];
             if (cat != null && (string)item["category"] != cat
                 && !Load("categories.json").AsArray().Any(c => (string)c["id"] == (string)item["category"] && ((string)c["pid"] == cat || (string)c["cate"] == cat)))
                 return false;
-            foreach (var filter in new[] { ("space", "space"), ("style", "style"), ("brand", "brand_id"), ("vendor", "vendor_id") })
+            foreach (var filter in new[] { ("space", "space"), ("style", "style"), ("brand", "brand_id"), ("vendor", "vendor_id"), ("image_id", "image_id") })
                 if (q[filter.Item1] != null && (string)item[filter.Item2] != q[filter.Item1]) return false;
             return Has(item, q["key"], "title", "desc", "brand_name");
         }

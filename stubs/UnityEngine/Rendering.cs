@@ -171,7 +171,7 @@ namespace UnityEngine
     public class Animation : Behaviour
     {
         readonly Dictionary<string, AnimationState> m_States = new Dictionary<string, AnimationState>();
-        public AnimationClip clip;
+        public AnimationClip clip = new AnimationClip { name = "Take 001" };
         public bool isPlaying { get; private set; }
         public AnimationState this[string name]
         {

@@ -22,6 +22,7 @@ namespace Prinovio.Tests
         public World()
         {
             EngineLoop.Reset();
+            ARManagerCtrl.isSupportARCore = false;
             DataPath = Path.Combine(Path.GetTempPath(), "prinovio-test-" + Guid.NewGuid().ToString("N"));
             Application.persistentDataPath = DataPath;
             string data = Path.Combine(DataPath, "server");
