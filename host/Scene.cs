@@ -52,6 +52,8 @@ namespace Host
             root.AddComponent<cn.sharesdk.unity3d.ShareSDK>();
             root.AddComponent<LocationAPI>();
             root.AddComponent<ScanAPI>();
+            root.AddComponent<AndroidPermissionExampleScript>();
+            PermissionDevice.Install(true);
             manager.HOME_URL = homeUrl;
             manager.MODEL_URL = modelUrl;
             manager.MainCanvas = canvas.GetComponent<Canvas>();

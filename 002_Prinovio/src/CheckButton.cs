@@ -36,9 +36,8 @@ public class CheckButton : MonoBehaviour {
         if (CoreConfig.GetOne().V.UserId != string.Empty && CoreConfig.GetOne().V.UserId != "0") {
             CheckedOn = !isCheckedOn;
         }
-        // A button named "More" toggles even without sign-in; when signed in both checks pass and
-        // the two flips cancel out.
-        if (this.gameObject.name == "More") {
+        // A button named "More" toggles even without sign-in.
+        else if (this.gameObject.name == "More") {
             // 登录也看展示全部展示
             CheckedOn = !isCheckedOn;
         }

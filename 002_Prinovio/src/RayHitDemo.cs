@@ -30,7 +30,7 @@ public class RayHitDemo : MonoBehaviour
         else if (Input.touchCount == 1)
         {
             Touch touch = Input.GetTouch(0);
-            clickRay = Camera.main.ScreenPointToRay(touch.deltaPosition);
+            clickRay = Camera.main.ScreenPointToRay(touch.position);
             if (touch.phase == TouchPhase.Began)
             {
                 if (Physics.Raycast(clickRay, out posPoint, Mathf.Infinity))
