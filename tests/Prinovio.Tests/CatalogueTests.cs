@@ -18,9 +18,7 @@ namespace Prinovio.Tests
 
         void Open()
         {
-            world.StartApp();
-            world.StartApp();
-            World.Do("send StartAdvPage SkipAdv");
+            world.MainPage();
             Session.Availability = ApkAvailabilityStatus.SupportedInstalled;
             World.Do("open uniwebview://match");
             World.Until(() => World.TopPage() == "DiyViewerPage", "the DIY page");

@@ -26,9 +26,7 @@ namespace Prinovio.Tests
         /// <summary>The DIY page from the home page's "match" message, on a device with ARCore, plane found.</summary>
         void Open(bool findPlane = true)
         {
-            world.StartApp();
-            world.StartApp();
-            World.Do("send StartAdvPage SkipAdv");
+            world.MainPage();
             Session.Availability = ApkAvailabilityStatus.SupportedInstalled;
             World.Do("open uniwebview://match");
             World.Until(() => World.TopPage() == "DiyViewerPage", "the DIY page");
@@ -163,9 +161,7 @@ namespace Prinovio.Tests
         [Fact]
         public void TheOriginalModelCannotBeDeleted()
         {
-            world.StartApp();
-            world.StartApp();
-            World.Do("send StartAdvPage SkipAdv");
+            world.MainPage();
             World.Do("open uniwebview://model?json=" + Uri.EscapeDataString(Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(world.ItemJson(0)))));
             World.Until(() => World.Page("ModelViewerPage").GetComponent<ModelViewerPage>().GetModel() != null, "the model");
             World.Do("send ModelViewerPage OnEnterClick");
@@ -294,9 +290,7 @@ namespace Prinovio.Tests
         [Fact]
         public void TheFavouritesListSurvivesANetworkError()
         {
-            world.StartApp();
-            world.StartApp();
-            World.Do("send StartAdvPage SkipAdv");
+            world.MainPage();
             world.Server.Stop();
             Session.Availability = ApkAvailabilityStatus.SupportedInstalled;
             World.Do("open uniwebview://match");

@@ -23,9 +23,7 @@ namespace Prinovio.Tests
         /// <summary>Opens the page from the home page's "model" message for items.json's item.</summary>
         void Open(int index)
         {
-            world.StartApp();
-            world.StartApp();
-            World.Do("send StartAdvPage SkipAdv");
+            world.MainPage();
             string json = world.ItemJson(index);
             World.Do("open uniwebview://model?json=" + Uri.EscapeDataString(Convert.ToBase64String(Encoding.UTF8.GetBytes(json))));
             World.Until(() => Model() != null, "the model");

@@ -68,9 +68,7 @@ namespace Prinovio.Tests
 
         ProductDetailPage Detail(int index)
         {
-            world.StartApp();
-            world.StartApp();
-            World.Do("send StartAdvPage SkipAdv");
+            world.MainPage();
             ProductDetailPage page = MixGoSDKMain.GetOne().NewPage((HeritableEnum.HEnum)MixPageTag.ProductDetailPage) as ProductDetailPage;
             page.m_ItemInfo = world.Item(index);
             MixGoSDKMain.GetOne().PushPage(page);

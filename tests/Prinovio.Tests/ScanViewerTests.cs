@@ -22,9 +22,7 @@ namespace Prinovio.Tests
         /// <summary>The scan page from the home page's "scan" message, its database ready.</summary>
         void Open()
         {
-            world.StartApp();
-            world.StartApp();
-            World.Do("send StartAdvPage SkipAdv");
+            world.MainPage();
             World.Do("open uniwebview://scan");
             Assert.Equal("ScanViewerPage", World.TopPage());
             World.Until(() => Page().mAimPanel.activeSelf, "the aim panel");
@@ -39,9 +37,7 @@ namespace Prinovio.Tests
         [Fact]
         public void OpeningLoadsTheDatabaseAndAShownTargetLoadsItsModel()
         {
-            world.StartApp();
-            world.StartApp();
-            World.Do("send StartAdvPage SkipAdv");
+            world.MainPage();
             World.Do("open uniwebview://scan");
             Assert.True(MixGoSDKMain.GetOne().getARCamera().gameObject.activeSelf);
             Assert.True(Page().mProgressBar.gameObject.activeSelf);

@@ -58,6 +58,15 @@ namespace Prinovio.Tests
             return app;
         }
 
+        /// <summary>A later launch (not the first), its advert skipped: the main page.</summary>
+        public MixUIManager MainPage()
+        {
+            StartApp();
+            MixUIManager app = StartApp();
+            Do("send StartAdvPage SkipAdv");
+            return app;
+        }
+
         /// <summary>A host command; fails the test when the command reports a problem.</summary>
         public static void Do(string command)
         {
