@@ -27,16 +27,11 @@ namespace UnityEngine
         public static readonly HashSet<int> mouseButtonsDown = new HashSet<int>();
         public static readonly HashSet<int> mouseButtonsUp = new HashSet<int>();
         public static Vector3 mousePosition { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
         public static int touchCount { get { return touches.Count; } }
         public static Touch GetTouch(int index) { return touches[index]; }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
-        public static bool GetMouseButton(int button) { return mouseButtons.Contains(button); }
         public static bool GetMouseButtonDown(int button) { return mouseButtonsDown.Contains(button); }
         public static bool GetMouseButtonUp(int button) { return mouseButtonsUp.Contains(button); }
-        public static float GetAxis(string axisName) { return 0f; }
         /// <summary>Clears what lasts one frame (key presses, button downs/ups).</summary>
         public static void EndFrame() { keysDown.Clear(); mouseButtonsDown.Clear(); mouseButtonsUp.Clear(); }
     }

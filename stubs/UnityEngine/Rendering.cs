@@ -7,12 +7,9 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode;
         public Camera worldCamera;
         public int sortingOrder;
     }
@@ -25,7 +22,6 @@ namespace UnityEngine
         public float nearClipPlane = 0.3f;
         public float farClipPlane = 1000f;
         public Color backgroundColor = Color.black;
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public int cullingMask = -1;
         public float depth;
         public RenderTexture targetTexture;
@@ -49,14 +45,12 @@ namespace UnityEngine
             return new Vector3((x + 1f) / 2f * Screen.width, (y + 1f) / 2f * Screen.height, local.z);
         }
         public Vector3 ScreenToViewportPoint(Vector3 pos) { return new Vector3(pos.x / Screen.width, pos.y / Screen.height, pos.z); }
-        public Vector3 ScreenToWorldPoint(Vector3 pos) { Ray r = ScreenPointToRay(pos); return r.origin + r.direction.normalized * pos.z; }
     }
 
     public class Light : Behaviour
     {
         public float intensity = 1f;
         public Color color = Color.white;
-        public float shadowStrength = 1f;
     }
 
     public class Texture : Object
@@ -67,7 +61,6 @@ namespace UnityEngine
 
     public class Texture2D : Texture
     {
-        Color32[] m_Pixels;
         byte[] m_Encoded;
         public TextureFormat format { get; }
         public Texture2D() : this(2, 2) { }
@@ -75,14 +68,9 @@ namespace UnityEngine
         public Texture2D(int width, int height, TextureFormat format, bool mipChain)
         {
             this.width = width; this.height = height; this.format = format;
-            m_Pixels = new Color32[width * height];
         }
-        public static Texture2D whiteTexture { get { return new Texture2D(4, 4); } }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true) { }
         public void Apply(bool updateMipmaps = true) { }
-        public void SetPixel(int x, int y, Color color) { m_Pixels[y * width + x] = color; }
-        public Color GetPixel(int x, int y) { return m_Pixels[y * width + x]; }
-        public void Resize(int w, int h) { width = w; height = h; m_Pixels = new Color32[w * h]; }
         /// <summary>Keeps the bytes; the size is read from a PNG or JPEG header when there is one.</summary>
         public bool LoadImage(byte[] data)
         {
@@ -97,7 +85,6 @@ namespace UnityEngine
         }
         /// <summary>The loaded bytes, or a blank PNG of this size.</summary>
         public byte[] EncodeToPNG() { return m_Encoded ?? BlankPng.Make(width, height); }
-        public byte[] EncodeToJPG(int quality = 75) { return EncodeToPNG(); }
     }
 
     public class RenderTexture : Texture
@@ -107,30 +94,12 @@ namespace UnityEngine
         public void Release() { }
     }
 
-    public class Sprite : Object
-    {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect }; }
-    }
-
-    public class Shader : Object
-    {
-        public static Shader Find(string name) { return new Shader { name = name }; }
-    }
+    public class Sprite : Object { }
 
     public class Material : Object
     {
-        public Shader shader;
         public Color color = Color.white;
         public Texture mainTexture;
-        public Material() { }
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; color = source.color; mainTexture = source.mainTexture; name = source.name; }
-        readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
-        public void SetColor(string prop, Color c) { m_Props[prop] = c; if (prop == "_Color") color = c; }
-        public void SetFloat(string prop, float v) { m_Props[prop] = v; }
-        public void SetTexture(string prop, Texture t) { m_Props[prop] = t; if (prop == "_MainTex") mainTexture = t; }
     }
 
     public class Renderer : Component
@@ -144,7 +113,6 @@ namespace UnityEngine
     }
     public class MeshRenderer : Renderer { }
     public class LineRenderer : Renderer { }
-    public class MeshFilter : Component { }
 
     public class Collider : Component
     {

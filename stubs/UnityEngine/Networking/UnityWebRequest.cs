@@ -61,8 +61,6 @@ namespace UnityEngine.Networking
         public bool isHttpError { get { return responseCode >= 400; } }
         public bool isDone { get { return m_Done; } }
         public float downloadProgress { get { return m_Done ? 1f : m_Progress; } }
-        public float uploadProgress { get { return m_Task != null ? 1f : 0f; } }
-        public ulong downloadedBytes { get { return (ulong)(downloadHandler?.data?.Length ?? 0); } }
 
         public UnityWebRequest() { method = kHttpVerbGET; }
         public UnityWebRequest(string url) : this() { this.url = url; }
@@ -81,7 +79,6 @@ namespace UnityEngine.Networking
         }
 
         public void SetRequestHeader(string name, string value) { m_Headers[name] = value; }
-        public string GetResponseHeader(string name) { return null; }
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
@@ -148,7 +145,6 @@ namespace UnityEngine.Networking
             }
         }
 
-        public void Abort() { }
         public void Dispose() { }
     }
 }
