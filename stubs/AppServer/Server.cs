@@ -135,7 +135,11 @@ namespace AppServer
                         return vendor == null ? Fail(1, 1, "err-parameters") : Ok("data", vendor.DeepClone());
                     }
                 case "updateprofile": return UpdateProfile(q, req);
-                case "lists": return Page(q, m_Items.Where(i => Matches(i, q)).Select(i => Reply(req, i)));
+                case "lists":
+                    {
+                        JsonArray categories = Load("categories.json").AsArray();
+                        return Page(q, m_Items.Where(i => Matches(i, q, categories)).Select(i => Reply(req, i)));
+                    }
                 case "category": return Ok("lists", new JsonArray(Load("categories.json").AsArray().Select(c => (JsonNode)Pictures(req, c, "pic", "pic1")).ToArray()));
                 case "spacelist": return Page(q, Load("spaces.json").AsArray().Select(s => Pictures(req, s, "pic")));
                 case "stylelist": return Page(q, Load("styles.json").AsArray().Select(s => Pictures(req, s, "pic")));
@@ -262,11 +266,11 @@ namespace AppServer
 
         /// <summary>An item passes the list's filters: category (its own or its parent's), space,
         /// style, brand, vendor, model (image_id), and a search key in its title, description or brand.</summary>
-        bool Matches(JsonNode item, System.Collections.Specialized.NameValueCollection q)
+        static bool Matches(JsonNode item, System.Collections.Specialized.NameValueCollection q, JsonArray categories)
         {
             string cat = q["category"];
             if (cat != null && (string)item["category"] != cat
-                && !Load("categories.json").AsArray().Any(c => (string)c["id"] == (string)item["category"] && ((string)c["pid"] == cat || (string)c["cate"] == cat)))
+                && !categories.Any(c => (string)c["id"] == (string)item["category"] && ((string)c["pid"] == cat || (string)c["cate"] == cat)))
                 return false;
             foreach (var filter in new[] { ("space", "space"), ("style", "style"), ("brand", "brand_id"), ("vendor", "vendor_id"), ("image_id", "image_id") })
                 if (q[filter.Item1] != null && (string)item[filter.Item2] != q[filter.Item1]) return false;

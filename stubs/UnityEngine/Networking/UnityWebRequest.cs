@@ -44,7 +44,6 @@ namespace UnityEngine.Networking
         static readonly HttpClient s_Client = new HttpClient();
 
         readonly Dictionary<string, string> m_Headers = new Dictionary<string, string>();
-        Task m_Task;
         volatile bool m_Done;
         volatile float m_Progress;
         UnityWebRequestAsyncOperation m_Operation;
@@ -86,7 +85,7 @@ namespace UnityEngine.Networking
             m_Operation = new UnityWebRequestAsyncOperation { webRequest = this };
             if (downloadHandler == null) downloadHandler = new DownloadHandlerBuffer();
             EngineLoop.BeginWork();
-            m_Task = Task.Run(Run);
+            Task.Run(Run);
             return m_Operation;
         }
         public UnityWebRequestAsyncOperation Send() { return SendWebRequest(); }
