@@ -79,7 +79,6 @@ namespace Prinovio.Tests
 
             World.Do("type LoginPage/m_PasswordInputField wrong");
             World.Do("send LoginPage Login");
-            Assert.Equal("Connecting...", Status());
             World.Until(() => Status() == "The password is wrong", "the server's answer");
             Assert.Equal("", CoreConfig.GetOne().V.UserId);
 

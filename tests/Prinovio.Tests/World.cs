@@ -63,6 +63,7 @@ namespace Prinovio.Tests
         {
             StartApp();
             MixUIManager app = StartApp();
+            Until(() => Page("StartAdvPage/mAdvCount").GetComponent<UnityEngine.UI.Text>().text != "", "the advert");
             Do("send StartAdvPage SkipAdv");
             return app;
         }
