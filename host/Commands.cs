@@ -9,7 +9,9 @@ namespace Host
 {
     /// <summary>
     /// The typed commands: tree, click PATH, type PATH TEXT, send PATH METHOD [ARG], open URL,
-    /// show TARGET / hide TARGET (the camera sees an image target or no longer does), wait SECONDS, quit. A PATH starts under the canvas ("LoginPage/Content/Panel/Login") or at a
+    /// show TARGET / hide TARGET (the camera sees an image target or no longer does), plane X Y Z / plane none
+    /// (the camera sees a plane there or none), touch PHASE X,Y[,DX,DY] [X,Y[,DX,DY]] (one frame of one or two
+    /// fingers), key KEY (one frame of a key press), wait SECONDS, quit. A PATH starts under the canvas ("LoginPage/Content/Panel/Login") or at a
     /// scene root ("MixUIManager").
     /// </summary>
     public static class Commands
@@ -70,6 +72,31 @@ namespace Host
                     return "";
                 case "hide":
                     Vuforia.ObjectTracker.Hide(rest);
+                    return "";
+                case "plane":
+                    {
+                        float[] at = rest == "none" ? null : rest.Split(' ').Select(v => float.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+                        GoogleARCore.Frame.DetectedPlane = at == null ? (Pose?)null : new Pose(new Vector3(at[0], at[1], at[2]), Quaternion.identity);
+                        UnityEngine.XR.iOS.UnityARSessionNativeInterface.DetectedPlane = GoogleARCore.Frame.DetectedPlane;
+                        return "";
+                    }
+                case "touch":
+                    {
+                        string[] args = rest.Split(' ');
+                        TouchPhase phase = (TouchPhase)Enum.Parse(typeof(TouchPhase), args[0], true);
+                        for (int i = 1; i < args.Length; i++)
+                        {
+                            float[] v = args[i].Split(',').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
+                            Input.touches.Add(new Touch { fingerId = i - 1, phase = phase, position = new Vector2(v[0], v[1]), deltaPosition = v.Length > 3 ? new Vector2(v[2], v[3]) : Vector2.zero });
+                        }
+                        EngineLoop.Frame();
+                        Input.touches.Clear();
+                        return "";
+                    }
+                case "key":
+                    Input.keysDown.Add((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                    EngineLoop.Frame();
+                    Input.EndFrame();
                     return "";
                 case "open":
                     {

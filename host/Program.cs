@@ -7,6 +7,7 @@ namespace Host
 {
     /// <summary>
     /// dotnet run --project host -- --home http://127.0.0.1:8080 --model http://127.0.0.1:8080 --data DIR
+    /// [--location LAT,LON,...] [--picture FILE (the picture the avatar picker hands back)]
     /// then type commands (Commands) on standard input.
     /// </summary>
     public static class Program
@@ -19,6 +20,7 @@ namespace Host
                 if (args[i] == "--home") home = args[i + 1];
                 else if (args[i] == "--model") model = args[i + 1];
                 else if (args[i] == "--data") data = args[i + 1];
+                else if (args[i] == "--picture") NativeHandle.PickedPicture = args[i + 1];
                 else if (args[i] == "--location")
                 {
                     string[] fix = args[i + 1].Split(',');

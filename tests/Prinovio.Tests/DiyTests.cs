@@ -248,7 +248,7 @@ namespace Prinovio.Tests
         }
 
         [Fact]
-        public void TouchesPickDragAndTurnAPlacedModel()
+        public void TouchesPickDragTurnAndScaleAPlacedModel()
         {
             PlaceAndSelect(0, Sofa);
             Page().OnCloseSelect();
@@ -267,6 +267,14 @@ namespace Prinovio.Tests
             Input.touches.Add(new UnityEngine.Touch { position = new Vector2(200, 100), deltaPosition = new Vector2(0, -100), phase = TouchPhase.Moved });
             EngineLoop.Frame();
             Input.touches.Clear();
+            Assert.Equal(45f, sofa.transform.eulerAngles.y, 1);
+
+            float scale = sofa.transform.localScale.x;
+            Input.touches.Add(new UnityEngine.Touch { position = new Vector2(100, 100), deltaPosition = new Vector2(-50, 0), phase = TouchPhase.Moved });
+            Input.touches.Add(new UnityEngine.Touch { position = new Vector2(300, 100), deltaPosition = new Vector2(50, 0), phase = TouchPhase.Moved });
+            EngineLoop.Frame();
+            Input.touches.Clear();
+            Assert.Equal(2 * scale, sofa.transform.localScale.x, 3);
             Assert.Equal(45f, sofa.transform.eulerAngles.y, 1);
 
             Touch(TouchPhase.Began, new Vector2(5, 5));
