@@ -21,6 +21,7 @@ namespace AppServer
         readonly Dictionary<string, string> m_Tokens = new Dictionary<string, string>();     // token -> user id
         readonly HashSet<string> m_Kicked = new HashSet<string>();   // tokens replaced by a later login
         readonly Dictionary<string, List<string>> m_Favorites = new Dictionary<string, List<string>>();
+        readonly Dictionary<string, string> m_Codes = new Dictionary<string, string>();   // e-mail -> recovery code
         readonly List<string> m_Dots = new List<string>();
         readonly List<string> m_Requests = new List<string>();
         /// <summary>The usage dots received (type:lid:path:time:uid).</summary>
@@ -98,6 +99,9 @@ namespace AppServer
             switch (name)
             {
                 case "login": return Login(req);
+                case "register": return Register(req);
+                case "forget": return Forget(req);
+                case "reset": return Reset(req);
                 case "loginout": return Logout(q["id"]);
                 case "getfav":
                     if (UserOf(q) == null) return Fail(2, 2, "err-token");
@@ -152,14 +156,62 @@ namespace AppServer
             return Fail(1, 1, "err-parameters");
         }
 
+        static JsonNode Body(HttpListenerRequest req)
+        {
+            using (var reader = new StreamReader(req.InputStream, Encoding.UTF8)) return JsonNode.Parse(reader.ReadToEnd());
+        }
+
+        JsonNode UserByEmail(string email) { return m_Users.FirstOrDefault(u => (string)u["email"] == email); }
+
         JsonObject Login(HttpListenerRequest req)
         {
-            JsonNode body;
-            using (var reader = new StreamReader(req.InputStream, Encoding.UTF8)) body = JsonNode.Parse(reader.ReadToEnd());
+            JsonNode body = Body(req);
             string name = (string)body?["user_name"], pass = (string)body?["user_pass"];
             JsonNode user = m_Users.FirstOrDefault(u => (string)u["email"] == name || (string)u["name"] == name);
             if (user == null) return Fail(1, 5, "The user does not exist");
             if ((string)user["password"] != pass) return Fail(1, 7, "The password is wrong");
+            return SignIn(user);
+        }
+
+        /// <summary>A new user (e-mail and password hash), signed in as by a login.</summary>
+        JsonObject Register(HttpListenerRequest req)
+        {
+            JsonNode body = Body(req);
+            string email = (string)body?["user_name"], pass = (string)body?["user_pass"];
+            if (string.IsNullOrEmpty(email) || string.IsNullOrEmpty(pass)) return Fail(1, 1, "err-parameters");
+            if (UserByEmail(email) != null) return Fail(1, 6, "This e-mail is already registered");
+            string id = (m_Users.Select(u => int.Parse((string)u["id"])).DefaultIfEmpty(0).Max() + 1).ToString();
+            var user = new JsonObject { ["id"] = id, ["name"] = email.Split('@')[0], ["email"] = email, ["password"] = pass,
+                ["photo"] = "", ["invite"] = "000000", ["belong"] = "mixgo", ["type"] = "1" };
+            m_Users.Add(user);
+            m_Favorites[id] = new List<string>();
+            return SignIn(user);
+        }
+
+        /// <summary>Makes a recovery code for a known e-mail; the log line stands for the mail.</summary>
+        JsonObject Forget(HttpListenerRequest req)
+        {
+            string email = (string)Body(req)?["user_name"];
+            if (UserByEmail(email) == null) return Fail(1, 5, "This e-mail is not registered");
+            string code = new Random().Next(100000, 1000000).ToString();
+            m_Codes[email] = code;
+            Console.WriteLine("AppServer: mail to " + email + ": your recovery code is " + code);
+            return Ok(null, null);
+        }
+
+        /// <summary>The e-mail's recovery code sets its new password hash; the code is used once.</summary>
+        JsonObject Reset(HttpListenerRequest req)
+        {
+            JsonNode body = Body(req);
+            string email = (string)body?["user_name"], pass = (string)body?["user_pass"];
+            if (email == null || !m_Codes.TryGetValue(email, out string code) || code != (string)body["code"]) return Fail(1, 8, "The code is wrong");
+            UserByEmail(email)["password"] = pass;
+            m_Codes.Remove(email);
+            return Ok(null, null);
+        }
+
+        JsonObject SignIn(JsonNode user)
+        {
             string token = Guid.NewGuid().ToString("N");
             foreach (var old in m_Tokens.Where(t => t.Value == (string)user["id"]).ToList()) { m_Tokens.Remove(old.Key); m_Kicked.Add(old.Key); }
             m_Tokens[token] = (string)user["id"];

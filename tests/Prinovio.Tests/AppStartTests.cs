@@ -118,6 +118,65 @@ namespace Prinovio.Tests
             Assert.Null(World.Page("LoginPage"));
         }
 
+        static string Text(string path) { return World.Page(path).GetComponent<Text>().text; }
+
+        [Fact]
+        public void SignUpRefusesATakenEmailAndSignsInANewOne()
+        {
+            LoginPage();
+            World.Do("send LoginPage RegisterClick");
+            World.Do("type RegisterPage/m_EmailInputField demo@prinovio.test");
+            World.Do("type RegisterPage/m_PasswordInputField secret1");
+            World.Do("send RegisterPage Login");
+            World.Until(() => Text("RegisterPage/m_Status") == "This e-mail is already registered", "the refusal");
+
+            World.Do("type RegisterPage/m_EmailInputField anna@prinovio.test");
+            World.Do("send RegisterPage Login");
+            World.Until(() => World.TopPage() == "AppViewLoader", "the main page");
+            Assert.Equal("2", CoreConfig.GetOne().V.UserId);
+            Assert.Null(World.Page("LoginPage"));
+        }
+
+        [Fact]
+        public void RecoveryMailsACodeThatSetsANewPassword()
+        {
+            LoginPage();
+            World.Do("send LoginPage ForgetClick");
+            World.Do("type RecoveryPage/m_EmailInputField nobody@prinovio.test");
+            World.Do("send RecoveryPage Login");
+            World.Until(() => Text("RecoveryPage/m_Status") == "This e-mail is not registered", "the refusal");
+
+            var log = new System.IO.StringWriter();
+            System.IO.TextWriter console = Console.Out;
+            Console.SetOut(log);
+            try
+            {
+                World.Do("type RecoveryPage/m_EmailInputField demo@prinovio.test");
+                World.Do("send RecoveryPage Login");
+                World.Until(() => World.TopPage() == "RecoveryNextPage", "the next page");
+            }
+            finally { Console.SetOut(console); }
+            string code = System.Text.RegularExpressions.Regex.Match(log.ToString(), @"demo@prinovio.test: your recovery code is (\d+)").Groups[1].Value;
+            Assert.Equal("demo@prinovio.test", World.Page("RecoveryNextPage/m_EmailInputField").GetComponent<InputField>().text);
+
+            World.Do("type RecoveryNextPage/m_CodeInputField " + (code == "999999" ? "100000" : "999999"));
+            World.Do("type RecoveryNextPage/m_PasswordInputField newpass9");
+            World.Do("send RecoveryNextPage Login");
+            World.Until(() => Text("RecoveryNextPage/m_Status") == "The code is wrong", "the refusal");
+            World.Do("type RecoveryNextPage/m_CodeInputField " + code);
+            World.Do("send RecoveryNextPage Login");
+            World.Until(() => World.TopPage() == "LoginPage", "the login page");
+            Assert.Equal(MultiLang.text("login/password-changed"), Status());
+
+            World.Do("type LoginPage/m_EmailInputField demo@prinovio.test");
+            World.Do("type LoginPage/m_PasswordInputField demo1234");
+            World.Do("send LoginPage Login");
+            World.Until(() => Status() == "The password is wrong", "the old password refused");
+            World.Do("type LoginPage/m_PasswordInputField newpass9");
+            World.Do("send LoginPage Login");
+            World.Until(() => World.TopPage() == "AppViewLoader", "the main page");
+        }
+
         [Fact]
         public void LogoutTellsTheServerClearsThePagesAndShowsTheLoginPage()
         {
