@@ -62,8 +62,8 @@ public class PagesManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Makes the tag's page under the canvas (its Awake runs) and keeps it hidden until PushPage
-    /// shows it.
+    /// Makes the tag's page under the canvas, active as its prefab is (its Awake and OnEnable run);
+    /// PushPage puts it on the stack.
     /// </summary>
     public BasePage NewPage(HEnum tag)
     {
@@ -75,7 +75,6 @@ public class PagesManager : MonoBehaviour
         }
         GameObject obj = Instantiate(prefab, MainCanvas.transform) as GameObject;
         obj.name = tag.ToString();
-        obj.SetActive(false);
         BasePage page = obj.GetComponent<BasePage>();
         if (page != null)
         {
@@ -111,9 +110,13 @@ public class PagesManager : MonoBehaviour
         show(page);
     }
 
+    /// <summary>
+    /// The page is enabled again when it is shown, so its OnEnable reads what its caller set after NewPage.
+    /// </summary>
     protected void show(BasePage page)
     {
         mPages.Add(page);
+        page.gameObject.SetActive(false);
         page.gameObject.SetActive(true);
         page.transform.SetAsLastSibling();
         page.Init();

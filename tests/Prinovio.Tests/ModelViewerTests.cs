@@ -97,6 +97,10 @@ namespace Prinovio.Tests
 
             World.Do("send ModelViewerPage OnFavoriteClick");
             World.Until(() => CoreConfig.GetOne().IsFavoritedItem("1"), "addfav");
+            Open(0);
+            Assert.True(World.Page("ModelViewerPage/m_FavoriteButton").GetComponent<CheckButton>().CheckedOn);
+            World.Do("send ModelViewerPage OnFavoriteClick");
+            World.Until(() => world.Server.Requests.Any(r => r.StartsWith("/app/api/removefav?id=1&fid=1&")), "removefav");
             CoreConfig.GetOne().V.Token = "stale";
             World.Page("ModelViewerPage/m_FavoriteButton").GetComponent<CheckButton>().CheckedOn = true;
             World.Do("send ModelViewerPage OnFavoriteClick");

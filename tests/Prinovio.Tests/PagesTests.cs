@@ -123,7 +123,8 @@ namespace Prinovio.Tests
             World.Until(() => CoreConfig.GetOne().IsFavoritedItem("2"), "the favourites");
             World.Do("send ProductDetailPage OnFavoritesClick");
             World.Until(() => CoreConfig.GetOne().IsFavoritedItem("1"), "addfav");
-            World.Page("ProductDetailPage/NavigationBar/Favorite").GetComponent<CheckButton>().CheckedOn = true;
+            Detail(0);
+            Assert.True(World.Page("ProductDetailPage/NavigationBar/Favorite").GetComponent<CheckButton>().CheckedOn);
             World.Do("send ProductDetailPage OnFavoritesClick");
             World.Until(() => !CoreConfig.GetOne().IsFavoritedItem("1"), "removefav");
 
