@@ -53,7 +53,9 @@ namespace Prinovio.Tests
             Assert.Equal("AppViewLoader", World.TopPage());
         }
 
-        static string Status() { return World.Page("LoginPage/m_Status").GetComponent<Text>().text; }
+        static string Text(string path) { return World.Page(path).GetComponent<Text>().text; }
+
+        static string Status() { return Text("LoginPage/m_Status"); }
 
         MixUIManager LoginPage()
         {
@@ -117,8 +119,6 @@ namespace Prinovio.Tests
             Assert.Equal("AppViewLoader", World.TopPage());
             Assert.Null(World.Page("LoginPage"));
         }
-
-        static string Text(string path) { return World.Page(path).GetComponent<Text>().text; }
 
         [Fact]
         public void SignUpRefusesATakenEmailAndSignsInANewOne()
