@@ -38,7 +38,7 @@ namespace Prinovio.Tests
         public void OpeningLoadsTheDatabaseAndAShownTargetLoadsItsModel()
         {
             world.MainPage();
-            World.Do("open uniwebview://scan");
+            Assert.Equal("", Host.Commands.Run("open uniwebview://scan"));
             Assert.True(MixGoSDKMain.GetOne().getARCamera().gameObject.activeSelf);
             Assert.True(Page().mProgressBar.gameObject.activeSelf);
             World.Until(() => Page().mAimPanel.activeSelf, "the aim panel");
