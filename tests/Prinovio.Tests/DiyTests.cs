@@ -239,12 +239,10 @@ namespace Prinovio.Tests
             Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
         }
     
-        static void Touch(TouchPhase phase, params Vector2[] points)
+        /// <summary>One frame of one finger at the point, through the host's touch command.</summary>
+        static void Touch(TouchPhase phase, Vector2 at)
         {
-            Input.touches.Clear();
-            for (int i = 0; i < points.Length; i++) Input.touches.Add(new UnityEngine.Touch { fingerId = i, position = points[i], phase = phase });
-            EngineLoop.Frame();
-            Input.touches.Clear();
+            World.Do(FormattableString.Invariant($"touch {phase} {at.x},{at.y}"));
         }
 
         [Fact]
@@ -263,17 +261,11 @@ namespace Prinovio.Tests
             Touch(TouchPhase.Moved, right);
             Assert.Equal(Plane.position.x + 1f, sofa.transform.position.x, 2);
 
-            Input.touches.Add(new UnityEngine.Touch { position = new Vector2(100, 100), deltaPosition = Vector2.zero, phase = TouchPhase.Moved });
-            Input.touches.Add(new UnityEngine.Touch { position = new Vector2(200, 100), deltaPosition = new Vector2(0, -100), phase = TouchPhase.Moved });
-            EngineLoop.Frame();
-            Input.touches.Clear();
+            World.Do("touch Moved 100,100,0,0 200,100,0,-100");
             Assert.Equal(45f, sofa.transform.eulerAngles.y, 1);
 
             float scale = sofa.transform.localScale.x;
-            Input.touches.Add(new UnityEngine.Touch { position = new Vector2(100, 100), deltaPosition = new Vector2(-50, 0), phase = TouchPhase.Moved });
-            Input.touches.Add(new UnityEngine.Touch { position = new Vector2(300, 100), deltaPosition = new Vector2(50, 0), phase = TouchPhase.Moved });
-            EngineLoop.Frame();
-            Input.touches.Clear();
+            World.Do("touch Moved 100,100,-50,0 300,100,50,0");
             Assert.Equal(2 * scale, sofa.transform.localScale.x, 3);
             Assert.Equal(45f, sofa.transform.eulerAngles.y, 1);
 
