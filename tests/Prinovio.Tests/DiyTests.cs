@@ -246,7 +246,7 @@ namespace Prinovio.Tests
         }
 
         [Fact]
-        public void TouchesPickDragTurnAndScaleAPlacedModel()
+        public void TouchesPickDragAndTurnAPlacedModelWithoutScalingIt()
         {
             PlaceAndSelect(0, Sofa);
             Page().OnCloseSelect();
@@ -261,13 +261,12 @@ namespace Prinovio.Tests
             Touch(TouchPhase.Moved, right);
             Assert.Equal(Plane.position.x + 1f, sofa.transform.position.x, 2);
 
-            World.Do("touch Moved 100,100,0,0 200,100,0,-100");
+            World.Do("touch Moved 100,100,0,0 200,100,29.3,-70.7");
             Assert.Equal(45f, sofa.transform.eulerAngles.y, 1);
-
-            float scale = sofa.transform.localScale.x;
-            World.Do("touch Moved 100,100,-50,0 300,100,50,0");
-            Assert.Equal(2 * scale, sofa.transform.localScale.x, 3);
-            Assert.Equal(45f, sofa.transform.eulerAngles.y, 1);
+            World.Do("touch Moved 440,960,-50,0 640,960,50,0");
+            Assert.Equal(Vector3.one, sofa.transform.localScale);
+            World.Do("send DiyViewerPage OnFangZhuang");
+            Assert.Equal(new Vector3(-1, 1, 1), sofa.transform.localScale);
 
             Touch(TouchPhase.Began, new Vector2(5, 5));
             Assert.Same(sofa, Loader().getSelectTarget());

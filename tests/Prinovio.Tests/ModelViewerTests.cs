@@ -108,10 +108,11 @@ namespace Prinovio.Tests
         }
 
         [Fact]
-        public void ResetAndTheLightSlider()
+        public void PinchResetAndTheLightSlider()
         {
             Open(0);
-            Model().transform.localScale = new Vector3(2, 2, 2);
+            World.Do("touch Moved 440,960,-50,0 640,960,50,0");
+            Assert.Equal(new Vector3(2, 2, 2), Model().transform.localScale);
             World.Do("send ModelViewerPage OnRevertClick");
             Assert.Equal(Vector3.one, Model().transform.localScale);
 

@@ -393,8 +393,8 @@ namespace Loader
 
         /// <summary>
         /// Touches on the targets: a tap picks one (or lets go of it), one finger drags the picked
-        /// one over the ground, two fingers turn it and scale it by the ratio of their distances;
-        /// the page hears of each move and turn.
+        /// one over the ground, two fingers turn it (and, in the model viewer's loader only, scale it
+        /// by the ratio of their distances); the page hears of each move and turn.
         /// </summary>
         public virtual void Update()
         {
@@ -446,7 +446,7 @@ namespace Loader
                     selected.transform.Rotate(Vector3.up, -angle, Space.World);
                     m_Page.OnRotateObject(selected.transform, AttachType.GROUND);
                 }
-                if (before.magnitude > 0 && now.magnitude != before.magnitude)
+                if (this is DownloadModel && before.magnitude > 0 && now.magnitude != before.magnitude)
                 {
                     selected.transform.localScale *= now.magnitude / before.magnitude;
                 }
