@@ -62,8 +62,8 @@ public class PagesManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Makes the tag's page under the canvas, active as its prefab is (its Awake and OnEnable run);
-    /// PushPage puts it on the stack.
+    /// Makes the tag's page under the canvas, active or not as its prefab is saved (an active one's
+    /// Awake and OnEnable run now, an inactive one's when PushPage shows it).
     /// </summary>
     public BasePage NewPage(HEnum tag)
     {
@@ -110,13 +110,9 @@ public class PagesManager : MonoBehaviour
         show(page);
     }
 
-    /// <summary>
-    /// The page is enabled again when it is shown, so its OnEnable reads what its caller set after NewPage.
-    /// </summary>
     protected void show(BasePage page)
     {
         mPages.Add(page);
-        page.gameObject.SetActive(false);
         page.gameObject.SetActive(true);
         page.transform.SetAsLastSibling();
         page.Init();

@@ -2,7 +2,8 @@
 // written: a prefab path gives a blank placeholder GameObject named after the path's last segment,
 // carrying the MonoBehaviour of that name if one exists, or the scripts named (one a line) in
 // Resources/<path>.prefab, where a line "/A/B" or "/A/B: Script" is a child the prefab holds and a line
-// "field = other/path" points a script's field at another prefab. Text files under
+// "field = other/path" points a script's field at another prefab; a line "m_IsActive: 0" saves the prefab
+// inactive, as Unity's prefab files say it (its copies wake when activated). Text files under
 // Resources/ load as TextAsset.
 using System;
 using System.Collections;
@@ -69,6 +70,7 @@ namespace UnityEngine
                     if (child.Length > 1) foreach (string s in child[1].Split(',')) part.gameObject.GetComponent(ScriptType(s.Trim()));
                     continue;
                 }
+                if (script == "m_IsActive: 0") { go.m_ActiveSelf = false; continue; }
                 if (script.Contains("=")) { SetField(go, script); continue; }
                 Type t = ScriptType(script);
                 if (t != null) go.AddComponent(t);

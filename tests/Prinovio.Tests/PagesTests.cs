@@ -80,6 +80,7 @@ namespace Prinovio.Tests
         public void ProductDetailShowsTheItemAndFetchesItsVendor()
         {
             ProductDetailPage page = Detail(1);
+            Assert.Empty(EngineLoop.Errors);
             Assert.Equal("Nara Chair", World.Page("ProductDetailPage/NavigationBar/Title").GetComponent<Text>().text);
             World.Until(() => page.GetComponent<UniWebView>().Url != null, "the detail page");
             Assert.StartsWith(world.HomeUrl + "/app/detail?id=2&uid=&", page.GetComponent<UniWebView>().Url);
