@@ -49,6 +49,14 @@ namespace Loader
             get { return UICoreEventTag.AssetLoaded; }
         }
 
+        /// <summary>
+        /// Whether two fingers also scale the picked target by the ratio of their distances.
+        /// </summary>
+        protected virtual bool PinchScales
+        {
+            get { return false; }
+        }
+
         public virtual void OnFirstCreate() { }
 
         public virtual void OnNonFirstCreate() { }
@@ -393,8 +401,8 @@ namespace Loader
 
         /// <summary>
         /// Touches on the targets: a tap picks one (or lets go of it), one finger drags the picked
-        /// one over the ground, two fingers turn it (and, in the model viewer's loader only, scale it
-        /// by the ratio of their distances); the page hears of each move and turn.
+        /// one over the ground, two fingers turn it (and scale it where PinchScales); the page hears
+        /// of each move and turn.
         /// </summary>
         public virtual void Update()
         {
@@ -446,7 +454,7 @@ namespace Loader
                     selected.transform.Rotate(Vector3.up, -angle, Space.World);
                     m_Page.OnRotateObject(selected.transform, AttachType.GROUND);
                 }
-                if (this is DownloadModel && before.magnitude > 0 && now.magnitude != before.magnitude)
+                if (PinchScales && before.magnitude > 0 && now.magnitude != before.magnitude)
                 {
                     selected.transform.localScale *= now.magnitude / before.magnitude;
                 }
