@@ -3,7 +3,8 @@
 // carrying the MonoBehaviour of that name if one exists, or the scripts named (one a line) in
 // Resources/<path>.prefab, where a line "/A/B" or "/A/B: Script" is a child the prefab holds and a line
 // "field = other/path" points a script's field at another prefab; a line "m_IsActive: 0" saves the prefab
-// inactive, as Unity's prefab files say it (its copies wake when activated). Text files under
+// inactive, as Unity's prefab files say it (its copies wake when activated), and "/A/B: m_IsActive: 0" the
+// child; a child named as a script's field is that field's content. Text files under
 // Resources/ load as TextAsset.
 using System;
 using System.Collections;
@@ -67,7 +68,8 @@ namespace UnityEngine
                 {
                     string[] child = script.Substring(1).Split(new[] { ':' }, 2);
                     Transform part = go.transform.Find(child[0].Trim());
-                    if (child.Length > 1) foreach (string s in child[1].Split(',')) part.gameObject.GetComponent(ScriptType(s.Trim()));
+                    if (child.Length > 1) foreach (string s in child[1].Split(','))
+                        if (s.Trim() == "m_IsActive: 0") part.gameObject.m_ActiveSelf = false; else part.gameObject.GetComponent(ScriptType(s.Trim()));
                     continue;
                 }
                 if (script == "m_IsActive: 0") { go.m_ActiveSelf = false; continue; }
@@ -229,10 +231,10 @@ namespace UnityEngine
             return v;
         }
 
-        /// <summary>A prefab's field that points at its own content: a placeholder child made for it.</summary>
+        /// <summary>A prefab's field that points at its own content: its child of that name, or a placeholder child made for it.</summary>
         static object FillIn(Component owner, FieldInfo f)
         {
-            var child = new GameObject(f.Name, owner.transform is RectTransform, owner.transform);
+            GameObject child = owner.transform.m_Children.Find(c => c.name == f.Name)?.gameObject ?? new GameObject(f.Name, owner.transform is RectTransform, owner.transform);
             if (f.FieldType == typeof(GameObject)) return child;
             if (f.FieldType == typeof(Transform) || f.FieldType == typeof(RectTransform)) return child.transform;
             return child.AddComponent(f.FieldType);

@@ -144,9 +144,11 @@ namespace Prinovio.Tests
             Assert.Contains(world.Server.Requests, r => r.StartsWith("/app/api/lists?from=diy&") && r.Contains("&key=oslo"));
             Assert.False(Page().getFilter_HomePanel().Find("MaskPanel").gameObject.activeSelf);
 
-            World.Do("send DiyViewerPage CancelSearchList");
+            World.Do("key Escape");
+            World.Do("wait 1");
             Assert.False(Page().getFilterHome_SearchPanel().gameObject.activeSelf);
             Assert.Equal("", input.text);
+            Assert.Equal("DiyViewerPage", World.TopPage());
         }
 
         static string Path(Transform t)

@@ -232,9 +232,7 @@ namespace Prinovio.Tests
             World.Do("send DiyViewerPage OnCloseGuidePanel");
             Assert.Equal(0, CoreConfig.GetOne().GetTeacherFlag(2));
 
-            World.Do("send DiyViewerPage OnBackClick");
-            Assert.False(Page().getFilterHome_SearchPanel().gameObject.activeSelf);
-            World.Do("send DiyViewerPage OnBackClick");
+            World.Do("key Escape");
             World.Until(() => World.TopPage() == "AppViewLoader", "the main page");
             Assert.Equal(ScreenOrientation.Portrait, Screen.orientation);
         }
