@@ -264,7 +264,7 @@ public class CoreConfig
                     V.LoginInfo.data.qrcode = config["Login"]["Qrcode"].StringValue;
                     V.LoginInfo.data.serialnum = config["Login"]["SerialNum"].StringValue;
                     V.LoginInfo.data.unicode = config["Login"]["Unicode"].StringValue;
-                    V.UserId = "" + V.LoginInfo.data.id;
+                    V.UserId = V.LoginInfo.data.id == 0 ? "" : "" + V.LoginInfo.data.id;
                 }
             }
         }

@@ -155,6 +155,11 @@ namespace Prinovio.Tests
 
             config = Start();
             Assert.Equal("", config.V.UserId);
+
+            root.SDK_VERSION = 99;
+            config.UpdateLoginInfo(new LoginData());
+            config = Start();
+            Assert.Equal("", config.V.UserId);
         }
 
         [Fact]
