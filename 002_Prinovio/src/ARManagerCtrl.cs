@@ -68,8 +68,10 @@ public class ARManagerCtrl : MonoBehaviour {
         Debug.Log("xxxxxxxxxx");
         // Once initialised, it reports true and returns without creating another device, light or
         // controller.
-        if (isInitDone && action != null) {
-            action(true);
+        if (isInitDone) {
+            if (action != null) {
+                action(true);
+            }
             yield break;
         } 
         if (isSupportARCore)

@@ -62,7 +62,8 @@ public class BrandCell : TableViewCell
 
                     
                     LLOptions llOptions1 = new LLOptions();
-                    llOptions1.onImageLoad = OnLeftThumbnail;
+                    BrandItem leftItem = m_LeftData;
+                    llOptions1.onImageLoad = (Texture2D tex) => { if (leftItem == m_LeftData) OnLeftThumbnail(tex); };
                     // 设置优先读文件缓存，再读IO缓存，最后取网络数据
                     // 设置缓存有效期，超过缓存有效期，再去读，会有网络请求更新缓存数据
                     llOptions1.setUseFile(true).setUseCache(true).setCacheLife(432000);
@@ -94,7 +95,8 @@ public class BrandCell : TableViewCell
                     m_RightObject.transform.Find("Thumbnail").gameObject.SetActive(false);
 
                     LLOptions llOptions2 = new LLOptions();
-                    llOptions2.onImageLoad = OnRightThumbnail;
+                    BrandItem rightItem = m_RightData;
+                    llOptions2.onImageLoad = (Texture2D tex) => { if (rightItem == m_RightData) OnRightThumbnail(tex); };
                     // 设置优先读文件缓存，再读IO缓存，最后取网络数据
                     // 设置缓存有效期，超过缓存有效期，再去读，会有网络请求更新缓存数据
                     llOptions2.setUseFile(true).setUseCache(true).setCacheLife(432000);
@@ -161,7 +163,7 @@ public class BrandCell : TableViewCell
     }
 
     /// <summary>
-    /// Runs asynchronously and writes to the current left half, whatever it holds by then.
+    /// Runs asynchronously, only while the left half still shows the brand whose image arrived.
     /// </summary>
     private void OnLeftThumbnail(Texture2D tex)
     {

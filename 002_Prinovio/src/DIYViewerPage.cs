@@ -3123,7 +3123,7 @@ public class DIYViewerPage : BasePage
                     (id) =>
                     {
                         MixDebug.LogError("Success for:" + id);
-                        loadModelCount -= 2;
+                        --loadModelCount;
                         cell.OnDownloadSuccess(pos);
                     },
                     (id, cur, total) =>
@@ -3137,6 +3137,7 @@ public class DIYViewerPage : BasePage
                     (id, errCode, msg) =>
                     {
                         MixDebug.Log("Fail for:" + id);
+                        --loadModelCount;
                         cell.OnDownloadFail(pos);
                     });
             }

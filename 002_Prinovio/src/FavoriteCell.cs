@@ -83,7 +83,8 @@ public class FavoriteCell : TableViewCell
 
                     
                     LLOptions llOptions1 = new LLOptions();
-                    llOptions1.onImageLoad = OnLeftThumbnail;
+                    ItemInfo leftItem = m_LeftData;
+                    llOptions1.onImageLoad = (Texture2D tex) => { if (leftItem == m_LeftData) OnLeftThumbnail(tex); };
                     // 设置优先读文件缓存，再读IO缓存，最后取网络数据
                     // 设置缓存有效期，超过缓存有效期，再去读，会有网络请求更新缓存数据
                     llOptions1.setUseFile(true).setUseCache(true).setCacheLife(432000);
@@ -135,7 +136,8 @@ public class FavoriteCell : TableViewCell
                     m_RightObject.transform.Find("Thumbnail").gameObject.SetActive(false);
 
                     LLOptions llOptions2 = new LLOptions();
-                    llOptions2.onImageLoad = OnRightThumbnail;
+                    ItemInfo rightItem = m_RightData;
+                    llOptions2.onImageLoad = (Texture2D tex) => { if (rightItem == m_RightData) OnRightThumbnail(tex); };
                     // 设置优先读文件缓存，再读IO缓存，最后取网络数据
                     // 设置缓存有效期，超过缓存有效期，再去读，会有网络请求更新缓存数据
                     llOptions2.setUseFile(true).setUseCache(true).setCacheLife(432000);
@@ -361,8 +363,8 @@ public class FavoriteCell : TableViewCell
     }
 
     /// <summary>
-    /// Records the URL on an optional DestoryTex component; it reads image_urls[0] from the current
-    /// entry, which may be a newer binding than the one that asked.
+    /// Records the URL on an optional DestoryTex component; it runs only while the half still shows
+    /// the entry that asked, so image_urls[0] is that entry's.
     /// </summary>
     private void OnLeftThumbnail(Texture2D tex)
     {

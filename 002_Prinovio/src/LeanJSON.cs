@@ -41,7 +41,10 @@ public class LeanJSON : Dictionary<string, string>
 				if (deep == 0) {
 					// Split control
 					if (inQuote) {
-						if (isDouble) {
+						// A backslash inside quotes skips the next character, so \" does not end them.
+						if (str [i] == escape) {
+							redu = 2;
+						} else if (isDouble) {
 							if (str [i] == quoteDouble) { 
 								inQuote = false; 
 							}

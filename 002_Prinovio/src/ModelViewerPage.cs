@@ -545,14 +545,20 @@ public class ModelViewerPage : BasePage
             // something.
             m_ItemInfo = new ItemInfo();
             m_ItemInfo.image_id = MixGoSDKMain.GetOne().TestModel;
-            m_loader.LoadTarget(MixGoSDKMain.GetOne().TestModel);
+            if (m_loader != null)
+            {
+                m_loader.LoadTarget(MixGoSDKMain.GetOne().TestModel);
+            }
             MixDebug.LogError(string.Format("ModelViewerPage Init Error: {0}-{1}", "Error Code:1", "Item Info Is Empty!"));
         }
         else
         {
             m_ItemInfo = new ItemInfo();
             m_ItemInfo.image_id = MixGoSDKMain.GetOne().TestModel;
-            m_loader.LoadTarget(MixGoSDKMain.GetOne().TestModel);
+            if (m_loader != null)
+            {
+                m_loader.LoadTarget(MixGoSDKMain.GetOne().TestModel);
+            }
             MixDebug.LogError(string.Format("ModelViewerPage Init Error: {0}-{1}", "Error Code:2", "Loader Is Empty!"));
         }
     }
@@ -721,8 +727,8 @@ public class ModelViewerPage : BasePage
                     {
                         target.SetTrigger(trigger);
                     }
-                    // Only the first option name is set to true, whatever index the cell carries.
-                    target.SetBool(opts[0], true);
+                    // The option named by the cell's index is set to true.
+                    target.SetBool(opts[idx], true);
                 }
             }
         };

@@ -159,6 +159,11 @@ public class OpCaptureImage : CaptureImage
             string path = MOBILE_LOCAL_ROOT_PATH + Path.DirectorySeparatorChar + prefix + date + ".png";
             // scale multiplies the resolution, so 2 on a 1080x1920 screen gives 2160x3840.
             ScreenCapture.CaptureScreenshot(path, scale); // 保存为png
+            // The file is written after the frame has been drawn, so it is read once it is there.
+            while (!File.Exists(path))
+            {
+                yield return null;
+            }
             // local path
             string filePath = "file://" + path;
             WWW www = new WWW(filePath);

@@ -48,7 +48,7 @@ public class ScaleAndRotate : MonoBehaviour
                 // always applied.
                 if (Mathf.Abs(currentAngle + dt) < 45)
                 {
-                    mOperateObject.Rotate(m_Camera.transform.right * dt);
+                    mOperateObject.Rotate(m_Camera.transform.right * dt, Space.World);
 				}
 				mOperateObject.Rotate(-Vector3.up * 200 * delta.x / Screen.width, Space.World);
                 // Deltas are measured per frame, not from the press.

@@ -675,6 +675,7 @@ public class ScanViewerPage : BasePage
         }
 
         ModelViewerPage modelPage = curPage.NewPage(curPage.ModelViewPage) as ModelViewerPage;
+        Vector3 loaderScale = m_loader.transform.localScale;
         modelPage.OnEnterEvent = () => 
         {
             // The order matters here. The AR camera stops and the model is handed to the model
@@ -712,9 +713,8 @@ public class ScanViewerPage : BasePage
 
             SetModel(modelPage.GetModel());
             ResetModel();
-            // The x and y of the loader's scale are tripled on every return from the model page,
-            // while z stays as it is.
-            m_loader.transform.localScale = new Vector3(m_loader.transform.localScale.x * 3, m_loader.transform.localScale.y * 3, m_loader.transform.localScale.z);
+            // The loader gets back the scale it had before the model page, however often it returns.
+            m_loader.transform.localScale = loaderScale;
             ResetGesture();
         };
         curPage.PushPage(modelPage);

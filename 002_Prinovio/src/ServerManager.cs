@@ -55,9 +55,8 @@ public static class ServerManager
                 // so receivers must tolerate repeats.
                 if (progressAction != null) progressAction(100);
             }
-            // Only a network error counts as failure. An HTTP error status takes the success path
-            // with whatever body arrived.
-            if (request.isNetworkError)
+            // A network error or an HTTP error status counts as failure.
+            if (request.isNetworkError || request.isHttpError)
             {
                 Debug.Log(request.error);
                 if (faileAction != null) faileAction("download error");
@@ -284,7 +283,7 @@ public static class ServerManager
             {
                 if (progressAction != null) progressAction(100);
             }
-            if (request.isNetworkError)
+            if (request.isNetworkError || request.isHttpError)
             {
                 Debug.Log(request.error);
                 if (faileAction != null) faileAction("download error");

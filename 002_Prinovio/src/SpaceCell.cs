@@ -34,7 +34,8 @@ public class SpaceCell : TableViewCell
                 this.transform.Find("Thumbnail").gameObject.SetActive(false);
 
                 LLOptions llOptions = new LLOptions();
-                llOptions.onImageLoad = OnThumbnail;
+                SpaceItem item = m_Data;
+                llOptions.onImageLoad = (Texture2D tex) => { if (item == m_Data) OnThumbnail(tex); };
                 llOptions.setUseFile(true).setUseCache(true).setCacheLife(432000);
                 LeanLoader.load(m_Data.pic, llOptions);
             }

@@ -109,11 +109,11 @@ public class TouchEvent : MonoBehaviour
                 Debug.Log(" dis :" + Vector3.Distance(clickPoint.point, lastPlanePoint));
                 // A tap means the release is within 0.1 units of the press point and no drag
                 // happened.
-                if (Vector3.Distance(clickPoint.point, lastPlanePoint) < 0.1f && !isMove)
+                if (Vector3.Distance(clickPoint.point, lastPlanePoint) < 0.1f && !isMove && clickPoint.collider.transform.GetComponentInParent<ModelInfo>() != null)
                 {
                     Debug.Log("碰撞对象: " + clickPoint.collider.name);
 
-					// Needs a ModelInfo on the collider or a parent, or this throws.
+					// The tap only counts on a collider with a ModelInfo on it or a parent.
 					string goodsName = clickPoint.collider.transform.GetComponentInParent<ModelInfo>().goodsName;
 					string goodsUrl = clickPoint.collider.transform.GetComponentInParent<ModelInfo>().goodsImageUrl;
 					string goodsID = clickPoint.collider.transform.GetComponentInParent<ModelInfo>().goodsID;

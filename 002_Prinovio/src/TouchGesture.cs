@@ -84,6 +84,10 @@ public class TouchGesture : MonoBehaviour
 
     private void RotateModel(Touch touch)
     {
+        if (mOperateObject == null)
+        {
+            return;
+        }
         if (touch.phase == TouchPhase.Began)
         {
             oldPosition1 = touch.position;
@@ -261,7 +265,7 @@ public class TouchGesture : MonoBehaviour
     protected Vector3 getCastPostion(Vector3 normal, Vector2 pos)
     {
         Plane plane = new Plane(normal, mOperateObject.position);
-        var ray = Camera.current.ScreenPointToRay(pos);
+        var ray = Camera.main.ScreenPointToRay(pos);
         float rayDistance = 0;
         plane.Raycast(ray, out rayDistance);
         return ray.GetPoint(rayDistance);

@@ -223,9 +223,8 @@ public class UIGoodsInfoPanel : BasePanel
             {
                 if (data["datas"]["resourse"]["parts"]["partModel"].Count != 0)
                 {
-                    // Only the first part's materials end up shown, because later parts call
-                    // CleanImageList before their own tiles are added. The destroy is deferred,
-                    // though, so tiles from earlier parts can stay visible for a frame.
+                    // Only the first part's material tiles are shown; another part's tiles are
+                    // built when its title is clicked.
                     CleanImageList();
                     for (int i = 0; i < data["datas"]["resourse"]["parts"]["partModel"].Count; i++)
                     {
@@ -246,7 +245,10 @@ public class UIGoodsInfoPanel : BasePanel
                             // Dictionary.Add throws on a duplicate material name or part title
                             // here, unlike the partMat branch, which checks first.
                             m_MaterialTempDic.Add(matName, matImageUrl);
-                            OnInitImage(matName, matImageUrl);
+                            if (i == 0)
+                            {
+                                OnInitImage(matName, matImageUrl);
+                            }
                         }
                         // The first part becomes the current selection, which OnClickTitleBtn
                         // compares against and material swaps use to choose the target part.
@@ -284,7 +286,10 @@ public class UIGoodsInfoPanel : BasePanel
                             if (!m_MaterialTempDic.ContainsKey(matName))
                             {
                                 m_MaterialTempDic.Add(matName, matImageUrl);
-                                OnInitImage(matName, matImageUrl);
+                                if (i == 0)
+                                {
+                                    OnInitImage(matName, matImageUrl);
+                                }
                             }
 
                         }

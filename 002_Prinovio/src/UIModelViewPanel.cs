@@ -1141,8 +1141,11 @@ public class UIModelViewPanel : BasePanel
             if (m_VuforiaARCamera != null)
             {
                 // Dataset cleanup needs vuforiaDataSetName, which is set only once the scan query
-                // has answered.
-                DeactivateDateset(vuforiaDataSetName.Replace(".xml", string.Empty));
+                // has answered; before that there is no dataset to clean up.
+                if (vuforiaDataSetName != null)
+                {
+                    DeactivateDateset(vuforiaDataSetName.Replace(".xml", string.Empty));
+                }
                 CameraDevice.Instance.Stop();
                 CameraDevice.Instance.Deinit();
                 Destroy(m_VuforiaARCamera);

@@ -526,7 +526,8 @@ public class UIWebViewPanel : BasePanel
         }
 
 
-        if (m_LoadingCenter != null && CountdownText != null)
+        // The countdown waits while another panel, such as the advert's own, is on top of this one.
+        if (m_LoadingCenter != null && CountdownText != null && GetComponent<CanvasGroup>().interactable)
         {
             if (skipTime >= 0)
             {

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine's player loop (not a Unity API): the scene's root objects and the
 // frame that Unity runs - Start before the first Update, Update, Invoke, coroutines, LateUpdate,
-// end-of-frame coroutines, then the destructions of the frame. The host and the tests drive it.
+// end-of-frame coroutines, the frame's screenshots, then its destructions. The host and the tests
+// drive it.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,7 @@ namespace UnityEngine
         static readonly List<GameObject> s_Roots = new List<GameObject>();
         static readonly List<Invocation> s_Invokes = new List<Invocation>();
         static readonly List<(Object obj, float at)> s_Destroys = new List<(Object, float)>();
+        static readonly List<Action> s_FrameEnd = new List<Action>();
         static int s_Suspended;
         static int s_PendingWork;
 
@@ -24,7 +26,7 @@ namespace UnityEngine
         public static void Reset()
         {
             foreach (GameObject go in s_Roots.ToArray()) go.DestroyNow();
-            s_Roots.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); Errors.Clear();
+            s_Roots.Clear(); s_Invokes.Clear(); s_Destroys.Clear(); s_FrameEnd.Clear(); Errors.Clear();
             Time.Reset();
             Application.quitRequested = false;
         }
@@ -46,6 +48,7 @@ namespace UnityEngine
             StepCoroutines(false);
             foreach (MonoBehaviour mb in Behaviours()) if (mb.m_Started && Runs(mb)) Messages.Invoke(mb, "LateUpdate", null, false);
             StepCoroutines(true);
+            foreach (Action a in s_FrameEnd.ToArray()) { s_FrameEnd.Remove(a); a(); }
             foreach (var d in s_Destroys.ToArray())
                 if (d.at <= Time.time) { s_Destroys.Remove(d); d.obj.DestroyNow(); }
             if (s_PendingWork > 0) System.Threading.Thread.Sleep(1);
@@ -114,6 +117,9 @@ namespace UnityEngine
         internal static int RootIndex(GameObject go) { return s_Roots.IndexOf(go); }
 
         internal static void ScheduleDestroy(Object obj, float delay) { s_Destroys.Add((obj, Time.time + delay)); }
+
+        /// <summary>Work the engine does once the frame has been drawn (a screenshot).</summary>
+        internal static void AtFrameEnd(Action action) { s_FrameEnd.Add(action); }
 
         /// <summary>While suspended (Instantiate building a copy), added components get no messages.</summary>
         internal static void Suspend() { s_Suspended++; }

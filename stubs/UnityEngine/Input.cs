@@ -100,11 +100,11 @@ namespace UnityEngine
 
     public static class ScreenCapture
     {
-        /// <summary>Writes a blank PNG of the screen's size (nothing is drawn).</summary>
+        /// <summary>Writes a blank PNG of the screen's size (nothing is drawn) at the end of the frame, as on a phone.</summary>
         public static void CaptureScreenshot(string filename, int superSize = 1)
         {
             string path = System.IO.Path.IsPathRooted(filename) ? filename : System.IO.Path.Combine(Application.persistentDataPath, filename);
-            System.IO.File.WriteAllBytes(path, BlankPng.Make(Screen.width, Screen.height));
+            EngineLoop.AtFrameEnd(() => System.IO.File.WriteAllBytes(path, BlankPng.Make(Screen.width, Screen.height)));
         }
     }
 

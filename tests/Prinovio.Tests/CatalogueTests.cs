@@ -127,6 +127,19 @@ namespace Prinovio.Tests
             World.Do("type " + Path(Page().getFilterVendor_SearchInput().transform) + " casa");
             UITableView found = Table(Page().getFilterVendor_SearchPanel());
             World.Until(() => Titles(found, "Title").SequenceEqual(new[] { "Casa Lumo" }), "the vendor search");
+
+            BrandCell cell = brands.GetComponentInChildren<BrandCell>(true);
+            RawImage thumbnail = cell.transform.Find("Left/Thumbnail").GetComponent<RawImage>();
+            World.Until(() => thumbnail.texture != null, "the brand's picture");
+            string shown = thumbnail.texture.name, slow = world.HomeUrl + "/images/slow.png";
+            LitJson.JsonData json = LitJson.JsonMapper.ToObject(System.IO.File.ReadAllText(System.IO.Path.Combine(world.DataPath, "server", "brands.json")));
+            json[1]["image"] = slow;
+            json[0]["image"] = shown;
+            cell.InitDoubleCell(json[1], null);
+            cell.InitDoubleCell(json[0], null);
+            World.Until(() => System.IO.File.Exists(LeanLoader.CacheFile(slow)), "the earlier brand's picture");
+            EngineLoop.RunFrames(1);
+            Assert.Equal(shown, thumbnail.texture.name);
         }
 
         [Fact]

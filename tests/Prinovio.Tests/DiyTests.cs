@@ -93,6 +93,13 @@ namespace Prinovio.Tests
             Assert.Equal(Plane.position, Loader().getTarget(Sofa).transform.position);
             Assert.True(CoreConfig.GetOne().IsModelLoaded(Sofa));
 
+            ItemInfo missing = Item(1);
+            missing.image_id = "00000000000000000000000000000000";
+            for (int i = 0; i < 4; i++)
+            {
+                Transform failed = Place(missing).getCellRoot(0).Find("DownloadBar/Error");
+                World.Until(() => failed.gameObject.activeSelf, "a failed download");
+            }
             Loader().getTarget(Sofa).transform.position = Vector3.one;
             Place(sofa);
             EngineLoop.RunFrames(5);

@@ -64,6 +64,16 @@ namespace Prinovio.Tests
             Assert.Equal(Sofa, models.Single().name);
             Assert.Equal(100f, progress.Last());
             Assert.True(File.Exists(ConfigInfo.FilePath + "/1/model.bundle"));
+
+            string failed = null;
+            app.StartCoroutine(ServerManager.DownloadFile(world.HomeUrl + "/models/missing.json", true, null, l => failed = "saved", e => failed = e));
+            World.Until(() => failed != null, "the missing file");
+            Assert.Equal("download error", failed);
+            Assert.False(File.Exists(ConfigInfo.FilePath + "/missing.json"));
+            failed = null;
+            app.StartCoroutine(ServerManager.DownloadModel(world.HomeUrl + "/models/missing.bundle", "2", true, null, l => failed = "loaded", e => failed = e));
+            World.Until(() => failed != null, "the missing model");
+            Assert.Equal("download error", failed);
         }
 
         [Fact]
@@ -86,6 +96,9 @@ namespace Prinovio.Tests
             Assert.True(json.Bool("on"));
             Assert.Equal(2, json.Object("size").Int("w"));
             Assert.Equal(new[] { "a", "b" }, json.Array("tags").Select(t => t.String("t")));
+            json = new LeanJSON("{\"name\":\"the \\\"big\\\" sofa, grey\",\"count\":3}");
+            Assert.Equal(3, json.Int("count"));
+            Assert.Equal("the \\\"big\\\" sofa, grey", json.String("name"));
         }
 
         [Fact]

@@ -89,6 +89,7 @@ namespace Prinovio.Tests
             World.Until(() => World.TopPage() == "SnapDialog", "the snapshot dialog");
             SnapDialog snap = World.Page("SnapDialog").GetComponent<SnapDialog>();
             Assert.True(File.Exists(snap.mCapturePath));
+            Assert.Equal(Screen.width, snap.GetComponentInChildren<RawImage>().texture.width);
             World.Do("click SnapDialog/m_CloseBtn");
 
             World.Do("send ModelViewerPage OnShareClick");

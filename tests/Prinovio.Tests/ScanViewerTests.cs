@@ -93,6 +93,7 @@ namespace Prinovio.Tests
             EngineLoop.RunFrames(2);
             Assert.Equal("ScanViewerPage", World.TopPage());
             Assert.Same(sofa, Model());
+            Assert.Equal(Vector3.one, Page().getLoader().transform.localScale);
         }
 
         [Fact]
