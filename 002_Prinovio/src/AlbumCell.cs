@@ -58,14 +58,15 @@ public class AlbumCell : TableViewCell
 
                 // The thumbnail stays hidden until the loader calls back, so a recycled cell does
                 // not show the previous entry's image meanwhile.
+                m_LeftObject.transform.Find("Thumbnail").gameObject.SetActive(false);
                 if (m_LeftData.image != string.Empty)
                 { 
-                    m_LeftObject.transform.Find("Thumbnail").gameObject.SetActive(false);
 
 
                     
                     LLOptions llOptions1 = new LLOptions();
-                    llOptions1.onImageLoad = OnLeftThumbnail;
+                    AlbumItem leftItem = m_LeftData;
+                    llOptions1.onImageLoad = (Texture2D tex) => { if (leftItem == m_LeftData) OnLeftThumbnail(tex); };
                     // 设置优先读文件缓存，再读IO缓存，最后取网络数据
                     // 设置缓存有效期，超过缓存有效期，再去读，会有网络请求更新缓存数据
                     llOptions1.setUseFile(true).setUseCache(true).setCacheLife(432000);
@@ -92,12 +93,13 @@ public class AlbumCell : TableViewCell
                     m_RightObject.transform.Find("Check").gameObject.SetActive(false) ;
                 }
 
+                m_RightObject.transform.Find("Thumbnail").gameObject.SetActive(false);
                 if (m_RightData.image != string.Empty)
                 { 
-                    m_RightObject.transform.Find("Thumbnail").gameObject.SetActive(false);
 
                     LLOptions llOptions2 = new LLOptions();
-                    llOptions2.onImageLoad = OnRightThumbnail;
+                    AlbumItem rightItem = m_RightData;
+                    llOptions2.onImageLoad = (Texture2D tex) => { if (rightItem == m_RightData) OnRightThumbnail(tex); };
                     // 设置优先读文件缓存，再读IO缓存，最后取网络数据
                     // 设置缓存有效期，超过缓存有效期，再去读，会有网络请求更新缓存数据
                     llOptions2.setUseFile(true).setUseCache(true).setCacheLife(432000);
@@ -165,8 +167,8 @@ public class AlbumCell : TableViewCell
     }
 
     /// <summary>
-    /// The callback may arrive after the cell has been rebound, then it writes into whatever the
-    /// left half shows now.
+    /// The callback may arrive after the cell has been rebound; it then runs only if the left half
+    /// still shows the album that asked.
     /// </summary>
     private void OnLeftThumbnail(Texture2D tex)
     {

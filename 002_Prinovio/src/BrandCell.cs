@@ -55,9 +55,9 @@ public class BrandCell : TableViewCell
                 }
                 // Thumbnail is hidden until the loader calls back, so stale images from a recycled
                 // cell do not show.
+                m_LeftObject.transform.Find("Thumbnail").gameObject.SetActive(false);
                 if (m_LeftData.image != string.Empty)
                 { 
-                    m_LeftObject.transform.Find("Thumbnail").gameObject.SetActive(false);
 
 
                     
@@ -90,9 +90,9 @@ public class BrandCell : TableViewCell
                     m_RightObject.transform.Find("Check").gameObject.SetActive(false) ;
                 }
 
+                m_RightObject.transform.Find("Thumbnail").gameObject.SetActive(false);
                 if (m_RightData.image != string.Empty)
                 { 
-                    m_RightObject.transform.Find("Thumbnail").gameObject.SetActive(false);
 
                     LLOptions llOptions2 = new LLOptions();
                     BrandItem rightItem = m_RightData;

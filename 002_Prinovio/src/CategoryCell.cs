@@ -53,14 +53,15 @@ public class CategoryCell : TableViewCell
                 }
                 // Uses the pic field rather than image; an empty string means no thumbnail is
                 // requested.
+                m_LeftObject.transform.Find("Thumbnail").gameObject.SetActive(false);
                 if (m_LeftData.pic != string.Empty)
                 { 
-                    m_LeftObject.transform.Find("Thumbnail").gameObject.SetActive(false);
 
 
                     
                     LLOptions llOptions1 = new LLOptions();
-                    llOptions1.onImageLoad = OnLeftThumbnail;
+                    CategoryItem leftItem = m_LeftData;
+                    llOptions1.onImageLoad = (Texture2D tex) => { if (leftItem == m_LeftData) OnLeftThumbnail(tex); };
                     // 设置优先读文件缓存，再读IO缓存，最后取网络数据
                     // 设置缓存有效期，超过缓存有效期，再去读，会有网络请求更新缓存数据
                     llOptions1.setUseFile(true).setUseCache(true).setCacheLife(432000);
@@ -87,12 +88,13 @@ public class CategoryCell : TableViewCell
                     m_RightObject.transform.Find("Check").gameObject.SetActive(false) ;
                 }
 
+                m_RightObject.transform.Find("Thumbnail").gameObject.SetActive(false);
                 if (m_RightData.pic != string.Empty)
                 { 
-                    m_RightObject.transform.Find("Thumbnail").gameObject.SetActive(false);
 
                     LLOptions llOptions2 = new LLOptions();
-                    llOptions2.onImageLoad = OnRightThumbnail;
+                    CategoryItem rightItem = m_RightData;
+                    llOptions2.onImageLoad = (Texture2D tex) => { if (rightItem == m_RightData) OnRightThumbnail(tex); };
                     // 设置优先读文件缓存，再读IO缓存，最后取网络数据
                     // 设置缓存有效期，超过缓存有效期，再去读，会有网络请求更新缓存数据
                     llOptions2.setUseFile(true).setUseCache(true).setCacheLife(432000);
@@ -159,7 +161,7 @@ public class CategoryCell : TableViewCell
     }
 
     /// <summary>
-    /// Asynchronous; it writes into whatever the left half currently shows.
+    /// Asynchronous; it runs only while the left half still shows the category that asked.
     /// </summary>
     private void OnLeftThumbnail(Texture2D tex)
     {

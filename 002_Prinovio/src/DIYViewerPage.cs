@@ -1355,7 +1355,7 @@ public class DIYViewerPage : BasePage
             Destroy(m_HomeTable.transform.gameObject);
 
         if (m_StyleTable != null)
-            Destroy(m_StyleTable);
+            Destroy(m_StyleTable.transform.gameObject);
         m_StyleTable = null;
 
         Transform f1 = getFilter_HomePanel().Find("Panels/CatePanel/FirstPanel/panel");
@@ -3162,6 +3162,10 @@ public class DIYViewerPage : BasePage
             MixGoSDKMain.GetOne().getARCamera().enabled = true;
         }
 
+        if (target == null)
+        {
+            return;
+        }
         MeshCollider[] colliders = target.transform.parent.GetComponentsInChildren<MeshCollider>();
         for (int i = 0; i < colliders.Length; ++i)
         {
@@ -3569,7 +3573,7 @@ public class DIYViewerPage : BasePage
 
             if (onSuccess != null)
             {
-                onSuccess(obj, www.texture);
+                onSuccess(obj, img);
             }
         }
         else

@@ -75,10 +75,10 @@ public class FavoriteCell : TableViewCell
                 }
 
                 // Only the first image URL is used as the thumbnail; an empty list leaves the
-                // thumbnail as it was.
+                // thumbnail hidden.
+                m_LeftObject.transform.Find("Thumbnail").gameObject.SetActive(false);
                 if (m_LeftData.image_urls.Count > 0)
                 { 
-                    m_LeftObject.transform.Find("Thumbnail").gameObject.SetActive(false);
 
 
                     
@@ -131,9 +131,9 @@ public class FavoriteCell : TableViewCell
                     fCB.CheckedOn = isFavorited;
                 }
 
+                m_RightObject.transform.Find("Thumbnail").gameObject.SetActive(false);
                 if (m_RightData.image_urls.Count > 0)
                 { 
-                    m_RightObject.transform.Find("Thumbnail").gameObject.SetActive(false);
 
                     LLOptions llOptions2 = new LLOptions();
                     ItemInfo rightItem = m_RightData;

@@ -232,13 +232,13 @@ public class LeanJSON : Dictionary<string, string>
 
 	public double Double (string key)
 	{
-		// Parses with the current culture; a missing key throws KeyNotFoundException.
-		return double.Parse (this[key]);
+		// JSON numbers use a dot whatever the device's culture; a missing key throws KeyNotFoundException.
+		return double.Parse (this[key], System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public float Float (string key)
 	{
-		return float.Parse (this[key]);
+		return float.Parse (this[key], System.Globalization.CultureInfo.InvariantCulture);
 	}
 
 	public int Int (string key)

@@ -23,8 +23,8 @@ public class MixGoUtils
 
     public static string Base64Enc(string myString)
     {
-        // Uses Encoding.Default rather than UTF-8, which can differ between platforms.
-        byte[] bytes = Encoding.Default.GetBytes(myString);
+        // UTF-8 on every platform, as the receivers decode it.
+        byte[] bytes = Encoding.UTF8.GetBytes(myString);
         string encodeStr = Convert.ToBase64String(bytes);
         return encodeStr;
     }

@@ -883,7 +883,7 @@ public class ModelViewerPage : BasePage
 
             if (onSuccess != null)
             {
-                onSuccess(obj, www.texture);
+                onSuccess(obj, texture);
             }
         }
         else

@@ -169,10 +169,13 @@ public class OpCaptureImage : CaptureImage
             WWW www = new WWW(filePath);
             yield return www;
 
+            // The shot is read once and kept, like the ReadPixels one, for stopCapture to destroy.
+            texture = www.texture;
+            www.Dispose();
             // The callback is skipped if the written file could not be read back as a texture.
-            if (OnCaptureFinished != null && www.texture != null)
+            if (OnCaptureFinished != null && texture != null)
             {
-                OnCaptureFinished(path, www.texture);
+                OnCaptureFinished(path, texture);
             }
         }
     }

@@ -1103,7 +1103,7 @@ public class ScanViewerPage : BasePage
             }
             if (onSuccess != null)
             {
-                onSuccess(obj, www.texture);
+                onSuccess(obj, tex);
             }
         }
         else

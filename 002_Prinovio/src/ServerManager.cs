@@ -182,9 +182,9 @@ public static class ServerManager
                     if (sendType == SendType.TEXT)
                     {
                         string text = www.downloadHandler.text;
-                        // Every occurrence of "null" is replaced, including inside string values,
-                        // e.g. {"a":null} becomes {"a":''}.
-                        text = text.Replace("null", "''");
+                        // Each JSON null value is replaced, e.g. {"a":null} becomes {"a":''}; the
+                        // letters inside a string value stay.
+                        text = System.Text.RegularExpressions.Regex.Replace(text, @"(?<=[:\[,]\s*)null(?=\s*[,\]}])", "''");
                         Debug.Log(text);
 
                         // A body that is empty or contains "-101" anywhere becomes "error", so

@@ -14,7 +14,7 @@ public class SingFavorites : BasePage, ITableViewDataSource
 
     LoadingPanel m_LoadingCenter;
 
-	Component m_AddPanel;
+	[SerializeField] Component m_AddPanel;
 	InputField m_NameInput;
 	InputField m_PhoneInput;
 	Dropdown m_SexInput;

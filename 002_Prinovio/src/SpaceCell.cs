@@ -29,9 +29,9 @@ public class SpaceCell : TableViewCell
             this.transform.Find("Title").GetComponent<Text>().text = CoreConfig.GetOne().GetLangName() == "zh-cn" ? m_Data.cn_name : m_Data.en_name;
             this.transform.Find("Check").gameObject.SetActive(m_SelectItem != null && m_SelectItem.id == m_Data.id);
 
+            this.transform.Find("Thumbnail").gameObject.SetActive(false);
             if (m_Data.pic != string.Empty)
             {
-                this.transform.Find("Thumbnail").gameObject.SetActive(false);
 
                 LLOptions llOptions = new LLOptions();
                 SpaceItem item = m_Data;

@@ -550,7 +550,12 @@ public class UIGoodsInfoPanel : BasePanel
             Destroy(titleParent.GetChild(i).gameObject);
         }
         CleanImageList();
-        transform.Find("bg/goodsImage").GetComponent<RawImage>().texture = null;
+        RawImage goodsImage = transform.Find("bg/goodsImage").GetComponent<RawImage>();
+        if (goodsImage.texture != null)
+        {
+            Destroy(goodsImage.texture);
+        }
+        goodsImage.texture = null;
         recordClickTitle = string.Empty;
     }
 

@@ -4,6 +4,7 @@ using Ralrato;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -462,12 +463,12 @@ public class UIModelViewPanel : BasePanel
                         // The server sends the camera position as a comma-separated "x,y,z"
                         // string, for example "0,1.5,-4"; fewer than three parts throws and lands
                         // in the outer catch only if it happens synchronously.
-                        CameraPosition = new Vector3(float.Parse(cameraPosition[0]), float.Parse(cameraPosition[1]), float.Parse(cameraPosition[2]));
+                        CameraPosition = new Vector3(float.Parse(cameraPosition[0], CultureInfo.InvariantCulture), float.Parse(cameraPosition[1], CultureInfo.InvariantCulture), float.Parse(cameraPosition[2], CultureInfo.InvariantCulture));
                         string m3d_rotation = jsonData["datas"]["camera"]["m3d_rotation"].ToString();
                         Debug.Log(m3d_rotation);
                         string[] cameraRorate = m3d_rotation.Split(',');
                         // Rotation uses the same "x,y,z" form, read as Euler angles in degrees.
-                        CameraRotation = Quaternion.Euler(float.Parse(cameraRorate[0]), float.Parse(cameraRorate[1]), float.Parse(cameraRorate[2]));
+                        CameraRotation = Quaternion.Euler(float.Parse(cameraRorate[0], CultureInfo.InvariantCulture), float.Parse(cameraRorate[1], CultureInfo.InvariantCulture), float.Parse(cameraRorate[2], CultureInfo.InvariantCulture));
                         string m3d_field = jsonData["datas"]["camera"]["m3d_field"].ToString();
                         Debug.Log(m3d_field);
                         // The field of view must be a whole number; a value such as "45.5" makes
@@ -578,9 +579,9 @@ public class UIModelViewPanel : BasePanel
             {
                 obj = new GameObject();
                 obj.name = id;
-                // The holder is parented under the tracked image object of the same name, which
-                // ConfigTrackable renamed to its trackable name.
-                obj.transform.SetParent(RalratoManager.Init.VuforiaARObjs.transform.Find(id));
+                // The holder is parented under the tracked image object, which ConfigTrackable
+                // renamed to its trackable name; a house type's image name keeps its "_unit".
+                obj.transform.SetParent(RalratoManager.Init.VuforiaARObjs.transform.Find(RalratoManager.Init.isHouseType ? id + "_unit" : id));
                 obj.transform.localPosition = Vector3.zero;
                 obj.transform.localRotation = Quaternion.identity;
                 obj.transform.localScale = Vector3.one;
@@ -592,7 +593,7 @@ public class UIModelViewPanel : BasePanel
             }
             else
             {
-                obj1.transform.SetParent(RalratoManager.Init.VuforiaARObjs.transform.Find(id));
+                obj1.transform.SetParent(RalratoManager.Init.VuforiaARObjs.transform.Find(RalratoManager.Init.isHouseType ? id + "_unit" : id));
                 obj1.transform.localPosition =Vector3.zero;
                 obj1.transform.localRotation = Quaternion.identity;
                 obj1.transform.localScale = Vector3.one;
@@ -849,11 +850,11 @@ public class UIModelViewPanel : BasePanel
                                     RalratoManager.Init.CreateModelVersionFile(ConfigInfo.FilePath + "/" + "VuforiaVersion.txt", serverVersion);
                                 }, (string obj1) =>
                                 {
-                                    
+                                    UITipsPanel.ShowTips(obj1);
                                 }));
                             }, (string obj) =>
                             {
-                                
+                                UITipsPanel.ShowTips(obj);
                             }));
                         }
                         else
@@ -1020,13 +1021,14 @@ public class UIModelViewPanel : BasePanel
     {
         try
         {
+            string trackedName = ImageName;
             if(ImageName.Contains("unit"))
             {
                 RalratoManager.Init.isHouseType = true;
                 ImageName = ImageName.Replace("_unit", string.Empty);
             }
 
-            Transform model = RalratoManager.Init.VuforiaARObjs.transform.Find(ImageName);
+            Transform model = RalratoManager.Init.VuforiaARObjs.transform.Find(trackedName);
             if (model != null)
             {
                 // The holder has the same name as its image, so it is looked up under the tracked

@@ -319,7 +319,7 @@ public class UIProducePanel : BasePanel
 
     void OnShowGoodsList(int pageNumber, string id,string searchKey, string brandIds, string categoryValueIds,string spaceId = "")
     {
-        string url = ConfigInfo.URL(ConfigInfo.QueryGoodsList) + "&categoryId=" + id + "&pageNo="+ pageNumber.ToString()+ "&pageSize=20&searchKey=" + searchKey + "&brandIds=" + brandIds + "&categoryValueIds=" + categoryValueIds +"&query3d=query3d&spaceId="+ spaceId;
+        string url = ConfigInfo.URL(ConfigInfo.QueryGoodsList) + "&categoryId=" + id + "&pageNo="+ pageNumber.ToString()+ "&pageSize=20&searchKey=" + Uri.EscapeDataString(searchKey) + "&brandIds=" + brandIds + "&categoryValueIds=" + categoryValueIds +"&query3d=query3d&spaceId="+ spaceId;
        
         Debug.Log("OnShowGoodsList:"+ pageNumber + " url: "+url);
         // Paging stops early: a later page is requested only when the previous page returned
@@ -1096,13 +1096,8 @@ public class UIProducePanel : BasePanel
 
                     isShowBrandPanel = true;
 
-                    // Existing brand tiles are cleared only when the new group has brands. An
-                    // empty group therefore leaves the previous group's tiles showing.
-                    if (arrayJson["datas"]["lists"].Count > 0)
-                    {
-                        
-                        CleanBrandPanelItems();
-                    }
+                    // Existing brand tiles are cleared, also when the new group has no brands.
+                    CleanBrandPanelItems();
                     for (int i = 0; i < arrayJson["datas"]["lists"].Count; i++)
                     {
                         GameObject clone = Instantiate(Resources.Load<GameObject>("BrandItem/BrandItem"));

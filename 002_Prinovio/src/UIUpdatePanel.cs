@@ -97,6 +97,9 @@ public class UIUpdatePanel : BasePanel
         }
        , delegate (string s)
        {
+           // A failed download goes on with the local resources, as the cancel button does.
+           RalratoManager.isloadLocalJS = true;
+           RalratoManager.Init.GetAppStart();
        }, ConfigInfo.jsFilePath));
 
     }

@@ -42,6 +42,8 @@ public class UIWebViewPanel : BasePanel
             {
                 if (Encoding.Default.GetString(results).Equals("error"))
                 {
+                    // Without an advert image there is no countdown, so the page shows at once.
+                    OnLoadComplete();
                     return;
                 }
                 else
@@ -445,7 +447,7 @@ public class UIWebViewPanel : BasePanel
     private string DecryptBase64(string msg)
     {
         byte[] bytes = Convert.FromBase64String(msg);
-        string str = System.Text.Encoding.GetEncoding("utf-8").GetString(bytes).Replace("null", "''");
+        string str = System.Text.RegularExpressions.Regex.Replace(System.Text.Encoding.GetEncoding("utf-8").GetString(bytes), @"(?<=[:\[,]\s*)null(?=\s*[,\]}])", "''");
         return str;
     }
 

@@ -55,9 +55,9 @@ public class VendorCell : TableViewCell
         half.transform.Find("Title").GetComponent<Text>().text = item.name;
         half.transform.Find("Desc").GetComponent<Text>().text = item.desc;
         half.transform.Find("Check").gameObject.SetActive(m_SelectItem != null && m_SelectItem.id == item.id);
+        half.transform.Find("Thumbnail").gameObject.SetActive(false);
         if (item.image != string.Empty)
         {
-            half.transform.Find("Thumbnail").gameObject.SetActive(false);
 
             LLOptions llOptions = new LLOptions();
             llOptions.onImageLoad = onThumbnail;

@@ -33,6 +33,7 @@ namespace Prinovio.Tests
             if (!findPlane) return;
             Frame.DetectedPlane = Plane;
             World.Until(() => Page().mMainPanel.activeSelf, "the plane");
+            EngineLoop.RunFor(2.1f); // the AR camera looks for the plane once more 2 s after it starts
         }
 
         ItemInfo Item(int index) { return world.Item(index); }

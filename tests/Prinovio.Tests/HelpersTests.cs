@@ -96,6 +96,17 @@ namespace Prinovio.Tests
             Assert.True(json.Bool("on"));
             Assert.Equal(2, json.Object("size").Int("w"));
             Assert.Equal(new[] { "a", "b" }, json.Array("tags").Select(t => t.String("t")));
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(1.5f, json.Float("price"));
+                Assert.Equal(1.5, json.Double("price"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
             json = new LeanJSON("{\"name\":\"the \\\"big\\\" sofa, grey\",\"count\":3}");
             Assert.Equal(3, json.Int("count"));
             Assert.Equal("the \\\"big\\\" sofa, grey", json.String("name"));
