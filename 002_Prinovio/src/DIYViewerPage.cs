@@ -358,6 +358,9 @@ public class DIYViewerPage : BasePage
         SpaceCell.ClearAll();
         StyleCell.ClearAll();
         VendorCell.ClearAll();
+        // Init adds the search listeners again.
+        getFilterHome_SearchInput().onEndEdit.RemoveListener(OnSearchList);
+        getFilterVendor_SearchInput().onEndEdit.RemoveListener(OnSearchVendor);
     }
 
     // 用于搜索页面一次性初始化
@@ -2174,9 +2177,9 @@ public class DIYViewerPage : BasePage
         HttpProxy.SendRequest<BrandIconData>(api, (status, message, myResp) =>
         {
 
+            m_LoadingCenter.gameObject.SetActive(false);
             if (status == 0)
             {
-                m_LoadingCenter.gameObject.SetActive(false);
                 for (int i = 0; i < myResp.lists.Count; i++)
                 {
                     BrandIcon icon = Instantiate(mBrandIcon, C_Content);
@@ -2228,12 +2231,12 @@ public class DIYViewerPage : BasePage
         HttpProxy.SendRequest<BrandIconData>(api, (status, message, myResp) =>
         {
 
+            m_LoadingCenter.gameObject.SetActive(false);
             if (status == 0)
             {
 
                 for (int i = 0; i < myResp.lists.Count; i++)
                 {
-                    m_LoadingCenter.gameObject.SetActive(false);
                     BrandIcon icon = Instantiate(mBrandIcon, C_Content);
                     icon.imageUrl = myResp.lists[i].image;
                     icon.transform.Find("Text").GetComponent<Text>().text = myResp.lists[i].name;
@@ -2284,12 +2287,12 @@ public class DIYViewerPage : BasePage
         HttpProxy.SendRequest<BrandIconData>(api, (status, message, myResp) =>
         {
 
+            m_LoadingCenter.gameObject.SetActive(false);
             if (status == 0)
             {
 
                 for (int i = 0; i < myResp.lists.Count; i++)
                 {
-                    m_LoadingCenter.gameObject.SetActive(false);
                     BrandIcon icon = Instantiate(mBrandIcon, S_Content);
                     icon.imageUrl = myResp.lists[i].image;
                     icon.transform.Find("Text").GetComponent<Text>().text = myResp.lists[i].name;
@@ -2681,9 +2684,9 @@ public class DIYViewerPage : BasePage
         HttpProxy.SendRequest<BrandIconData>(api, (status, message, myResp) =>
         {
 
+            m_LoadingCenter.gameObject.SetActive(false);
             if (status == 0)
             {
-                m_LoadingCenter.gameObject.SetActive(false);
                 for (int i = 0; i < myResp.lists.Count; i++)
                 {
                     BrandIcon icon = Instantiate(mBrandIcon, S_Content);
@@ -2739,11 +2742,11 @@ public class DIYViewerPage : BasePage
         HttpProxy.SendRequest<BrandIconData>(api, (status, message, myResp) =>
         {
             
+            m_LoadingCenter.gameObject.SetActive(false);
             if (status == 0)
             {
                 for (int i = 0; i < myResp.lists.Count; i++)
                 {
-                    m_LoadingCenter.gameObject.SetActive(false);
                     BrandIcon icon = Instantiate(mBrandIcon, C_Content);
                     icon.imageUrl = myResp.lists[i].image;
                     icon.transform.Find("Text").GetComponent<Text>().text = myResp.lists[i].name;
@@ -2768,7 +2771,7 @@ public class DIYViewerPage : BasePage
             {
                 // PASS
             }
-            if (type == UnityARPlaneEventType.NOINIT)
+            else if (type == UnityARPlaneEventType.NOINIT)
             {
                 // PASS
             }
@@ -3334,7 +3337,7 @@ public class DIYViewerPage : BasePage
         InputField key = getFilterHome_SearchInput();
         if (key.text.Length > 0)
         {
-            url = url + "&key=" + key.text;
+            url = url + "&key=" + Uri.EscapeDataString(key.text);
         }
 
         m_ObjSearchTable.m_DoubleCell = true;
@@ -3361,7 +3364,7 @@ public class DIYViewerPage : BasePage
         InputField key = getFilterVendor_SearchInput();
         if (key.text.Length > 0)
         {
-            url = url + "&key=" + key.text;
+            url = url + "&key=" + Uri.EscapeDataString(key.text);
         }
 
         MixDebug.Log("url:" + url);
@@ -3448,7 +3451,7 @@ public class DIYViewerPage : BasePage
                         }
                         LineRenderer outputLine = c_trans.GetComponentInChildren<LineRenderer>(true);
                         if (outputLine == null)
-                            return;
+                            continue;
                         Material[] materials = outputLine.materials;
                         foreach (var mat in materials)
                         {
@@ -3535,7 +3538,7 @@ public class DIYViewerPage : BasePage
 
         for (int i = 0; i < targetData.Length; i++)
         {
-            byte2String += targetData[i].ToString("x");
+            byte2String += targetData[i].ToString("x2");
         }
 
         return byte2String;

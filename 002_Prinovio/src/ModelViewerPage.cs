@@ -836,7 +836,7 @@ public class ModelViewerPage : BasePage
         {
             // Each byte is written in hex without zero padding, so 0x0A gives "a". Cached file
             // names only match names produced by this same method.
-            byte2String += targetData[i].ToString("x");
+            byte2String += targetData[i].ToString("x2");
         }
         return byte2String;
     }

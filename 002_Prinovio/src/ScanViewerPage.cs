@@ -977,9 +977,8 @@ public class ScanViewerPage : BasePage
                         LineRenderer lineCheck = highPoly.GetComponentInChildren<LineRenderer>(true);
                         if (lineCheck == null)
                         {
-                            // When this top-level child has no LineRenderer, the handler returns,
-                            // so any later parts in the list are not changed either.
-                            return;
+                            // A top-level child with no LineRenderer is skipped; later parts still change.
+                            continue;
                         }
                         Material[] renders = lineCheck.materials;
                         foreach (Material single2 in renders)
@@ -1066,7 +1065,7 @@ public class ScanViewerPage : BasePage
 
 		for (int i = 0; i < target.Length; i++)
 		{
-			byte2String += target[i].ToString("x");
+			byte2String += target[i].ToString("x2");
 		}
 
 		return byte2String;

@@ -182,16 +182,23 @@ public class UIModelViewPanel : BasePanel
         pic.Apply();
         byte[] bytes = pic.EncodeToPNG();
         File.WriteAllBytes(Application.persistentDataPath + "/screenShot.png", bytes);
-        // The file name joins date and 12-hour time, e.g. "2024-01-0503:07:09.png"; "hh" has no
-        // AM/PM, so morning and evening shots can share a name.
-        NativeGallery.Permission permission = NativeGallery.SaveImageToGallery(pic, "Ralrato", DateTime.Now.ToString("yyyy-MM-dd") + DateTime.Now.ToString("hh:mm:ss") + ".png");
+        // The file name joins date and 24-hour time without colons, e.g. "2024-01-05150709.png".
+        NativeGallery.Permission permission = NativeGallery.SaveImageToGallery(pic, "Ralrato", DateTime.Now.ToString("yyyy-MM-dd") + DateTime.Now.ToString("HHmmss") + ".png");
         if (permission == NativeGallery.Permission.Granted)
         {
             // The texture is kept for the photo panel and destroyed in OnExit, so it must not be
-            // freed while that panel may show it.
+            // freed while that panel may show it; an earlier shot of this visit is freed here.
+            if (RalratoManager.Init.TakePhotoImg != null)
+            {
+                Destroy(RalratoManager.Init.TakePhotoImg);
+            }
             RalratoManager.Init.TakePhotoImg = pic;
             UITakePhotoPanel.SetPosition(new Vector3(80.0f, -80f, 0), 60f, new Vector3(-80.0f, -80f, 0), 60f);
             UIManager.Instance.PushPanel(UIPanelType.UITakePhotoPanel);
+        }
+        else
+        {
+            Destroy(pic);
         }
         // The UI is restored whether or not permission was granted.
         ShowUI(true);
@@ -681,8 +688,8 @@ public class UIModelViewPanel : BasePanel
         {
             Light light = sunLightParent.GetComponent<Light>();
             Slider slider = transform.Find("sunlightSlide").GetComponent<Slider>();
-            // A new listener is added on every OnEnter, so after several entries the same callback
-            // runs once per entry; each run sets the same intensity.
+            // The listener of an earlier entry is removed, so the callback runs once.
+            slider.onValueChanged.RemoveAllListeners();
             slider.onValueChanged.AddListener((float arg0) =>
             {
                 OnLightSeekSlider(false);
