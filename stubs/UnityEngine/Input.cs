@@ -100,7 +100,8 @@ namespace UnityEngine
 
     public static class ScreenCapture
     {
-        /// <summary>Writes a blank PNG of the screen's size (nothing is drawn) at the end of the frame, as on a phone.</summary>
+        /// <summary>Writes a blank PNG of the screen's size (nothing is drawn) at the end of the frame,
+        /// as a phone does.</summary>
         public static void CaptureScreenshot(string filename, int superSize = 1)
         {
             string path = System.IO.Path.IsPathRooted(filename) ? filename : System.IO.Path.Combine(Application.persistentDataPath, filename);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using LitJson;
@@ -96,8 +97,8 @@ namespace Prinovio.Tests
             Assert.True(json.Bool("on"));
             Assert.Equal(2, json.Object("size").Int("w"));
             Assert.Equal(new[] { "a", "b" }, json.Array("tags").Select(t => t.String("t")));
-            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             try
             {
                 Assert.Equal(1.5f, json.Float("price"));
@@ -105,7 +106,7 @@ namespace Prinovio.Tests
             }
             finally
             {
-                System.Globalization.CultureInfo.CurrentCulture = culture;
+                CultureInfo.CurrentCulture = culture;
             }
             json = new LeanJSON("{\"name\":\"the \\\"big\\\" sofa, grey\",\"count\":3}");
             Assert.Equal(3, json.Int("count"));
