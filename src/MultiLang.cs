@@ -15,10 +15,6 @@ public class MultiLang
     {
         CHINESE = 0,
         ENGLISH = 1,
-        CN = CHINESE,
-        EN = ENGLISH,
-        Chinese = CHINESE,
-        English = ENGLISH,
     }
 
     protected static LangType mLang = LangType.ENGLISH;

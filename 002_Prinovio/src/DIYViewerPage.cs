@@ -1203,11 +1203,11 @@ public class DIYViewerPage : BasePage
         {
             if(CoreConfig.GetOne().V.Language.Equals("us-en/"))
             {
-                MultiLang.setLanguage(MultiLang.LangType.English);
+                MultiLang.setLanguage(MultiLang.LangType.ENGLISH);
             }
             else
             {
-                MultiLang.setLanguage(MultiLang.LangType.Chinese);
+                MultiLang.setLanguage(MultiLang.LangType.CHINESE);
             }
 
             m_LoadingCenter.gameObject.SetActive(false);

@@ -13,11 +13,11 @@ public class IntroducePage : BasePage {
         // button text replaced.
         if (Application.systemLanguage.ToString().ToLower().Contains("chinese"))
         {
-            CoreConfig.GetOne().SetLang(MultiLang.LangType.CN);
+            CoreConfig.GetOne().SetLang(MultiLang.LangType.CHINESE);
         }
         else
         {
-            CoreConfig.GetOne().SetLang(MultiLang.LangType.EN);
+            CoreConfig.GetOne().SetLang(MultiLang.LangType.ENGLISH);
             transform.Find("Slideshow/Viewport/Content/Image (2)/Button/Text").GetComponent<Text>().text = "Experience";
         }
 	}

@@ -139,11 +139,11 @@ public class MixUIManager : MixGoSDKMain {
 			Debug.Log ("lang:" + lang);
 		}
 		if (PlayerPrefs.GetString ("lang", "chinese").Contains ("chinese")) {
-			MultiLang.setLanguage (MultiLang.LangType.CN);
+			MultiLang.setLanguage (MultiLang.LangType.CHINESE);
 			Debug.Log ("lang:" + PlayerPrefs.GetString ("lang", "chinese"));
 		}
 		else {
-			MultiLang.setLanguage (MultiLang.LangType.EN);
+			MultiLang.setLanguage (MultiLang.LangType.ENGLISH);
 			Debug.Log ("lang:" + PlayerPrefs.GetString ("lang", "chinese"));
 		}
 	}

@@ -360,11 +360,11 @@ public class UniWebViewExtend : BasePage
         // Only "us-en" selects English; any other value selects Chinese.
         if (message.Equals("us-en"))
         {
-            CoreConfig.GetOne().SetLang(MultiLang.LangType.EN);
+            CoreConfig.GetOne().SetLang(MultiLang.LangType.ENGLISH);
         }
         else
         {
-            CoreConfig.GetOne().SetLang(MultiLang.LangType.CN);
+            CoreConfig.GetOne().SetLang(MultiLang.LangType.CHINESE);
         }
 
         // After the switch, every language package is requested again.

@@ -262,7 +262,7 @@ namespace Prinovio.Tests
             Assert.Equal("Wrong password", ModelBase.ErrCodeToString(7));
             Assert.Equal("no/such-key", MultiLang.text("no/such-key"));
 
-            config.SetLang(MultiLang.LangType.CN);
+            config.SetLang(MultiLang.LangType.CHINESE);
             Assert.Equal("密码错误", ModelBase.ErrCodeToString(7));
         }
     }
