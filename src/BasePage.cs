@@ -26,12 +26,7 @@ public class BasePage : MonoBehaviour
 
     public virtual void OnDisable() { }
 
-    public virtual void OnDestroy()
-    {
-        OnDestory();
-    }
-
-    public virtual void OnDestory() { }
+    public virtual void OnDestroy() { }
 
     public virtual void Init()
     {

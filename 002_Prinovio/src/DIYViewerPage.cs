@@ -459,9 +459,9 @@ public class DIYViewerPage : BasePage
         method(target, GetItemInfo());
     }
 
-    public override void OnDestory()
+    public override void OnDestroy()
     {
-        base.OnDestory();
+        base.OnDestroy();
         m_PickGround = null;
     }
 
