@@ -130,7 +130,7 @@ public class SwitchLoginData : ModelBase
     {
         base.paraseData(data);
 
-        if (status == 0)
+        if (status == ResultCode.SUCCESS)
         {
             from = (string)data["from"];
             to = (string)data["to"];
@@ -191,7 +191,7 @@ public class StartAdvData : ModelBase
     public override void paraseData(JsonData data)
     {
         base.paraseData(data);
-        if (status == 0)
+        if (status == ResultCode.SUCCESS)
         {
             // `id`, `duration` and `play` must be JSON integers.
             id = (int)data["id"];
@@ -235,7 +235,7 @@ public class BannerData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -260,7 +260,7 @@ public class AlbumListData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 // The list is replaced rather than cleared. Any reference a caller kept to the old
                 // list still holds the earlier items.
                 lists = new List<AlbumItem>();
@@ -299,7 +299,7 @@ public class AlbumData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 lists = new List<ItemInfo>();
 
                 rawdata = data["lists"];
@@ -347,7 +347,7 @@ public class AdvData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 // Only an empty list is created here. No advert entries are read from the reply,
                 // so `list` is empty on success and null on any other status.
                 list = new List<Adv>();
@@ -375,7 +375,7 @@ public class AddHitData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -396,7 +396,7 @@ public class AddFavData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -420,7 +420,7 @@ public class BrandListData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 lists = new List<BrandItem>();
 
                 rawdata = data["lists"];
@@ -457,7 +457,7 @@ public class BrandData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 lists = new List<ItemInfo>();
 
                 rawdata = data["lists"];
@@ -493,7 +493,7 @@ public class BrandInfoData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 // The brand comes from the nested `data` object. The field initializer's empty
                 // BrandItem remains only when status is not 0.
                 this.data = new BrandItem(data["data"]);
@@ -519,7 +519,7 @@ public class DelDiyData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -542,7 +542,7 @@ public class CheckData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -569,7 +569,7 @@ public class CategoryData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 lists = new List<CategoryItem>();
 
                 rawdata = data["lists"];
@@ -602,7 +602,7 @@ public class ItemData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 // Here `lists` is a single object, not an array, and it is parsed as one ItemInfo.
                 rawdata = data["lists"];
                 lists = new ItemInfo(rawdata);
@@ -631,7 +631,7 @@ public class InteriorShowData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -656,7 +656,7 @@ public class InteriorListData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -679,7 +679,7 @@ public class InteriorData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -705,7 +705,7 @@ public class HotlistData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 rawdata = data["lists"];
                 lists = new List<ItemInfo>();
                 if (rawdata.Count > 0)
@@ -737,7 +737,7 @@ public class GetHitsData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -763,7 +763,7 @@ public class GetFavData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 rawdata = data["lists"];
                 lists = new List<ItemInfo>();
                 if (rawdata.Count > 0)
@@ -800,7 +800,7 @@ public class FuncDotData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -823,7 +823,7 @@ public class ForgetData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -851,7 +851,7 @@ public class DIYInfo : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 lists = new List<DIYItem>();
 
                 rawdata = data["lists"];
@@ -886,7 +886,7 @@ public class ListsData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 lists = new List<ItemInfo>();
                 rawdata = data["lists"];
                 // There is no Count guard. LitJson's Count on an empty array is 0, so the loop
@@ -920,7 +920,7 @@ public class LibraryData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 rawdata = data["lists"];
                 lists = new List<ItemInfo>();
                 if(rawdata.Count > 0)
@@ -954,7 +954,7 @@ public class LanguageData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 // `version` must be a JSON integer and `path` a string.
                 version = (int)data["version"];
                 path = (string)data["path"];
@@ -982,7 +982,7 @@ public class NewlistData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 lists = new List<ItemInfo>();
 
 
@@ -1021,7 +1021,7 @@ public class MyListData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 lists = new List<ItemInfo>();
 
                 rawdata = data["lists"];
@@ -1054,7 +1054,7 @@ public class MyDiyData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 lists = new List<DIYItem>();
 
                 rawdata = data["lists"];
@@ -1089,7 +1089,7 @@ public class LoginoutData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -1141,7 +1141,7 @@ public class LoginData : ModelBase
     {
         base.paraseData(data);
 
-        if (status == 0)
+        if (status == ResultCode.SUCCESS)
         {
             if (PagesManager.GetOne().SDK_VERSION == 100)
             {
@@ -1556,7 +1556,7 @@ public class VendorInfoData : ModelBase
     {
         base.paraseData(data);
 
-        if (status == 0)
+        if (status == ResultCode.SUCCESS)
         {
             this.data = new VendorItem(data["data"]);
         }
@@ -1891,7 +1891,7 @@ public class SellerData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 lists = new List<SellerItem>();
 
                 rawdata = data["lists"];
@@ -1923,7 +1923,7 @@ public class ResetData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
@@ -1946,7 +1946,7 @@ public class RemoveFavData : ModelBase
         base.paraseData(data);
         switch (status)
         {
-            case 0:
+            case ResultCode.SUCCESS:
                 break;
         }
     }
