@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 
@@ -1222,11 +1221,11 @@ public class ModelBase : UICoreEventParam
         errmsg = (string)data["errmsg"];
 
         // 兼容lists写法
-        if (((IDictionary)data).Contains("lists"))
+        if (data.ContainsKey("lists"))
         {
             rawdata = data["lists"];
         }
-        else if (((IDictionary)data).Contains("data"))
+        else if (data.ContainsKey("data"))
         {
             rawdata = data["data"];
         }
