@@ -199,7 +199,7 @@ public class StartAdvData : ModelBase
             title = (string)data["title"];
             provide = (string)data["provide"];
             JsonData imageurls = data["images"];
-            JsonData mturls = data["urls"];
+            JsonData linkurls = data["urls"];
 
             images = new List<string>();
             urls = new List<string>();
@@ -207,9 +207,9 @@ public class StartAdvData : ModelBase
             {
                 images.Add((string)imageurls[i]);
             }
-            for (int i = 0; i < mturls.Count; i++)
+            for (int i = 0; i < linkurls.Count; i++)
             {
-                urls.Add((string)mturls[i]);
+                urls.Add((string)linkurls[i]);
             }
 
         }
@@ -1500,10 +1500,10 @@ public class AlbumItem : ModelBase
         // element of `lists` is parsed as a full ItemInfo, so the ItemInfo key rules apply to it.
         lists.Clear();
 
-        JsonData newsArray = data["lists"];
-        for (int i = 0; i < newsArray.Count; i++)
+        JsonData itemArray = data["lists"];
+        for (int i = 0; i < itemArray.Count; i++)
         {
-            lists.Add(new ItemInfo(newsArray[i]));
+            lists.Add(new ItemInfo(itemArray[i]));
         }
 
     }
