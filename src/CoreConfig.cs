@@ -53,9 +53,6 @@ public class CoreConfig
             V.IP = getIP();
             MixDebug.Log("IP:" + V.IP);
         }
-        string site = V.Site;
-        string country = GetCountry();
-        string city = GetCity();
         string pre = "";
         if (!string.IsNullOrEmpty(V.UserId))
         {
@@ -73,17 +70,16 @@ public class CoreConfig
         }
         // Country and city come from the stored config, not from V.Country and V.City, so they can
         // differ after a Set call given an empty name.
-        pre += "&serial=" + SystemInfo.deviceUniqueIdentifier + "&platform=" + GetPlatform() + "&city=" + city
+        pre += "&serial=" + SystemInfo.deviceUniqueIdentifier + "&platform=" + GetPlatform() + "&city=" + GetCity()
            + "&project=" + V.Project + "&version=" + V.APIVersion + "&lang=" + GetLangName() + "&modelver=" + V.ModelVersion
-           + "&country=" + country
-           + "&appver=" + V.Version + "&ip=" + V.IP + "&site=" + site + "&size=" + GetScreenSize();
+           + "&country=" + GetCountry()
+           + "&appver=" + V.Version + "&ip=" + V.IP + "&site=" + V.Site + "&size=" + GetScreenSize();
         return pre;
     }
 
     public virtual string getIP()
     {
-        string ipv4;
-        ipv4 = System.Net.Dns.GetHostName();
+        string ipv4 = Dns.GetHostName();
         Debug.Log("host:" + ipv4);
         try
         {
@@ -336,8 +332,7 @@ public class CoreConfig
         config["Scan"]["Split"].IntValue = (int)SplitMode.ORIGIN;
         // "all" is the default subscription.
         config["Scan"]["Subscribe"].StringValueArray = new string[] { "all" };
-        List<string> notifyList = new List<string>();
-        config["Notification"]["All"].StringValueArray = notifyList.ToArray();
+        config["Notification"]["All"].StringValueArray = new List<string>().ToArray();
         config["History"]["All"].StringValueArray = new List<string>().ToArray();
         config.SaveToBinaryFile(GetConfigPath());
     }
@@ -439,8 +434,7 @@ public class CoreConfig
     public string GetLangName()
     {
         string lang_name = "us-en";
-        MultiLang.LangType type = GetLang();
-        switch (type)
+        switch (GetLang())
         {
             case MultiLang.LangType.CHINESE:
                 lang_name = "zh-cn";
@@ -902,8 +896,7 @@ public class CoreConfig
         {
             foreach (var notify in V.m_Notifications)
             {
-                string jsonNotify = JsonMapper.ToJson(notify);
-                notifyList.Add(jsonNotify);
+                notifyList.Add(JsonMapper.ToJson(notify));
             }
         }
         config["Notification"]["All"].StringValueArray = notifyList.ToArray();
@@ -972,8 +965,7 @@ public class CoreConfig
             {
                 foreach (var history in V.m_History)
                 {
-                    string jsonHistory = JsonMapper.ToJson(history);
-                    historyList.Add(jsonHistory);
+                    historyList.Add(JsonMapper.ToJson(history));
                 }
             }
             config["History"]["All"].StringValueArray = historyList.ToArray();
@@ -992,8 +984,7 @@ public class CoreConfig
         {
             foreach (var history in V.m_History)
             {
-                string jsonHistory = JsonMapper.ToJson(history);
-                historyList.Add(jsonHistory);
+                historyList.Add(JsonMapper.ToJson(history));
             }
         }
         config["History"]["All"].StringValueArray = historyList.ToArray();
@@ -1005,8 +996,7 @@ public class CoreConfig
     /// </summary>
     public virtual void InitLoadedList()
     {
-        string dir = UI_DATA_PATH;
-        string path = dir + "diystat.dt";
+        string path = UI_DATA_PATH + "diystat.dt";
         if (File.Exists(path))
         {
             V.m_LoadedLists = new List<string>(File.ReadAllLines(path));
