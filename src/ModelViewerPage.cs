@@ -834,8 +834,8 @@ public class ModelViewerPage : BasePage
 
         for (int i = 0; i < targetData.Length; i++)
         {
-            // Each byte is written in hex without zero padding, so 0x0A gives "a". Cached file
-            // names only match names produced by this same method.
+            // Each byte is written as two hex digits, so 0x0A gives "0a". Cached file names only
+            // match names produced by this same method.
             byte2String += targetData[i].ToString("x2");
         }
         return byte2String;
