@@ -3386,7 +3386,7 @@ public class DIYViewerPage : BasePage
     {
         TextureCell.OnCellClick = cell =>
         {
-            if (cell.type == 601)
+            if (cell.type == (int)MaterialData.TYPE.MATERIAL)
             {
                 // 属性切换部分
                 int setType = 2;
@@ -3465,7 +3465,7 @@ public class DIYViewerPage : BasePage
                     }
                 }
             }
-            else if (cell.type == 602)
+            else if (cell.type == (int)MaterialData.TYPE.SCENE)
             {
                 // 场景切换部分
                 if (m_loader == null) return;

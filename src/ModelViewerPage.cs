@@ -585,7 +585,7 @@ public class ModelViewerPage : BasePage
     {
         TextureCell.OnCellClick = (TextureCell cell) =>
         {
-            if (cell.type == 601)
+            if (cell.type == (int)MaterialData.TYPE.MATERIAL)
             {
                 int part_type = 2;
                 // A LineRenderer anywhere under the loader switches to the name-matching path
@@ -701,7 +701,7 @@ public class ModelViewerPage : BasePage
                     }
                 }
             }
-            else if (cell.type == 602)
+            else if (cell.type == (int)MaterialData.TYPE.SCENE)
             {
                 if (m_loader != null)
                 {
