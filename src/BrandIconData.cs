@@ -26,7 +26,7 @@ public class BrandIconData : ModelBase {
         base.paraseData(data);
         // The list is filled only when status is 0; otherwise it keeps its earlier contents. It is
         // rebuilt on each parse, so parsing again does not duplicate entries.
-        if(status == 0)
+        if(status == ResultCode.SUCCESS)
         {
             lists = new List<BrandIconItem>();
             // The response must hold a "lists" array.

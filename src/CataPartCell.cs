@@ -58,7 +58,7 @@ public class CataPartCell : MonoBehaviour
         HttpProxy.SendRequest<CategoryData>(cateUrl, (int status, string msg, CategoryData data) =>
         {
             int height = 0;
-            if (status == 0)
+            if (status == ResultCode.SUCCESS)
             {
                 for (int i = 0; i < data.lists.Count; i++)
                 {

@@ -421,7 +421,7 @@ public class DIYViewerPage : BasePage
             {
                 JsonReader reader = new JsonReader(resp.DataAsText);
                 JsonData jsonData = JsonMapper.ToObject(reader);
-                if ((int)jsonData["status"] == 0)
+                if ((int)jsonData["status"] == ResultCode.SUCCESS)
                 {
                     JsonData dataList = jsonData["lists"];
                     if (dataList.Count > 0)
@@ -1213,7 +1213,7 @@ public class DIYViewerPage : BasePage
             m_LoadingCenter.gameObject.SetActive(false);
             Destroy(m_LoadingCenter);
 
-            if (status == 0)
+            if (status == ResultCode.SUCCESS)
             {
                 int height = 0;
                 int secH = 0;
@@ -1396,7 +1396,7 @@ public class DIYViewerPage : BasePage
                 temp.id = "-1";
                 cfg.RequsetFavoriteOp(temp, false, (model) =>
                  {
-                     if (model.status == 0)
+                     if (model.status == ResultCode.SUCCESS)
                      {
 
                          RefreshFavoriteList();
@@ -2178,7 +2178,7 @@ public class DIYViewerPage : BasePage
         {
 
             m_LoadingCenter.gameObject.SetActive(false);
-            if (status == 0)
+            if (status == ResultCode.SUCCESS)
             {
                 for (int i = 0; i < myResp.lists.Count; i++)
                 {
@@ -2232,7 +2232,7 @@ public class DIYViewerPage : BasePage
         {
 
             m_LoadingCenter.gameObject.SetActive(false);
-            if (status == 0)
+            if (status == ResultCode.SUCCESS)
             {
 
                 for (int i = 0; i < myResp.lists.Count; i++)
@@ -2288,7 +2288,7 @@ public class DIYViewerPage : BasePage
         {
 
             m_LoadingCenter.gameObject.SetActive(false);
-            if (status == 0)
+            if (status == ResultCode.SUCCESS)
             {
 
                 for (int i = 0; i < myResp.lists.Count; i++)
@@ -2685,7 +2685,7 @@ public class DIYViewerPage : BasePage
         {
 
             m_LoadingCenter.gameObject.SetActive(false);
-            if (status == 0)
+            if (status == ResultCode.SUCCESS)
             {
                 for (int i = 0; i < myResp.lists.Count; i++)
                 {
@@ -2743,7 +2743,7 @@ public class DIYViewerPage : BasePage
         {
             
             m_LoadingCenter.gameObject.SetActive(false);
-            if (status == 0)
+            if (status == ResultCode.SUCCESS)
             {
                 for (int i = 0; i < myResp.lists.Count; i++)
                 {

@@ -33,7 +33,7 @@ public class LoginPage : BasePage
         HttpProxy.SendPost<LoginData>(url, bytes, (status, msg, data) => {
             m_LoginBtn.interactable = true;
             CoreConfig config = CoreConfig.GetOne();
-            if (status == 0)
+            if (status == ResultCode.SUCCESS)
             {
                 msg = MultiLang.text("login/login-success");
                 //记录配置信息

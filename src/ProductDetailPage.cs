@@ -65,7 +65,7 @@ public class ProductDetailPage : UniWebViewExtend
         // unchanged.
         HttpProxy.SendRequest<VendorInfoData>(m_Url, (int status, string msg, VendorInfoData data) =>
         {
-            if(status == 0)
+            if(status == ResultCode.SUCCESS)
             {
                 m_VendorInfo = data.data;
             } 

@@ -42,7 +42,7 @@ public class RecoveryNextPage : LoginPage
 
 		HttpProxy.SendPost<ResetData>(url, bytes, (status, msg, data) => {
 			m_LoginBtn.interactable = true;
-			if (status == 0)
+			if (status == ResultCode.SUCCESS)
 			{
 				SendMsg(UICoreMsg.MsgType.MSG_SET_FRONT, MixGoSDKMain.GetOne().LoginViewPage, null);
 				(MixGoSDKMain.GetOne().getTopPage() as LoginPage).m_Status.text = MultiLang.text("login/password-changed");

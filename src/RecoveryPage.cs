@@ -31,7 +31,7 @@ public class RecoveryPage : LoginPage
 
 		HttpProxy.SendPost<ForgetData>(url, bytes, (status, msg, data) => {
 			m_LoginBtn.interactable = true;
-			if (status == 0)
+			if (status == ResultCode.SUCCESS)
 			{
 				msg = string.Empty;
 				RecoveryNextPage page = MixGoSDKMain.GetOne().NewPage(MixGoSDKMain.GetOne().RecoverNextViewPage) as RecoveryNextPage;

@@ -28,7 +28,7 @@ public class RegisterPage : LoginPage
 
 		HttpProxy.SendPost<LoginData>(url, bytes, (status, msg, data) => {
 			m_LoginBtn.interactable = true;
-			if (status == 0)
+			if (status == ResultCode.SUCCESS)
 			{
 				msg = MultiLang.text("login/login-success");
 				CoreConfig.GetOne().UpdateLoginInfo(data);

@@ -27,7 +27,7 @@ public class StartAdvPage :BasePage
 
 		HttpProxy.SendRequest<StartAdvData> (apiUrl, (int status, String msg, StartAdvData data) => {
 						// Any non-zero status skips the advert entirely and reports done at once.
-						if (status == 0) {
+						if (status == ResultCode.SUCCESS) {
 							LLOptions llOptions = new LLOptions ();		
 							llOptions.onImageLoad = (UnityEngine.Texture2D image) => {
 								// Frees the previous texture so replacing the image does not leak

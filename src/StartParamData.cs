@@ -40,7 +40,7 @@ public class ConfigParamData : ModelBase
     public override void paraseData  (JsonData data )
     {
         base.paraseData(data);
-        if (status == 0)
+        if (status == ResultCode.SUCCESS)
         {
             //服务器返回成功                   
 
@@ -111,7 +111,7 @@ public class StartParamData : ModelBase
     {
         base.paraseData(data);
 
-        if (status == 0)
+        if (status == ResultCode.SUCCESS)
         {
             this.type = (string)data["type"];
             this.param = new ItemInfo(data["param"]);
