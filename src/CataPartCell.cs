@@ -52,7 +52,7 @@ public class CataPartCell : MonoBehaviour
         CataSedCell[] cells = Parent.GetComponentsInChildren<CataSedCell>();
         for (int i = 0; i < cells.Length; i++)
         {
-            GameObject.Destroy((cells[i].gameObject));
+            GameObject.Destroy(cells[i].gameObject);
         }
 
         HttpProxy.SendRequest<CategoryData>(cateUrl, (int status, string msg, CategoryData data) =>

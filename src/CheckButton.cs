@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// </summary>
 public class CheckButton : MonoBehaviour {
 
-    private bool isCheckedOn = default(bool);
+    private bool isCheckedOn = false;
     /// <summary>
     /// Setting the value always refreshes the images, even when it does not change.
     /// </summary>

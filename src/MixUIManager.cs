@@ -20,7 +20,7 @@ public class MixUIManager : MixGoSDKMain {
     public LocationAPI getLocationAPI()
     {
 
-        LocationAPI api = this.GetComponent<LocationAPI>() as LocationAPI;
+        LocationAPI api = this.GetComponent<LocationAPI>();
         if (api != null)
         {
             return api;
@@ -31,7 +31,7 @@ public class MixUIManager : MixGoSDKMain {
 	//获取扫码API
 	public ScanAPI getScanCodeAPI(){
 
-		ScanAPI api = this.GetComponent<ScanAPI>() as ScanAPI;
+		ScanAPI api = this.GetComponent<ScanAPI>();
 		if (api != null) {
 			return api;
 		}
@@ -48,7 +48,7 @@ public class MixUIManager : MixGoSDKMain {
     public override void Start() {
 		base.Start ();
 		// Frame rate is capped at 45 only after the base start-up has run.
-		Application.targetFrameRate = (int)45;
+		Application.targetFrameRate = 45;
     }
 	public override void OnDestroy() {
 		base.OnDestroy ();

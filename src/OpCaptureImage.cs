@@ -83,7 +83,7 @@ public class OpCaptureImage : CaptureImage
         }
         else
         {
-            screenRect = new Rect(0f, 0f, (float)screenWidth, (float)screenHeight);
+            screenRect = new Rect(0f, 0f, screenWidth, screenHeight);
         }
 
         if (useReadPixels)

@@ -73,7 +73,7 @@ public class PagesManager : MonoBehaviour
             MixDebug.Log("No page " + tag);
             return null;
         }
-        GameObject obj = Instantiate(prefab, MainCanvas.transform) as GameObject;
+        GameObject obj = Instantiate(prefab, MainCanvas.transform);
         obj.name = tag.ToString();
         BasePage page = obj.GetComponent<BasePage>();
         if (page != null)

@@ -36,7 +36,7 @@ public class SingFavorites : BasePage, ITableViewDataSource
 		m_LoadingCenter.gameObject.SetActive(true);
 
 		m_TableView = transform.Find ("TableViewContainer").Find ("TableView").GetComponent<TableView>();
-		m_TableView.dataSource = (ITableViewDataSource)this;		
+		m_TableView.dataSource = this;		
 		m_TableView.onCellVisibilityChanged.AddListener ((int row, bool isVisible) => {
 			TableViewCellVisibilityChanged (row, isVisible);
 		});
@@ -95,7 +95,7 @@ public class SingFavorites : BasePage, ITableViewDataSource
 	}
 
 	public float GetHeightForRowInTableView(TableView tableView, int row) {
-		UIElement ui = m_CellPrefab.GetComponent<UIElement>() as UIElement;
+		UIElement ui = m_CellPrefab.GetComponent<UIElement>();
 		if (ui) {
 			return ui.getValue();
 		}
@@ -109,7 +109,7 @@ public class SingFavorites : BasePage, ITableViewDataSource
 		// The reuse key includes the row, so a cell is only reused for the same row.
 		ObjectCell cell = tableView.GetReusableCell (m_CellPrefab.reuseIdentifier + "fav" + row) as ObjectCell;
 		if (cell == null) {
-			cell = Instantiate (m_CellPrefab) as ObjectCell;
+			cell = Instantiate (m_CellPrefab);
 		} 
 
         DIYViewerPage lvd = MixUIManager.GetOne().NewPage(PageTag.DiyViewerPage) as DIYViewerPage;

@@ -41,7 +41,7 @@ public class SnapDialog : BasePage {
     protected virtual void ShareClick()
     {
         //截图分享url ShareType=1
-        if ((string.IsNullOrEmpty(mCapturePath)))
+        if (string.IsNullOrEmpty(mCapturePath))
         {
             return;
         }
