@@ -993,10 +993,10 @@ public class DIYViewerPage : BasePage
             MixGoSDKMain.GetOne().PushDialogPage(dlg);
 
             GameObject imageObj = dlg.gameObject;
-            RawImage m_CaptureView = imageObj.GetComponentInChildren<RawImage>();
-            if (m_CaptureView != null && tex != null)
+            RawImage captureView = imageObj.GetComponentInChildren<RawImage>();
+            if (captureView != null && tex != null)
             {
-                m_CaptureView.texture = tex;
+                captureView.texture = tex;
             }
         });
     }
@@ -1191,13 +1191,13 @@ public class DIYViewerPage : BasePage
 
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
         GameObject obj1 = Instantiate(Resources.Load(loadingPath)) as GameObject;
-        LoadingPanel m_LoadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
+        LoadingPanel loadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
 
-        m_LoadingCenter.transform.SetParent(categoryPanel, false);
-        RectTransform rectLoading = m_LoadingCenter.GetComponent<RectTransform>();
-        rectLoading = m_LoadingCenter.GetComponent<RectTransform>();
+        loadingCenter.transform.SetParent(categoryPanel, false);
+        RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
+        rectLoading = loadingCenter.GetComponent<RectTransform>();
         rectLoading.anchoredPosition3D = new Vector3(0, 0, 0);
-        m_LoadingCenter.gameObject.SetActive(true);
+        loadingCenter.gameObject.SetActive(true);
 
         HttpProxy.SendRequest<CategoryData>(requrl, (status, msg, data) =>
         {
@@ -1210,8 +1210,8 @@ public class DIYViewerPage : BasePage
                 MultiLang.setLanguage(MultiLang.LangType.CHINESE);
             }
 
-            m_LoadingCenter.gameObject.SetActive(false);
-            Destroy(m_LoadingCenter);
+            loadingCenter.gameObject.SetActive(false);
+            Destroy(loadingCenter);
 
             if (status == ResultCode.SUCCESS)
             {
@@ -2156,13 +2156,13 @@ public class DIYViewerPage : BasePage
         Transform BContent = brandView.Find("ContentsView");
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
         GameObject obj1 = Instantiate(Resources.Load(loadingPath)) as GameObject;
-        LoadingPanel m_LoadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
-        m_LoadingCenter.transform.SetParent(BContent, false);
+        LoadingPanel loadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
+        loadingCenter.transform.SetParent(BContent, false);
         
-        RectTransform rectLoading = m_LoadingCenter.GetComponent<RectTransform>();
-        rectLoading = m_LoadingCenter.GetComponent<RectTransform>();
+        RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
+        rectLoading = loadingCenter.GetComponent<RectTransform>();
         rectLoading.anchoredPosition3D = new Vector3(0, 0, 0);
-        m_LoadingCenter.gameObject.SetActive(true);
+        loadingCenter.gameObject.SetActive(true);
 
         if (icons.Length > 0)
         {
@@ -2177,7 +2177,7 @@ public class DIYViewerPage : BasePage
         HttpProxy.SendRequest<BrandIconData>(api, (status, message, myResp) =>
         {
 
-            m_LoadingCenter.gameObject.SetActive(false);
+            loadingCenter.gameObject.SetActive(false);
             if (status == ResultCode.SUCCESS)
             {
                 for (int i = 0; i < myResp.lists.Count; i++)
@@ -2209,13 +2209,13 @@ public class DIYViewerPage : BasePage
         Transform BContent = brandView.Find("ContentsView");
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
         GameObject obj1 = Instantiate(Resources.Load(loadingPath)) as GameObject;
-        LoadingPanel m_LoadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
-        m_LoadingCenter.transform.SetParent(BContent, false);
+        LoadingPanel loadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
+        loadingCenter.transform.SetParent(BContent, false);
 
-        RectTransform rectLoading = m_LoadingCenter.GetComponent<RectTransform>();
-        rectLoading = m_LoadingCenter.GetComponent<RectTransform>();
+        RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
+        rectLoading = loadingCenter.GetComponent<RectTransform>();
         rectLoading.anchoredPosition3D = new Vector3(0, 0, 0);
-        m_LoadingCenter.gameObject.SetActive(true);
+        loadingCenter.gameObject.SetActive(true);
 
         if (icons.Length > 0)
         {
@@ -2231,7 +2231,7 @@ public class DIYViewerPage : BasePage
         HttpProxy.SendRequest<BrandIconData>(api, (status, message, myResp) =>
         {
 
-            m_LoadingCenter.gameObject.SetActive(false);
+            loadingCenter.gameObject.SetActive(false);
             if (status == ResultCode.SUCCESS)
             {
 
@@ -2264,13 +2264,13 @@ public class DIYViewerPage : BasePage
         Transform BContent = brandView.Find("ContentsView");
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
         GameObject obj1 = Instantiate(Resources.Load(loadingPath)) as GameObject;
-        LoadingPanel m_LoadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
-        m_LoadingCenter.transform.SetParent(BContent, false);
+        LoadingPanel loadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
+        loadingCenter.transform.SetParent(BContent, false);
 
-        RectTransform rectLoading = m_LoadingCenter.GetComponent<RectTransform>();
-        rectLoading = m_LoadingCenter.GetComponent<RectTransform>();
+        RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
+        rectLoading = loadingCenter.GetComponent<RectTransform>();
         rectLoading.anchoredPosition3D = new Vector3(0, 0, 0);
-        m_LoadingCenter.gameObject.SetActive(true);
+        loadingCenter.gameObject.SetActive(true);
 
         if (icons.Length > 0)
         {
@@ -2287,7 +2287,7 @@ public class DIYViewerPage : BasePage
         HttpProxy.SendRequest<BrandIconData>(api, (status, message, myResp) =>
         {
 
-            m_LoadingCenter.gameObject.SetActive(false);
+            loadingCenter.gameObject.SetActive(false);
             if (status == ResultCode.SUCCESS)
             {
 
@@ -2386,8 +2386,8 @@ public class DIYViewerPage : BasePage
         //提示添加列表成功
         if (mTipsText != null)
         {
-            Sequence mSequence = DOTween.Sequence();
-            mSequence.Append(mTipsText.transform.DOScaleX(1, 0.2f))
+            Sequence sequence = DOTween.Sequence();
+            sequence.Append(mTipsText.transform.DOScaleX(1, 0.2f))
                 .Insert(2, mTipsText.transform.DOScaleX(0, 0.2f));
         }
 
@@ -2664,13 +2664,13 @@ public class DIYViewerPage : BasePage
         Transform BContent = brandView.Find("ContentsView");
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
         GameObject obj1 = Instantiate(Resources.Load(loadingPath)) as GameObject;
-        LoadingPanel m_LoadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
-        m_LoadingCenter.transform.SetParent(BContent, false);
+        LoadingPanel loadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
+        loadingCenter.transform.SetParent(BContent, false);
 
-        RectTransform rectLoading = m_LoadingCenter.GetComponent<RectTransform>();
-        rectLoading = m_LoadingCenter.GetComponent<RectTransform>();
+        RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
+        rectLoading = loadingCenter.GetComponent<RectTransform>();
         rectLoading.anchoredPosition3D = new Vector3(0, 0, 0);
-        m_LoadingCenter.gameObject.SetActive(true);
+        loadingCenter.gameObject.SetActive(true);
 
         if (icons.Length > 0)
         {
@@ -2684,7 +2684,7 @@ public class DIYViewerPage : BasePage
         HttpProxy.SendRequest<BrandIconData>(api, (status, message, myResp) =>
         {
 
-            m_LoadingCenter.gameObject.SetActive(false);
+            loadingCenter.gameObject.SetActive(false);
             if (status == ResultCode.SUCCESS)
             {
                 for (int i = 0; i < myResp.lists.Count; i++)
@@ -2722,13 +2722,13 @@ public class DIYViewerPage : BasePage
         Transform BContent = brandView.Find("ContentsView");
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
         GameObject obj1 = Instantiate(Resources.Load(loadingPath)) as GameObject;
-        LoadingPanel m_LoadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
-        m_LoadingCenter.transform.SetParent(BContent, false);
+        LoadingPanel loadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
+        loadingCenter.transform.SetParent(BContent, false);
 
-        RectTransform rectLoading = m_LoadingCenter.GetComponent<RectTransform>();
-        rectLoading = m_LoadingCenter.GetComponent<RectTransform>();
+        RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
+        rectLoading = loadingCenter.GetComponent<RectTransform>();
         rectLoading.anchoredPosition3D = new Vector3(0, 0, 0);
-        m_LoadingCenter.gameObject.SetActive(true);
+        loadingCenter.gameObject.SetActive(true);
 
         if (icons.Length > 0)
         {
@@ -2742,7 +2742,7 @@ public class DIYViewerPage : BasePage
         HttpProxy.SendRequest<BrandIconData>(api, (status, message, myResp) =>
         {
             
-            m_LoadingCenter.gameObject.SetActive(false);
+            loadingCenter.gameObject.SetActive(false);
             if (status == ResultCode.SUCCESS)
             {
                 for (int i = 0; i < myResp.lists.Count; i++)

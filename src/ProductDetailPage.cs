@@ -59,11 +59,11 @@ public class ProductDetailPage : UniWebViewExtend
     public override void Refresh()
     {
         // requeset vendor detail
-        string m_Url = CoreConfig.HomeUrl + "/app/api/vendorinfo?" + "id=" + m_ItemInfo.vendor_id + CoreConfig.GetOne().ApiCommonParams();
+        string url = CoreConfig.HomeUrl + "/app/api/vendorinfo?" + "id=" + m_ItemInfo.vendor_id + CoreConfig.GetOne().ApiCommonParams();
         // Status 0 stores the vendor info and status 2 logs out. Status 14 logs out only after the
         // kick-out dialog is dismissed. Any other status is ignored and leaves m_VendorInfo
         // unchanged.
-        HttpProxy.SendRequest<VendorInfoData>(m_Url, (int status, string msg, VendorInfoData data) =>
+        HttpProxy.SendRequest<VendorInfoData>(url, (int status, string msg, VendorInfoData data) =>
         {
             if(status == ResultCode.SUCCESS)
             {

@@ -203,14 +203,14 @@ public class ScanViewerPage : BasePage
     {
         base.On(onAction);
 
-        GameObject mGlobalInst = MixGoSDKMain.GetOne().MainObjRoot;
-        if (mGlobalInst == null)
+        GameObject globalInst = MixGoSDKMain.GetOne().MainObjRoot;
+        if (globalInst == null)
         {
             return;
         }
         // This is assumed to be present under the main root. If it is not found, setting
         // OnUpdateEvent on it fails.
-        Loader.DownloadGlobal loader = mGlobalInst.GetComponentInChildren<Loader.DownloadGlobal>(true);
+        Loader.DownloadGlobal loader = globalInst.GetComponentInChildren<Loader.DownloadGlobal>(true);
         loader.OnUpdateEvent = (Loader.DownloadBase.LoadType type, string id, long cur, long total) =>
         {
             if (mProgressBar != null)

@@ -233,7 +233,7 @@ public class UIGoodsInfoPanel : BasePanel
                         string type = data["datas"]["resourse"]["parts"]["partModel"][i]["type"].ToString();
                         Debug.Log("model Title:" + modelTitle);
                         //材质
-                        Dictionary<string, string> m_MaterialTempDic = new Dictionary<string, string>();
+                        Dictionary<string, string> materialTempDic = new Dictionary<string, string>();
                         for (int j = 0; j < data["datas"]["resourse"]["parts"]["partModel"][i]["mats"].Count; j++)
                         {
                             //材质名称
@@ -244,7 +244,7 @@ public class UIGoodsInfoPanel : BasePanel
                             string matImageUrl = data["datas"]["resourse"]["parts"]["partModel"][i]["mats"][j]["img"].ToString() + "#" + type;
                             // Dictionary.Add throws on a duplicate material name or part title
                             // here, unlike the partMat branch, which checks first.
-                            m_MaterialTempDic.Add(matName, matImageUrl);
+                            materialTempDic.Add(matName, matImageUrl);
                             if (i == 0)
                             {
                                 OnInitImage(matName, matImageUrl);
@@ -257,7 +257,7 @@ public class UIGoodsInfoPanel : BasePanel
                             recordClickTitle = modelTitle;
                         }
                         OnInitTitle(modelTitle);
-                        m_MaterialDic.Add(modelTitle, m_MaterialTempDic);
+                        m_MaterialDic.Add(modelTitle, materialTempDic);
                     }
                 }
 
@@ -274,7 +274,7 @@ public class UIGoodsInfoPanel : BasePanel
                         string modelTitle = data["datas"]["resourse"]["parts"]["partMat"][i]["title"].ToString();
                         string type = data["datas"]["resourse"]["parts"]["partMat"][i]["type"].ToString();
                         //材质
-                        Dictionary<string, string> m_MaterialTempDic = new Dictionary<string, string>();
+                        Dictionary<string, string> materialTempDic = new Dictionary<string, string>();
                         for (int j = 0; j < data["datas"]["resourse"]["parts"]["partMat"][i]["mats"].Count; j++)
                         {
                             //材质名称
@@ -283,9 +283,9 @@ public class UIGoodsInfoPanel : BasePanel
                             Debug.Log("metarial url:" + data["datas"]["resourse"]["parts"]["partMat"][i]["mats"][j]["img"]);
                             string matName = data["datas"]["resourse"]["parts"]["partMat"][i]["mats"][j]["name"].ToString();
                             string matImageUrl = data["datas"]["resourse"]["parts"]["partMat"][i]["mats"][j]["img"].ToString() + "#" + type; ;
-                            if (!m_MaterialTempDic.ContainsKey(matName))
+                            if (!materialTempDic.ContainsKey(matName))
                             {
-                                m_MaterialTempDic.Add(matName, matImageUrl);
+                                materialTempDic.Add(matName, matImageUrl);
                                 if (i == 0)
                                 {
                                     OnInitImage(matName, matImageUrl);
@@ -303,7 +303,7 @@ public class UIGoodsInfoPanel : BasePanel
                         if (!m_MaterialDic.ContainsKey(modelTitle))
                         {
                             OnInitTitle(modelTitle);
-                            m_MaterialDic.Add(modelTitle, m_MaterialTempDic);
+                            m_MaterialDic.Add(modelTitle, materialTempDic);
                         }
                     }
                 }
@@ -459,7 +459,7 @@ public class UIGoodsInfoPanel : BasePanel
         //先找找是否有隐藏材质的部件
         //线性
         LineRenderer renderer = m_SelectModelObj.GetComponentInChildren<LineRenderer>(true);
-        Material m_Material = null;
+        Material matchedMaterial = null;
         if (renderer != null)
         {
             Material[] materials = renderer.materials;
@@ -470,7 +470,7 @@ public class UIGoodsInfoPanel : BasePanel
                 // the first space is compared.
                 if (materials[i].name.Split(' ')[0].Equals(matName))
                 {
-                    m_Material = materials[i];
+                    matchedMaterial = materials[i];
                 }
             }
         }
@@ -492,22 +492,22 @@ public class UIGoodsInfoPanel : BasePanel
             }
         }
 
-        if (m_Material != null)
+        if (matchedMaterial != null)
         {
-            Debug.Log("mat name:" + m_Material.name);
+            Debug.Log("mat name:" + matchedMaterial.name);
             PickPart[] parts = m_SelectModelObj.GetComponentsInChildren<PickPart>();
             for (int i = 0; i < parts.Length; i++)
             {
                 //这里只有一个部分的话直接替换
                 if (parts.Length == 1)
                 {
-                    parts[i].GetComponent<Renderer>().material = m_Material;
+                    parts[i].GetComponent<Renderer>().material = matchedMaterial;
                 }
                 else
                 {
                     if (parts[i].name.Equals(recordClickTitle))
                     {
-                        parts[i].GetComponent<Renderer>().material = m_Material;
+                        parts[i].GetComponent<Renderer>().material = matchedMaterial;
                     }
                 }
             }

@@ -445,9 +445,9 @@ public class UniWebViewExtend : BasePage
 
             JsonData itemData = LitJson.JsonMapper.ToObject(new JsonReader(res));
 
-            ItemInfo mItemInfo = new ItemInfo(itemData);
+            ItemInfo item = new ItemInfo(itemData);
 
-            MixUIManager.GetOne().ShowShareDialog(mItemInfo.title, MultiLang.text("share/webpage"), mItemInfo.desc, mItemInfo.image_urls[0], mItemInfo.image_urls[0], CoreConfig.HomeUrl + "/app/share?id=" + mItemInfo.id + CoreConfig.GetOne().ApiCommonParams(), CoreConfig.GetOne().V.Site, 4);
+            MixUIManager.GetOne().ShowShareDialog(item.title, MultiLang.text("share/webpage"), item.desc, item.image_urls[0], item.image_urls[0], CoreConfig.HomeUrl + "/app/share?id=" + item.id + CoreConfig.GetOne().ApiCommonParams(), CoreConfig.GetOne().V.Site, 4);
         }
         else if (type == "text")
         {
@@ -483,11 +483,11 @@ public class UniWebViewExtend : BasePage
 
         JsonData itemData = LitJson.JsonMapper.ToObject(new JsonReader(res));
 
-        ItemInfo mItemInfo = new ItemInfo(itemData);
+        ItemInfo item = new ItemInfo(itemData);
 
         // The item is set before PushPage, so the page has its data when shown.
         ModelViewerPage view = MixGoSDKMain.GetOne().NewPage(MixGoSDKMain.GetOne().ModelViewPage) as ModelViewerPage;
-        view.SetItemInfo(mItemInfo);
+        view.SetItemInfo(item);
         MixGoSDKMain.GetOne().PushPage(view);
     }
 
