@@ -67,10 +67,10 @@ public class CataPartCell : MonoBehaviour
                         // Each matching subcategory adds 120 to the height, e.g. three matches
                         // give 360. With no match, Parent's height becomes 0.
                         height += 120;
-                        CataSedCell des = Instantiate(mCataSedCell, Parent);
+                        CataSedCell subCell = Instantiate(mCataSedCell, Parent);
                         // The label text is looked up under "category/" plus the name.
-                        des.GetComponentInChildren<Text>().text = MultiLang.text("category/" +data.lists[i].name);
-                        des.Id = data.lists[i].id;
+                        subCell.GetComponentInChildren<Text>().text = MultiLang.text("category/" +data.lists[i].name);
+                        subCell.Id = data.lists[i].id;
                     }
                 }
                 Parent.GetComponent<RectTransform>().SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, height);

@@ -53,12 +53,12 @@ public class ConfirmDialog : BasePage
             return;
         }
         // Without a ConfirmDialog component, the page is created but never pushed.
-        ConfirmDialog s = page.GetComponent<ConfirmDialog>();
-        if (s != null)
+        ConfirmDialog dialog = page.GetComponent<ConfirmDialog>();
+        if (dialog != null)
         {
-            s.m_Title.text = title;
-            s.m_Message.text = message;
-            s.m_YesFunc = yesFunc;
+            dialog.m_Title.text = title;
+            dialog.m_Message.text = message;
+            dialog.m_YesFunc = yesFunc;
             MixGoSDKMain.GetOne().PushDialogPage(page);
         }
     }

@@ -1190,8 +1190,8 @@ public class DIYViewerPage : BasePage
         RectTransform secondRect = categoryPanel.Find("SecondPanel").GetComponent<RectTransform>();
 
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
-        GameObject obj1 = Instantiate(Resources.Load(loadingPath)) as GameObject;
-        LoadingPanel loadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
+        GameObject loadingObj = Instantiate(Resources.Load(loadingPath)) as GameObject;
+        LoadingPanel loadingCenter = loadingObj.GetComponentInChildren<LoadingPanel>();
 
         loadingCenter.transform.SetParent(categoryPanel, false);
         RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
@@ -2155,8 +2155,8 @@ public class DIYViewerPage : BasePage
         BrandIcon[] icons = C_Content.GetComponentsInChildren<BrandIcon>();
         Transform BContent = brandView.Find("ContentsView");
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
-        GameObject obj1 = Instantiate(Resources.Load(loadingPath)) as GameObject;
-        LoadingPanel loadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
+        GameObject loadingObj = Instantiate(Resources.Load(loadingPath)) as GameObject;
+        LoadingPanel loadingCenter = loadingObj.GetComponentInChildren<LoadingPanel>();
         loadingCenter.transform.SetParent(BContent, false);
         
         RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
@@ -2208,8 +2208,8 @@ public class DIYViewerPage : BasePage
 
         Transform BContent = brandView.Find("ContentsView");
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
-        GameObject obj1 = Instantiate(Resources.Load(loadingPath)) as GameObject;
-        LoadingPanel loadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
+        GameObject loadingObj = Instantiate(Resources.Load(loadingPath)) as GameObject;
+        LoadingPanel loadingCenter = loadingObj.GetComponentInChildren<LoadingPanel>();
         loadingCenter.transform.SetParent(BContent, false);
 
         RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
@@ -2263,8 +2263,8 @@ public class DIYViewerPage : BasePage
 
         Transform BContent = brandView.Find("ContentsView");
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
-        GameObject obj1 = Instantiate(Resources.Load(loadingPath)) as GameObject;
-        LoadingPanel loadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
+        GameObject loadingObj = Instantiate(Resources.Load(loadingPath)) as GameObject;
+        LoadingPanel loadingCenter = loadingObj.GetComponentInChildren<LoadingPanel>();
         loadingCenter.transform.SetParent(BContent, false);
 
         RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
@@ -2663,8 +2663,8 @@ public class DIYViewerPage : BasePage
 
         Transform BContent = brandView.Find("ContentsView");
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
-        GameObject obj1 = Instantiate(Resources.Load(loadingPath)) as GameObject;
-        LoadingPanel loadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
+        GameObject loadingObj = Instantiate(Resources.Load(loadingPath)) as GameObject;
+        LoadingPanel loadingCenter = loadingObj.GetComponentInChildren<LoadingPanel>();
         loadingCenter.transform.SetParent(BContent, false);
 
         RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
@@ -2721,8 +2721,8 @@ public class DIYViewerPage : BasePage
 
         Transform BContent = brandView.Find("ContentsView");
         string loadingPath = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
-        GameObject obj1 = Instantiate(Resources.Load(loadingPath)) as GameObject;
-        LoadingPanel loadingCenter = obj1.GetComponentInChildren<LoadingPanel>();
+        GameObject loadingObj = Instantiate(Resources.Load(loadingPath)) as GameObject;
+        LoadingPanel loadingCenter = loadingObj.GetComponentInChildren<LoadingPanel>();
         loadingCenter.transform.SetParent(BContent, false);
 
         RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();

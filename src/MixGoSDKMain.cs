@@ -254,26 +254,26 @@ public class MixGoSDKMain : PagesManager
 		
 		if (!string.IsNullOrEmpty (json)) {
 			JsonData configData = JsonMapper.ToObject (new JsonReader(json));
-			ConfigParamData paramDate = new ConfigParamData (configData);
+			ConfigParamData paramData = new ConfigParamData (configData);
 			
-			MixDebug.isDebug = paramDate.isDebug;
-			MixDebug.isDLLDebug = paramDate.isDllDebug;
-			MixDebug.isLangDebug = paramDate.isLangDebug;
-			MixDebug.logLevel = paramDate.DebugLevel;
-			MixDebug.OpendTags = paramDate.OpenedTags;
+			MixDebug.isDebug = paramData.isDebug;
+			MixDebug.isDLLDebug = paramData.isDllDebug;
+			MixDebug.isLangDebug = paramData.isLangDebug;
+			MixDebug.logLevel = paramData.DebugLevel;
+			MixDebug.OpendTags = paramData.OpenedTags;
 			
-			configInfo.ConfigMagic = paramDate.Config_Magic;
-			configInfo.Version = paramDate.Version;
-			configInfo.APIVersion = paramDate.APIVersion;
-			configInfo.ModelAPIVersion = paramDate.ModelAPIVersion;
-            configInfo.ModelVersion = paramDate.ModelVersion;
-			configInfo.Site = paramDate.Site;
-			configInfo.Project = paramDate.Project;
-			configInfo.CompanyDir = paramDate.Company;
-			configInfo.UserDir = paramDate.UserDir;
-			configInfo.HomeUrl = paramDate.Home_Url;
-			configInfo.ModelUrl = paramDate.Model_Url;
-			configInfo.m_LangPackages = paramDate.LangPackages;
+			configInfo.ConfigMagic = paramData.Config_Magic;
+			configInfo.Version = paramData.Version;
+			configInfo.APIVersion = paramData.APIVersion;
+			configInfo.ModelAPIVersion = paramData.ModelAPIVersion;
+            configInfo.ModelVersion = paramData.ModelVersion;
+			configInfo.Site = paramData.Site;
+			configInfo.Project = paramData.Project;
+			configInfo.CompanyDir = paramData.Company;
+			configInfo.UserDir = paramData.UserDir;
+			configInfo.HomeUrl = paramData.Home_Url;
+			configInfo.ModelUrl = paramData.Model_Url;
+			configInfo.m_LangPackages = paramData.LangPackages;
 		}
 		configInfo.Coroutine_Event = (m, u, v) => { StartCoroutine(m(u,v)); };
 		m_Config = CoreConfig.GetOne ();
@@ -288,19 +288,19 @@ public class MixGoSDKMain : PagesManager
 			base.PushPage (this.MainViewPage);
 		} else {
 			JsonData jsonData = JsonMapper.ToObject (new JsonReader(json));
-			StartParamData paramDate = new StartParamData(jsonData);
+			StartParamData paramData = new StartParamData(jsonData);
 			
-			if (paramDate.type.Equals ("3d")) {
+			if (paramData.type.Equals ("3d")) {
 				ModelViewerPage page = this.NewPage(this.ModelViewPage) as ModelViewerPage;
-				page.SetItemInfo(paramDate.param);
+				page.SetItemInfo(paramData.param);
 				MixGoSDKMain.GetOne ().PushPage (page);
-			} else if (paramDate.type.Equals ("ar")) {
+			} else if (paramData.type.Equals ("ar")) {
 				DIYViewerPage page = this.NewPage(this.DiyViewPage) as DIYViewerPage;
-				page.SetItemInfo(paramDate.param, true);
+				page.SetItemInfo(paramData.param, true);
 				MixGoSDKMain.GetOne ().PushPage (page);
-			} else if (paramDate.type.Equals ("scan")) {
+			} else if (paramData.type.Equals ("scan")) {
 				ScanViewerPage page = this.NewPage(this.ScanViewPage) as ScanViewerPage;
-				page.SetItemInfo(paramDate.param);
+				page.SetItemInfo(paramData.param);
 				MixGoSDKMain.GetOne ().PushPage (page);
 			}
 		}
@@ -325,13 +325,13 @@ public class MixGoSDKMain : PagesManager
 	{
 #if UNITY_ANDROID || UNITY_IOS
 		//微信分享
-		cn.sharesdk.unity3d.ShareContent content0 = new cn.sharesdk.unity3d.ShareContent ();
-		content0.SetAppButtonTitle (title);
-		content0.SetImagePath (imgurl);
-		content0.SetUrl (url);
-		content0.SetComment (comment);
-		content0.SetSite (site);
-		content0.SetSiteUrl (CoreConfig.HomeUrl);
+		cn.sharesdk.unity3d.ShareContent shareContent = new cn.sharesdk.unity3d.ShareContent ();
+		shareContent.SetAppButtonTitle (title);
+		shareContent.SetImagePath (imgurl);
+		shareContent.SetUrl (url);
+		shareContent.SetComment (comment);
+		shareContent.SetSite (site);
+		shareContent.SetSiteUrl (CoreConfig.HomeUrl);
 		if (name.Equals ("weixin") || name.Equals ("weixinline")) {
 			cn.sharesdk.unity3d.ShareContent weixincontent = new cn.sharesdk.unity3d.ShareContent ();
 			weixincontent.SetText (title);
@@ -339,9 +339,9 @@ public class MixGoSDKMain : PagesManager
 			weixincontent.SetShareType (stype);
 			weixincontent.SetObjectID ("Weixin");
 			
-			content0.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChat, weixincontent);
-			content0.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatMoments, weixincontent);
-			content0.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatFavorites, weixincontent);
+			shareContent.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChat, weixincontent);
+			shareContent.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatMoments, weixincontent);
+			shareContent.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatFavorites, weixincontent);
 
             if (name.Equals ("weixin")) {
                 ShareSDK.ShareContent(cn.sharesdk.unity3d.PlatformType.WeChat, weixincontent);
@@ -349,9 +349,9 @@ public class MixGoSDKMain : PagesManager
 				ShareSDK.ShowShareContentEditor (cn.sharesdk.unity3d.PlatformType.WeChatMoments, weixincontent);
             }
         } else if (name.Equals ("qq") || name.Equals ("qqzone")) {
-			content0.SetShareType (stype);
-			if (name.Equals ("qq")) ShareSDK.ShowShareContentEditor (cn.sharesdk.unity3d.PlatformType.QQ, content0);
-            else ShareSDK.ShowShareContentEditor(cn.sharesdk.unity3d.PlatformType.QZone, content0);
+			shareContent.SetShareType (stype);
+			if (name.Equals ("qq")) ShareSDK.ShowShareContentEditor (cn.sharesdk.unity3d.PlatformType.QQ, shareContent);
+            else ShareSDK.ShowShareContentEditor(cn.sharesdk.unity3d.PlatformType.QZone, shareContent);
         }
 #endif
     }
@@ -361,27 +361,27 @@ public class MixGoSDKMain : PagesManager
 		Debug.Log ("MixgoSDKMain:ShowShareDialog");
 		Debug.Log ("title:" + title + " content:" + content + " comment: thumburl:" + thumbUrl + " imgurl:" + imgurl + " url:" + url + " site:" + site + " stype:" + stype);
 		
-		cn.sharesdk.unity3d.ShareContent content0 = new cn.sharesdk.unity3d.ShareContent ();
+		cn.sharesdk.unity3d.ShareContent shareContent = new cn.sharesdk.unity3d.ShareContent ();
 		
 		switch (stype) {
 		case 1:
 			
-			content0.SetText (content);
-			content0.SetTitle (title);
-			content0.SetTitleUrl (url);
-			content0.SetThumbImageUrl (thumbUrl);
-			content0.SetImagePath (imgurl);
-			content0.SetUrl (url);
-			content0.SetComment (comment);
-			content0.SetSite (site);
-			content0.SetSiteUrl (CoreConfig.HomeUrl);
+			shareContent.SetText (content);
+			shareContent.SetTitle (title);
+			shareContent.SetTitleUrl (url);
+			shareContent.SetThumbImageUrl (thumbUrl);
+			shareContent.SetImagePath (imgurl);
+			shareContent.SetUrl (url);
+			shareContent.SetComment (comment);
+			shareContent.SetSite (site);
+			shareContent.SetSiteUrl (CoreConfig.HomeUrl);
 			break;
 		case 2:
-			content0.SetImagePath (imgurl);
-			content0.SetUrl (url);
-			content0.SetComment (comment);
-			content0.SetSite (site);
-			content0.SetSiteUrl (CoreConfig.HomeUrl);
+			shareContent.SetImagePath (imgurl);
+			shareContent.SetUrl (url);
+			shareContent.SetComment (comment);
+			shareContent.SetSite (site);
+			shareContent.SetSiteUrl (CoreConfig.HomeUrl);
 			
 			cn.sharesdk.unity3d.ShareContent weixincontent = new cn.sharesdk.unity3d.ShareContent ();
 			weixincontent.SetText (title);
@@ -389,18 +389,18 @@ public class MixGoSDKMain : PagesManager
 			weixincontent.SetShareType (2);
 			weixincontent.SetObjectID ("Weixin");
 			
-			content0.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChat, weixincontent);
-			content0.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatMoments, weixincontent);
-			content0.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatFavorites, weixincontent);
+			shareContent.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChat, weixincontent);
+			shareContent.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatMoments, weixincontent);
+			shareContent.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatFavorites, weixincontent);
 			
 			break;
 		case 7:
-			content0.SetAppButtonTitle (comment);
-			content0.SetImagePath (imgurl);
-			content0.SetUrl (url);
-			content0.SetComment (comment);
-			content0.SetSite (site);
-			content0.SetSiteUrl (CoreConfig.HomeUrl);
+			shareContent.SetAppButtonTitle (comment);
+			shareContent.SetImagePath (imgurl);
+			shareContent.SetUrl (url);
+			shareContent.SetComment (comment);
+			shareContent.SetSite (site);
+			shareContent.SetSiteUrl (CoreConfig.HomeUrl);
 			
 			weixincontent = new cn.sharesdk.unity3d.ShareContent ();
 			weixincontent.SetText (title);
@@ -408,42 +408,42 @@ public class MixGoSDKMain : PagesManager
 			weixincontent.SetShareType (7);
 			weixincontent.SetObjectID ("Weixin");
 			
-			content0.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChat, weixincontent);
-			content0.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatMoments, weixincontent);
-			content0.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatFavorites, weixincontent);
+			shareContent.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChat, weixincontent);
+			shareContent.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatMoments, weixincontent);
+			shareContent.SetShareContentCustomize (cn.sharesdk.unity3d.PlatformType.WeChatFavorites, weixincontent);
 			
 			break;
 		case 4:
-			content0.SetText (content);
-			content0.SetImageUrl (imgurl);
-			content0.SetTitle (title);
-			content0.SetTitleUrl (url);
-			content0.SetSite (site);
-			content0.SetSiteUrl (CoreConfig.HomeUrl);
-			content0.SetUrl (url);
-			content0.SetThumbImageUrl(thumbUrl);
-			content0.SetComment (comment);
-			content0.SetShareType (stype);
+			shareContent.SetText (content);
+			shareContent.SetImageUrl (imgurl);
+			shareContent.SetTitle (title);
+			shareContent.SetTitleUrl (url);
+			shareContent.SetSite (site);
+			shareContent.SetSiteUrl (CoreConfig.HomeUrl);
+			shareContent.SetUrl (url);
+			shareContent.SetThumbImageUrl(thumbUrl);
+			shareContent.SetComment (comment);
+			shareContent.SetShareType (stype);
 			
 			break;
 		default:
 			
-			content0.SetText (content);
-			content0.SetImageUrl (imgurl);
-			content0.SetTitle (title);
-			content0.SetTitleUrl (url);
-			content0.SetSite (site);
-			content0.SetSiteUrl (CoreConfig.HomeUrl);
-			content0.SetUrl (url);
-			content0.SetThumbImageUrl(thumbUrl);
-			content0.SetComment (comment);
+			shareContent.SetText (content);
+			shareContent.SetImageUrl (imgurl);
+			shareContent.SetTitle (title);
+			shareContent.SetTitleUrl (url);
+			shareContent.SetSite (site);
+			shareContent.SetSiteUrl (CoreConfig.HomeUrl);
+			shareContent.SetUrl (url);
+			shareContent.SetThumbImageUrl(thumbUrl);
+			shareContent.SetComment (comment);
 			
 			break;
 		}
-		content0.SetShareType (stype);
+		shareContent.SetShareType (stype);
 
         Debug.Log("share end");
-		ShareSDK.ShowPlatformList (null, content0, 100, 100);
+		ShareSDK.ShowPlatformList (null, shareContent, 100, 100);
 	}
 
     protected void OnShareResultHandler(int reqID, cn.sharesdk.unity3d.ResponseState state, cn.sharesdk.unity3d.PlatformType type, System.Collections.Hashtable result)
@@ -498,16 +498,16 @@ public class MixGoSDKMain : PagesManager
 					base.PushPage ((PageTag)part);
 				}
 
-				BasePage fp = base.getTopPage();
-                BasePage[] fpz = fp.GetComponentsInChildren<BasePage>(true);
-				if (fp.mPageName.ToString().Equals(method))
+				BasePage topPage = base.getTopPage();
+                BasePage[] topPageChildren = topPage.GetComponentsInChildren<BasePage>(true);
+				if (topPage.mPageName.ToString().Equals(method))
 				{
-					fp.HandleJumpUrl(urlProtocal.param);
+					topPage.HandleJumpUrl(urlProtocal.param);
 				}
 				else
 				{
-					fp.HandleJumpUrl(urlProtocal.param);
-                    foreach (BasePage p in fpz)
+					topPage.HandleJumpUrl(urlProtocal.param);
+                    foreach (BasePage p in topPageChildren)
 					{
 						if (p.mPageName.ToString().Equals(method))
 						{
@@ -687,15 +687,15 @@ public class MixGoSDKMain : PagesManager
 		if (!string.IsNullOrEmpty (bindObjName)) {
 			GameObject bindGameObj = null;
 			bool realFirst = false;
-			Component first0 = this.MainObjRoot.GetComponentInChildren(type, true);
-			if (first0 != null  && !first0.name.Replace("(Clone)", string.Empty).Equals(bindObjName))
+			Component existing = this.MainObjRoot.GetComponentInChildren(type, true);
+			if (existing != null  && !existing.name.Replace("(Clone)", string.Empty).Equals(bindObjName))
 			{
-				first0 = null;
+				existing = null;
 			}
-			if(first0 != null)
+			if(existing != null)
 			{
 				realFirst = false;
-				bindGameObj = first0.gameObject;
+				bindGameObj = existing.gameObject;
 			} else {
 				realFirst = true;
 				bindGameObj = Instantiate(Resources.Load("objs/" + bindObjName)) as GameObject;

@@ -157,12 +157,12 @@ public class ModelViewerPage : BasePage
             if (m_loader != null)
             {
                 // The loader is bound once. Later Init calls only reactivate it.
-                Camera Name = m_loader.getCamera();
-                if (Name != null)
+                Camera loaderCamera = m_loader.getCamera();
+                if (loaderCamera != null)
                 {
                     // Zero alpha gives a transparent camera background behind the model.
-                    Name.backgroundColor = new Color(1.0f, 1.0f, 1.0f, 0.0f);
-                    Name.gameObject.SetActive(true);
+                    loaderCamera.backgroundColor = new Color(1.0f, 1.0f, 1.0f, 0.0f);
+                    loaderCamera.gameObject.SetActive(true);
                 }
 
                 m_loader.OnBeforeEvent = (type, msg) =>
@@ -495,12 +495,12 @@ public class ModelViewerPage : BasePage
         if (lights != null)
         {
             var light = lights.GetComponent<Light>();
-            var ava = gameObject.GetComponentInChildren<Slider>(true);
-            if (light != null && ava != null)
+            var slider = gameObject.GetComponentInChildren<Slider>(true);
+            if (light != null && slider != null)
             {
                 // The slider covers a third of the light range: intensity 1.8 shows as 0.6, and
                 // the default 0.6 shows as 0.2. OnLightSeekSlider applies the inverse factor of 3.
-                ava.value = light.intensity / 3;
+                slider.value = light.intensity / 3;
             }
         }
     }
@@ -1175,13 +1175,13 @@ public class ModelViewerPage : BasePage
         if(lights != null)
         {
             var light = lights.GetComponent<Light>();
-            var ava = gameObject.GetComponentInChildren<Slider>(true);
-            if (light != null && ava != null && !isDefault)
+            var slider = gameObject.GetComponentInChildren<Slider>(true);
+            if (light != null && slider != null && !isDefault)
             {
                 // Slider value times 3 gives the intensity, so 0.5 gives 1.5. This must stay the
                 // inverse of the division in SetLightSeekSlider.
-                light.intensity = ava.value * 3;
-            }else if(light != null && ava != null && isDefault)
+                light.intensity = slider.value * 3;
+            }else if(light != null && slider != null && isDefault)
             {
                 // The default intensity is applied without reading the slider. The slider is then
                 // synced from the light by SetLightSeekSlider.

@@ -64,8 +64,8 @@ public class SingFavorites : BasePage, ITableViewDataSource
     void InitLoad()
     {
         m_LoadingCenter.gameObject.SetActive(false);
-        DIYViewerPage lvd = MixUIManager.GetOne().NewPage(PageTag.DiyViewerPage) as DIYViewerPage;
-        List<ItemInfo> list = lvd.ProductList;
+        DIYViewerPage diyPage = MixUIManager.GetOne().NewPage(PageTag.DiyViewerPage) as DIYViewerPage;
+        List<ItemInfo> list = diyPage.ProductList;
         // A null or empty list shows the no-data panel.
         transform.Find("NoDataPanel").gameObject.SetActive(list == null || list.Count == 0);
         m_TableView.ReloadData();
@@ -73,8 +73,8 @@ public class SingFavorites : BasePage, ITableViewDataSource
 
     int getRows()
     {
-        DIYViewerPage lvd = MixUIManager.GetOne().NewPage(PageTag.DiyViewerPage) as DIYViewerPage;
-        List<ItemInfo> list = lvd.ProductList;
+        DIYViewerPage diyPage = MixUIManager.GetOne().NewPage(PageTag.DiyViewerPage) as DIYViewerPage;
+        List<ItemInfo> list = diyPage.ProductList;
         if (list == null)
             return 0;
         // Rows round up: 5 items give 5/2 + 5%2 = 3 rows.
@@ -112,17 +112,17 @@ public class SingFavorites : BasePage, ITableViewDataSource
 			cell = Instantiate (m_CellPrefab);
 		} 
 
-        DIYViewerPage lvd = MixUIManager.GetOne().NewPage(PageTag.DiyViewerPage) as DIYViewerPage;
-        List<ItemInfo> list = lvd.ProductList;
+        DIYViewerPage diyPage = MixUIManager.GetOne().NewPage(PageTag.DiyViewerPage) as DIYViewerPage;
+        List<ItemInfo> list = diyPage.ProductList;
         // Row r shows items 2r and 2r+1. The second item is null when the count is odd; for
         // example, row 2 of 5 items shows only item 4.
-        int model = 2 * row;
-        ItemInfo data1 = list[model];
+        int index = 2 * row;
+        ItemInfo data1 = list[index];
         ItemInfo data2 = null;
-        model++;
-        if (model <= (list.Count - 1))
+        index++;
+        if (index <= (list.Count - 1))
         {
-            data2 = list[model];
+            data2 = list[index];
         }
 		cell.InitViews (data1, data2);
 		cell.gameObject.SetActive (true);

@@ -257,9 +257,9 @@ public class UniWebViewExtend : BasePage
             cacheSize += Caching.GetCacheAt(i).spaceOccupied;
         }
 
-        string temp = HumanReadableFilesize(cacheSize);
+        string sizeText = HumanReadableFilesize(cacheSize);
 
-        LoadJavascript("window.Meset.setSize('" + temp + "');");
+        LoadJavascript("window.Meset.setSize('" + sizeText + "');");
     }
 
     IEnumerator ShowStartusBar()
@@ -468,11 +468,11 @@ public class UniWebViewExtend : BasePage
         string res = System.Text.Encoding.GetEncoding("utf-8").GetString(decbuff);
         JsonData jsonData = LitJson.JsonMapper.ToObject(new JsonReader(res));
         Debug.Log("json: login data received");
-        LoginData pModelInfo = new LoginData(jsonData);
+        LoginData loginData = new LoginData(jsonData);
 
         Debug.LogError("token: received");
         //更新登陆状态
-        CoreConfig.GetOne().UpdateLoginInfo(pModelInfo, null);
+        CoreConfig.GetOne().UpdateLoginInfo(loginData, null);
     }
 
     void OpenModelViewerPage(string message)
