@@ -62,7 +62,6 @@ public class DatabasePage : BasePage
     /// </summary>
     public virtual void activeDatabase(StringParam param)
     {
-        string dbname = param.stringParam;
         MixDebug.Log("Active Database:" + param.stringParam);
     }
 }

@@ -32,12 +32,11 @@ public class LoginPage : BasePage
 
         HttpProxy.SendPost<LoginData>(url, bytes, (status, msg, data) => {
             m_LoginBtn.interactable = true;
-            CoreConfig config = CoreConfig.GetOne();
             if (status == ResultCode.SUCCESS)
             {
                 msg = MultiLang.text("login/login-success");
                 //记录配置信息
-                config.UpdateLoginInfo(data);
+                CoreConfig.GetOne().UpdateLoginInfo(data);
 				MixGoSDKMain.GetOne().PopPage ();
 				MixGoSDKMain.GetOne().ShowMainPage(PageTag.LoginPage);
             }

@@ -151,8 +151,7 @@ public class MixUIManager : MixGoSDKMain {
     protected void ShowAdvPage()
 	{
 		ApplicationChrome.navigationBarState = ApplicationChrome.States.Visible;
-		StartAdvPage adv;
-		adv = GetOne().NewPage(StartAdvViewPage) as StartAdvPage;
+		StartAdvPage adv = GetOne().NewPage(StartAdvViewPage) as StartAdvPage;
 		// When the advert finishes, it is popped and the main page is pushed in its place.
 		adv.OnDoneEvent = delegate () 
 		{

@@ -66,17 +66,15 @@ public static class ServerManager
                 Debug.Log("download is finish");
                 if (progressAction != null) progressAction(100);
                 Debug.Log(ConfigInfo.FilePath);
-                var ss = request.downloadHandler.data;
-                Debug.Log(ss.Length);
+                Debug.Log(request.downloadHandler.data.Length);
                 var ab = AssetBundle.LoadFromMemory(request.downloadHandler.data);
                 if (isUpdata)
                 {
-                    string[] searchAb;
                     // The cache file name is the last '/' segment of the url, e.g.
                     // ".../models/chair.ab" gives "chair.ab". Any query string stays part of the
                     // name.
-                    searchAb = url.Split('/');
-                    CreatFile(ConfigInfo.FilePath + "/" + goodsID, searchAb[searchAb.Length - 1], request.downloadHandler.data);
+                    string[] urlParts = url.Split('/');
+                    CreatFile(ConfigInfo.FilePath + "/" + goodsID, urlParts[urlParts.Length - 1], request.downloadHandler.data);
                 }
                 var allAsset = ab.LoadAllAssets();
                 List<GameObject> gameObjectsList = new List<GameObject>();
@@ -85,10 +83,9 @@ public static class ServerManager
                 for (int i = 0; i < allAsset.Length; i++)
                 {
                     Debug.Log(allAsset[i].name);
-                    GameObject g = null;                    
                     // Assets that are not GameObjects come back null and are still added, so the
                     // list length always equals allAsset.Length.
-                    g = ab.LoadAsset<GameObject>(allAsset[i].name);                    
+                    GameObject g = ab.LoadAsset<GameObject>(allAsset[i].name);                    
                     gameObjectsList.Add(g);
                 }
                 if (SuccessAction != null)
@@ -197,7 +194,7 @@ public static class ServerManager
                     }
                     else if (sendType == SendType.IMAGE)
                     {
-                        byte[] bytes = www.downloadHandler.data; ;
+                        byte[] bytes = www.downloadHandler.data;
                         if (imageAction != null) imageAction(bytes);
                     }
                 }
@@ -293,20 +290,18 @@ public static class ServerManager
                 Debug.Log("download is finish");
                 if (progressAction != null) progressAction(100);
                 Debug.Log(ConfigInfo.FilePath);
-                var ss = request.downloadHandler.data;
-                Debug.Log(ss.Length);
+                Debug.Log(request.downloadHandler.data.Length);
                 
                 if (isUpdata)
                 {
-                    string[] searchAb;
-                    searchAb = url.Split('/');
+                    string[] urlParts = url.Split('/');
                     if (string.IsNullOrEmpty(filePath))
                     {
-                        CreatFile(ConfigInfo.FilePath, searchAb[searchAb.Length - 1], request.downloadHandler.data);
+                        CreatFile(ConfigInfo.FilePath, urlParts[urlParts.Length - 1], request.downloadHandler.data);
                     }
                     else
                     {
-                        CreatFile(filePath, searchAb[searchAb.Length - 1], request.downloadHandler.data);
+                        CreatFile(filePath, urlParts[urlParts.Length - 1], request.downloadHandler.data);
                     }
 
 

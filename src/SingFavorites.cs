@@ -24,9 +24,7 @@ public class SingFavorites : BasePage, ITableViewDataSource
 	{
 		var fileName = CoreConfig.GetOne().getPageLoadPath(PageTag.LoadingCenter);
         var loadingGo = Instantiate(Resources.Load(fileName)) as GameObject;
-        var loadingScript = loadingGo.GetComponentInChildren<LoadingPanel>();
-
-        m_LoadingCenter = loadingScript;
+        m_LoadingCenter = loadingGo.GetComponentInChildren<LoadingPanel>();
         // The loading panel is moved under this page and reset to unit scale and a zero anchored
         // position.
         m_LoadingCenter.transform.parent = transform;

@@ -437,10 +437,9 @@ public class UniWebViewExtend : BasePage
         }
         else if (type == "webpage")
         {
-            string base64Json = data;
             // Base64 UTF-8 JSON. Invalid Base64 throws FormatException. The item needs at least
             // one image URL.
-            byte[] decbuff = Convert.FromBase64String(base64Json);
+            byte[] decbuff = Convert.FromBase64String(data);
             string res = System.Text.Encoding.GetEncoding("utf-8").GetString(decbuff);
 
             JsonData itemData = LitJson.JsonMapper.ToObject(new JsonReader(res));
@@ -462,9 +461,8 @@ public class UniWebViewExtend : BasePage
     }
     void OnLogin(string message)
     {
-        string base64Json = message;
         // data is Base64-encoded UTF-8 JSON; invalid Base64 throws FormatException.
-        byte[] decbuff = Convert.FromBase64String(base64Json);
+        byte[] decbuff = Convert.FromBase64String(message);
         string res = System.Text.Encoding.GetEncoding("utf-8").GetString(decbuff);
         JsonData jsonData = LitJson.JsonMapper.ToObject(new JsonReader(res));
         Debug.Log("json: login data received");
@@ -477,8 +475,7 @@ public class UniWebViewExtend : BasePage
 
     void OpenModelViewerPage(string message)
     {
-        string base64Json = message;
-        byte[] decbuff = Convert.FromBase64String(base64Json);
+        byte[] decbuff = Convert.FromBase64String(message);
         string res = System.Text.Encoding.GetEncoding("utf-8").GetString(decbuff);
 
         JsonData itemData = LitJson.JsonMapper.ToObject(new JsonReader(res));
