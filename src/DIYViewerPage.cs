@@ -1195,7 +1195,6 @@ public class DIYViewerPage : BasePage
 
         loadingCenter.transform.SetParent(categoryPanel, false);
         RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
-        rectLoading = loadingCenter.GetComponent<RectTransform>();
         rectLoading.anchoredPosition3D = new Vector3(0, 0, 0);
         loadingCenter.gameObject.SetActive(true);
 
@@ -2160,7 +2159,6 @@ public class DIYViewerPage : BasePage
         loadingCenter.transform.SetParent(BContent, false);
         
         RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
-        rectLoading = loadingCenter.GetComponent<RectTransform>();
         rectLoading.anchoredPosition3D = new Vector3(0, 0, 0);
         loadingCenter.gameObject.SetActive(true);
 
@@ -2213,7 +2211,6 @@ public class DIYViewerPage : BasePage
         loadingCenter.transform.SetParent(BContent, false);
 
         RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
-        rectLoading = loadingCenter.GetComponent<RectTransform>();
         rectLoading.anchoredPosition3D = new Vector3(0, 0, 0);
         loadingCenter.gameObject.SetActive(true);
 
@@ -2268,7 +2265,6 @@ public class DIYViewerPage : BasePage
         loadingCenter.transform.SetParent(BContent, false);
 
         RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
-        rectLoading = loadingCenter.GetComponent<RectTransform>();
         rectLoading.anchoredPosition3D = new Vector3(0, 0, 0);
         loadingCenter.gameObject.SetActive(true);
 
@@ -2668,7 +2664,6 @@ public class DIYViewerPage : BasePage
         loadingCenter.transform.SetParent(BContent, false);
 
         RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
-        rectLoading = loadingCenter.GetComponent<RectTransform>();
         rectLoading.anchoredPosition3D = new Vector3(0, 0, 0);
         loadingCenter.gameObject.SetActive(true);
 
@@ -2726,7 +2721,6 @@ public class DIYViewerPage : BasePage
         loadingCenter.transform.SetParent(BContent, false);
 
         RectTransform rectLoading = loadingCenter.GetComponent<RectTransform>();
-        rectLoading = loadingCenter.GetComponent<RectTransform>();
         rectLoading.anchoredPosition3D = new Vector3(0, 0, 0);
         loadingCenter.gameObject.SetActive(true);
 
