@@ -94,9 +94,9 @@ public class TouchGesture : MonoBehaviour
         }
         else if (touch.phase == TouchPhase.Moved)
         {
-            var vector3 = touch.position - oldPosition1;
+            var delta = touch.position - oldPosition1;
             // A full screen-height swipe turns 200 degrees.
-            float rotateX = 200 * vector3.y / Screen.height;
+            float rotateX = 200 * delta.y / Screen.height;
             float angle = Vector3.Angle(mOperateObject.up, Vector3.up) * (mOperateObject.up.z > 0 ? 1 : -1);
             // Tilt is limited to 45 degrees either side of world up. The sign of up.z tells
             // forward tilt from back tilt.
@@ -104,7 +104,7 @@ public class TouchGesture : MonoBehaviour
             {
                 mOperateObject.Rotate(RalratoManager.Init.Model3DCamera.transform.right * rotateX, Space.World);
             }
-            mOperateObject.Rotate(-Vector3.up * 200 * vector3.x / Screen.width, Space.Self);
+            mOperateObject.Rotate(-Vector3.up * 200 * delta.x / Screen.width, Space.Self);
             oldPosition1 = touch.position;
         }
     }

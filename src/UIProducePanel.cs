@@ -511,20 +511,20 @@ public class UIProducePanel : BasePanel
                         isUpdata = true;
                         Debug.Log("!= modelVersion = " + modelVersion+" localVersion=" + localVersion);
                     }
-                    string url2 = string.Empty;
+                    string bundleUrl = string.Empty;
 
                     if(isUpdata)
                     {
                         //assetbundle url
-                         url2 = ConfigInfo.ModelUrl + scenesUrl;
+                         bundleUrl = ConfigInfo.ModelUrl + scenesUrl;
                     }else
                     {
-                         url2 = "file://" + ConfigInfo.FilePath + "/" + goodsID + "/" + strArray[strArray.Length - 1];
+                         bundleUrl = "file://" + ConfigInfo.FilePath + "/" + goodsID + "/" + strArray[strArray.Length - 1];
                     }
 
                     // The handle is kept so that ResetGoodsDownLandProgress can stop this
                     // download. Only the most recently started download is tracked.
-                    downCoroutine = StartCoroutine(ServerManager.DownloadModel(url2, goodsID, isUpdata, (progress) =>
+                    downCoroutine = StartCoroutine(ServerManager.DownloadModel(bundleUrl, goodsID, isUpdata, (progress) =>
                         {
                             Transform loadingTransForm = goods.transform.Find("loading");
                             if(loadingTransForm != null && !loadingTransForm.gameObject.activeSelf)
