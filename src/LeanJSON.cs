@@ -98,25 +98,25 @@ public class LeanJSON : Dictionary<string, string>
 			// Entries of one character or less, such as the empty piece after a trailing comma,
 			// are dropped.
 			if (split [t].Length > 1) {
-				int buf = split [t].IndexOf (colon);
+				int colonIndex = split [t].IndexOf (colon);
 				// Splits at the first colon so values like URLs keep theirs; an entry without a
 				// colon throws.
-				string[] buf2 = new string[] { split [t].Substring (0, buf), split [t].Substring (buf + 1) };
-				for (int u = 0; u < buf2.Length; u++) {
-					buf2 [u] = buf2 [u].Trim ();
-					char con = buf2 [u] [0];
-					if (con == quoteDouble) {
+				string[] keyValue = new string[] { split [t].Substring (0, colonIndex), split [t].Substring (colonIndex + 1) };
+				for (int u = 0; u < keyValue.Length; u++) {
+					keyValue [u] = keyValue [u].Trim ();
+					char first = keyValue [u] [0];
+					if (first == quoteDouble) {
 						// Quoted text loses its outer quotes; numbers, booleans and nested text
 						// stay raw.
-						end = buf2 [u].LastIndexOf (quoteDouble);
-						buf2 [u] = buf2 [u].Substring (1, end - 1);
-					} else if (con == quoteSingle) {
-						end = buf2 [u].LastIndexOf (quoteSingle);
-						buf2 [u] = buf2 [u].Substring (1, end - 1);
+						end = keyValue [u].LastIndexOf (quoteDouble);
+						keyValue [u] = keyValue [u].Substring (1, end - 1);
+					} else if (first == quoteSingle) {
+						end = keyValue [u].LastIndexOf (quoteSingle);
+						keyValue [u] = keyValue [u].Substring (1, end - 1);
 					}
 				}
 				// A repeated key keeps its last value.
-				this [buf2 [0]] = buf2 [1];
+				this [keyValue [0]] = keyValue [1];
 			}
 		}
 	}
